@@ -1,7 +1,7 @@
-using Bricscad.ApplicationServices;
-using Bricscad.EditorInput;
-using Teigha.DatabaseServices;
-using Teigha.Geometry;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
 
 namespace SkaiTopas
 {

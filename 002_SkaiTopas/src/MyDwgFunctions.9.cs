@@ -1,7 +1,7 @@
-using Bricscad.ApplicationServices;
-using Bricscad.EditorInput;
-using Teigha.DatabaseServices;
-using Teigha.Geometry;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
 
 namespace SkaiTopas
 {
@@ -57,7 +57,7 @@ namespace SkaiTopas
                                 taskas3d.Linetype = br.Linetype;
                                 taskas3d.LinetypeScale = 1;
                                 taskas3d.Thickness = 0;
-                                taskas3d.Transparency = new Teigha.Colors.Transparency(Teigha.Colors.TransparencyMethod.ByLayer);
+                                taskas3d.Transparency = new Autodesk.AutoCAD.Colors.Transparency(Autodesk.AutoCAD.Colors.TransparencyMethod.ByLayer);
                                 btr.AppendEntity(taskas3d);
                                 myT.AddNewlyCreatedDBObject(taskas3d, true);
                                 qty++;

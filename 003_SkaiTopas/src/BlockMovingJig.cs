@@ -1,10 +1,10 @@
 using System;
 
-using ZwSoft.ZwCAD.ApplicationServices;
-using ZwSoft.ZwCAD.DatabaseServices;
-using ZwSoft.ZwCAD.EditorInput;
-using ZwSoft.ZwCAD.Geometry;
-using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
+using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 
 namespace SkaiTopas
 {

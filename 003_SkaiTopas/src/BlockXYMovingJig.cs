@@ -1,7 +1,7 @@
-using zApp = ZwSoft.ZwCAD.ApplicationServices.Application;
-using ze = ZwSoft.ZwCAD.EditorInput;
-using zdb = ZwSoft.ZwCAD.DatabaseServices;
-using zg = ZwSoft.ZwCAD.Geometry;
+using zApp = Autodesk.AutoCAD.ApplicationServices.Application;
+using ze = Autodesk.AutoCAD.EditorInput;
+using zdb = Autodesk.AutoCAD.DatabaseServices;
+using zg = Autodesk.AutoCAD.Geometry;
 using System.Collections.Generic;
 
 namespace SkaiTopas

@@ -1,10 +1,10 @@
 using System;
-using ZwSoft.ZwCAD.ApplicationServices;
-using ZwSoft.ZwCAD.DatabaseServices;
-using ZwSoft.ZwCAD.Geometry;
-using ZwSoft.ZwCAD.EditorInput;
-using ZwSoft.ZwCAD.GraphicsInterface;
-using CadApp = ZwSoft.ZwCAD.ApplicationServices.Application;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.GraphicsInterface;
+using CadApp = Autodesk.AutoCAD.ApplicationServices.Application;
 
 namespace SkaiTopas
 {

@@ -14,7 +14,7 @@ namespace SkaiTopas
     /// Commands of the "Savadaran" group. Each one does all its reads and writes inside one
     /// transaction on the active document.
     /// </summary>
-    public class MyDwgFunctions
+    public partial class MyDwgFunctions
     {
         /// <summary>
         /// Kopijuoja savybes
@@ -95,6 +95,7 @@ namespace SkaiTopas
                                         switch (dxf)
                                         {
                                             case "INSERT":
+                                                {
                                                 BlockReference br01 = (BlockReference)ent01;
                                                 var br01Parameters = new BlockRefParameters(br01, tr);
                                                 string br01Origin = br01.OriginName();
@@ -118,6 +119,7 @@ namespace SkaiTopas
                                                 br02.AttachXDataGKTR2020(tr, xdataCollection, false);
                                                 ent02br.Erase();
                                                 break;
+                                                }
                                             case "LWPOLYLINE":
                                             case "HATCH":
                                                 // Label scale defaults to uniform LTSCALE and is

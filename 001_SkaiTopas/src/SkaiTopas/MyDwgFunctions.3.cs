@@ -524,5 +524,162 @@ namespace SkaiTopas
             }
         }
         #endregion
+
+        /// <summary>
+        /// Sets the background colour of classified hatches, either to a new colour, to none, or to
+        /// the saved colour, and moves those hatches to the bottom of the draw order. The chosen
+        /// colour is also written to HPBACKGROUNDCOLOR.
+        /// </summary>
+        public void HatchBackgroundColor()
+        {
+            Document docActive = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            Database CurrentDatabase = docActive.Database;
+            Editor ed = docActive.Editor;
+
+            string rcColor = Properties.Settings.Default.SavedHpBackgroundColor;
+
+            PromptKeywordOptions userInputOpts = new PromptKeywordOptions("\nPlotinių EO fono spalva: ");
+            userInputOpts.Keywords.Add("Nauja");
+            userInputOpts.Keywords.Add("Jokios");
+            // The saved colour is offered as a keyword only when one is stored. An empty setting
+            // leaves only "Nauja" and "Jokios".
+            if (rcColor.Length > 0)
+            {
+                userInputOpts.Keywords.Add(rcColor);
+                userInputOpts.Keywords.Default = rcColor;
+            }
+
+            PromptResult colorRes = ed.GetKeywords(userInputOpts);
+
+
+            if (colorRes.Status == PromptStatus.OK)
+            {
+                using (Transaction acTrans = CurrentDatabase.TransactionManager.StartTransaction())
+                {
+                    BlockTable acBlkTbl = (BlockTable)acTrans.GetObject(CurrentDatabase.BlockTableId, OpenMode.ForRead);
+                    BlockTableRecord acBlkTblRec = (BlockTableRecord)acTrans.GetObject(acBlkTbl[BlockTableRecord.ModelSpace],OpenMode.ForWrite);
+                    DrawOrderTable acDrwOrdTbl = (DrawOrderTable)acTrans.GetObject(acBlkTblRec.DrawOrderTableId, OpenMode.ForWrite);                    
+
+                    ObjectIdCollection objIdsTobottom = new ObjectIdCollection();
+
+                    if (colorRes.StringResult.StartsWith("N"))
+                    {
+                        Autodesk.AutoCAD.Colors.Color bcColor;
+
+                        Autodesk.AutoCAD.Windows.ColorDialog acColorDlg = new Autodesk.AutoCAD.Windows.ColorDialog();
+
+                        if (acColorDlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                        {
+                            bcColor = acColorDlg.Color;
+
+                            string bgColorStr = "";
+                            // Index-based colours are stored as their ACI number, and others as
+                            // "R,G,B". The saved-colour branch below parses back exactly these two
+                            // forms.
+                            if (bcColor.ColorMethod == Autodesk.AutoCAD.Colors.ColorMethod.ByAci | bcColor.ColorMethod == Autodesk.AutoCAD.Colors.ColorMethod.ByBlock |bcColor.ColorMethod == Autodesk.AutoCAD.Colors.ColorMethod.ByLayer)
+                            {
+                                bgColorStr = bcColor.ColorIndex.ToString();
+                            }
+                            else
+                            {
+                                bgColorStr = bcColor.Red.ToString() + "," + bcColor.Green.ToString() + "," + bcColor.Blue.ToString();
+                            }
+
+                            Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable("HPBACKGROUNDCOLOR", bgColorStr);
+                            // The setting is changed in memory only. The shown code does not call
+                            // Save, so the value lasts only while it is kept in memory.
+                            Properties.Settings.Default.SavedHpBackgroundColor = bgColorStr;
+
+                            foreach (ObjectId acObjId in acBlkTblRec)
+                                {
+                                    if (acObjId.ObjectClass.DxfName == "HATCH")
+                                    {
+                                        Hatch hat = (Hatch)acTrans.GetObject(acObjId, OpenMode.ForRead);
+                                        var tioRow = hat.GetTIOrow(acTrans);
+                                        if (tioRow != null)
+                                        {
+                                            hat.UpgradeOpen();
+                                            hat.BackgroundColor = bcColor;
+                                            objIdsTobottom.Add(acObjId);
+                                        }
+
+                                    }
+                                } 
+                        }
+                    }
+                    else if(colorRes.StringResult.StartsWith("J"))
+                    {
+                        Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable("HPBACKGROUNDCOLOR", ".");
+                        foreach (ObjectId acObjId in acBlkTblRec)
+                        {
+                            if (acObjId.ObjectClass.DxfName == "HATCH")
+                            {
+                                Hatch hat = (Hatch)acTrans.GetObject(acObjId, OpenMode.ForRead);
+                                var tioRow = hat.GetTIOrow(acTrans);
+                                if (tioRow != null)
+                                {
+                                    hat.UpgradeOpen();
+                                    // Colour index 257 with ColorMethod.None stands for no
+                                    // background colour, which matches "." in HPBACKGROUNDCOLOR.
+                                    hat.BackgroundColor = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.None, 257);
+                                    objIdsTobottom.Add(acObjId);
+                                }
+                            }
+                        }
+                    }
+                    else if (colorRes.StringResult == rcColor)
+                    {
+                        Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable("HPBACKGROUNDCOLOR", rcColor);
+
+                        Autodesk.AutoCAD.Colors.Color previousColorFill = null;
+
+                        if (rcColor.IsNumeric())
+                        {
+                            // A purely numeric saved value is read as an ACI index. A value that
+                            // does not fit in a short would throw here.
+                            previousColorFill = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.None, short.Parse(rcColor));
+                        }
+                        else if (rcColor.Contains(","))
+                        {
+                            string[] rgb = rcColor.Split(',');
+                            // The saved value is applied only when it has exactly three numeric
+                            // parts. Otherwise previousColorFill stays null and no hatch is
+                            // changed.
+                            if (rgb.Length == 3 && rgb[0].IsNumeric() && rgb[1].IsNumeric() && rgb[2].IsNumeric())
+                            {
+                                short colR = short.Parse(rgb[0]);
+                                short colG = short.Parse(rgb[1]);
+                                short colB = short.Parse(rgb[2]);
+                                previousColorFill = Autodesk.AutoCAD.Colors.Color.FromRgb((byte)colR, (byte)colG, (byte)colB);
+                            }
+                        }
+
+                        if (previousColorFill != null)
+                        {
+                            foreach (ObjectId acObjId in acBlkTblRec)
+                            {
+                                if (acObjId.ObjectClass.DxfName == "HATCH")
+                                {
+                                    Hatch hat = (Hatch)acTrans.GetObject(acObjId, OpenMode.ForRead);
+                                    var tioRow = hat.GetTIOrow(acTrans);
+                                    if (tioRow != null)
+                                    {
+                                        hat.UpgradeOpen();
+                                        hat.BackgroundColor = previousColorFill;
+                                        objIdsTobottom.Add(acObjId);
+                                    }
+                                }
+                            }
+                        }
+                    }
+                    // Hatches with a background fill are sent to the back so they do not cover the
+                    // lines and symbols drawn over them.
+                    if (objIdsTobottom.Count > 0) { acDrwOrdTbl.MoveToBottom(objIdsTobottom); }
+
+                    acTrans.Commit();
+                }
+            }
+
+        }
     }
 }

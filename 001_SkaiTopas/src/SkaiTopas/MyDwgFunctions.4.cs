@@ -23,7 +23,7 @@ namespace SkaiTopas
     /// Each method reads the active document when it is called. The class keeps no state between
     /// calls.
     /// </summary>
-    public class MyDwgFunctions
+    public partial class MyDwgFunctions
     {
         #region Polilinijos atkarpų ilgių užrašymas
         /// <summary>
@@ -530,5 +530,218 @@ namespace SkaiTopas
             Acad.ShowModalDialog(formPoints);
         }
         #endregion
+
+        /// <summary>
+        /// Rotates the selected blocks and texts, either by 180 degrees or so that they line up
+        /// with a picked polyline segment.
+        /// </summary>
+        public void Rotate180()
+        {
+            Document docActive = Acad.DocumentManager.MdiActiveDocument;
+            Database CurrentDatabase = docActive.Database;
+            Editor ed = docActive.Editor;
+
+            TypedValue[] SFvals = new TypedValue[4];
+            SFvals.SetValue(new TypedValue((int)DxfCode.Operator, "<OR"), 0);
+            SFvals.SetValue(new TypedValue((int)DxfCode.Start, "INSERT"), 1);
+            SFvals.SetValue(new TypedValue((int)DxfCode.Start, "TEXT"), 2);
+            SFvals.SetValue(new TypedValue((int)DxfCode.Operator, "OR>"), 3);
+
+            SelectionFilter selFilter = new SelectionFilter(SFvals);
+            PromptSelectionOptions selOpts = new PromptSelectionOptions();
+
+            selOpts.MessageForAdding = "\nParink blokus arba tekstus, kuriuos pasuksi (įvesk _ALL visiems): ";
+
+            PromptSelectionResult selRes = ed.GetSelection(selOpts, selFilter);
+
+            int objSk = 0;
+
+            bool atkIsParinkta = false;
+
+            if (selRes.Status == PromptStatus.OK)
+            {
+                using (Transaction acTrans = CurrentDatabase.TransactionManager.StartTransaction())
+                {
+                    double radians = Math.PI;
+                    double refAngle = 0;
+                    //Set the default values for keywords
+                    PromptKeywordOptions kwOpts = new PromptKeywordOptions("");
+                    kwOpts.Message = "\nPasukimo kampas: ";
+                    kwOpts.Keywords.Add("180°");
+                    kwOpts.Keywords.Add("pagal Atkarpą");
+                    kwOpts.Keywords.Default = "180°";
+                    kwOpts.AllowArbitraryInput = true;
+
+                    // Prompt user for keyword
+                    PromptResult kwRes = docActive.Editor.GetKeywords(kwOpts);
+
+                    // Arbitrary input is allowed, but only a result starting with "A" picks a
+                    // segment. Anything else falls back to a 180-degree rotation.
+                    if (kwRes.Status == PromptStatus.OK && kwRes.StringResult.StartsWith("A"))
+                    {
+                        // User selection options
+                        PromptEntityOptions pEOpts = new PromptEntityOptions("\nParink polilinijos atkarpą referenciniam kampui: ");
+                        pEOpts.SetRejectMessage("\nKlaida! Parink poliliniją! ");
+                        pEOpts.AddAllowedClass(typeof(Polyline), false);
+                        // Ask user to select the reference polyline
+                        PromptEntityResult pEres = ed.GetEntity(pEOpts);
+                        if (pEres.Status == PromptStatus.OK)
+                        {
+                            Polyline pl = (Polyline)acTrans.GetObject(pEres.ObjectId, OpenMode.ForRead);
+                            Point3d refPoint;
+                            refAngle = pl.GetIdBlockRefRotation(pEres.PickedPoint, out refPoint);
+                            atkIsParinkta = true;
+                        }                        
+                    }
+
+                    SelectionSet acSSet = selRes.Value;
+                    foreach (SelectedObject sObj in acSSet)
+                    {
+                        ObjectId pass = sObj.ObjectId;
+                        if (pass.ObjectClass.DxfName == "INSERT")
+                        {
+                            BlockReference blk = (BlockReference)acTrans.GetObject(sObj.ObjectId, OpenMode.ForWrite);
+                            if (atkIsParinkta)
+                            {
+                                // Block rotation becomes absolute. The difference from the current
+                                // rotation is applied, so the final rotation equals refAngle. For
+                                // example, with refAngle 1.0 and a current rotation of 0.3, the
+                                // block turns by 0.7.
+                                radians = refAngle - blk.Rotation;
+                            }
+                            blk.TransformBy(Matrix3d.Rotation(radians, blk.Normal, blk.Position));
+                        }
+                        else
+                        {
+                            DBText txt = (DBText)acTrans.GetObject(sObj.ObjectId, OpenMode.ForWrite);
+                            Point3d base0 = txt.Position;
+                            // Texts that are not left-justified are rotated about their alignment
+                            // point, so a centred or right-aligned label stays anchored.
+                            if (txt.Justify != AttachmentPoint.BaseLeft)
+                            {
+                                base0 = txt.AlignmentPoint;
+                            }
+                            if (atkIsParinkta)
+                            {
+                                // With a reference segment, the text angle is set directly to
+                                // refAngle rather than rotated around a point.
+                                txt.Rotation = refAngle;
+                            }
+                            else
+                            {
+                                txt.TransformBy(Matrix3d.Rotation(radians, txt.Normal, base0));
+                            }
+
+
+                        }
+                        objSk++;
+                    }
+                    acTrans.Commit();
+                }
+                ed.WriteMessage("\nPasuktų blokų ir tekstų: " + objSk.ToString() + " vnt. ");
+            }
+        }
+
+        /// <summary>
+        /// Copies the attribute values from one picked block, and optionally their visibility, to
+        /// every selected block that has attributes. The source block can be erased.
+        /// </summary>
+        public void CopyBlockAttributes()
+        {
+            Document docActive = Acad.DocumentManager.MdiActiveDocument;
+            Database CurrentDatabase = docActive.Database;
+            Editor ed = docActive.Editor;
+            // Ask the user to select an entity
+            PromptEntityOptions peo = new PromptEntityOptions("\nParink bloką. Ar kopijuosi atributų matomumą? ");
+
+            peo.SetRejectMessage("\nKlaida! Parink bloką! ");
+            peo.AddAllowedClass(typeof(BlockReference), false);
+
+            peo.Keywords.Add("Taip");
+            peo.Keywords.Add("Ne");
+            peo.Keywords.Default = "Ne";
+
+            bool visiblitityCopy = false;
+
+            PromptEntityResult per;
+            // Keyword answers toggle visibility copying and become the new default. The prompt
+            // repeats until a block is picked or the input is cancelled.
+            do
+            {
+                per = ed.GetEntity(peo);
+
+                if (per.Status == PromptStatus.Keyword)
+                {
+                    if (per.StringResult.StartsWith("Ne"))
+                    {
+                        visiblitityCopy = false;
+                        peo.Keywords.Default = "Ne";
+                    }
+                    else
+                    {
+                        peo.Keywords.Default = "Taip";
+                        visiblitityCopy = true;
+                    }
+                }
+            }
+            while (per.Status == PromptStatus.Keyword);
+
+            if (per.Status == PromptStatus.OK)
+            {
+                using (Transaction acTrans = CurrentDatabase.TransactionManager.StartTransaction())
+                {
+                    ObjectId pass = per.ObjectId;
+                    BlockReference blk = (BlockReference)acTrans.GetObject(pass, OpenMode.ForRead);
+
+                    blk.Highlight();
+
+                    if (blk.AttributeCollection.Count > 0)
+                    {
+                        // The source attributes are captured before the source block can be erased
+                        // in the step below.
+                        BlockRefParameters blRefPars = new BlockRefParameters(blk, acTrans);
+
+                        PromptKeywordOptions ansDelBlock = new PromptKeywordOptions("");
+                        ansDelBlock.Message = "\nAr ištrinti atributų kopijavimui parinktą bloką (spausk ENTER, jei ne)?  ";
+                        ansDelBlock.Keywords.Add("Taip");
+                        ansDelBlock.AllowNone = true;
+                        PromptResult pr = ed.GetKeywords(ansDelBlock);
+                        if (pr.Status == PromptStatus.OK)
+                        {
+                            blk.UpgradeOpen();
+                            blk.Erase();
+                        }
+
+                        TypedValue[] SFvals = new TypedValue[1];
+                        SFvals.SetValue(new TypedValue((int)DxfCode.Start, "INSERT"), 0);
+                        SelectionFilter selFilter = new SelectionFilter(SFvals);
+                        PromptSelectionOptions selOpts = new PromptSelectionOptions();
+                        selOpts.MessageForAdding = "\nParink blokus, kuriems perkelsi nukopijuotus atributus: ";
+                        selOpts.SingleOnly = false;
+
+                        PromptSelectionResult selRes = ed.GetSelection(selOpts, selFilter); ;
+
+                        if (selRes.Status == PromptStatus.OK)
+                        {
+                            SelectionSet acSSet = selRes.Value;
+                            foreach (SelectedObject sObj in acSSet)
+                            {
+                                BlockReference blockRef = (BlockReference)acTrans.GetObject(sObj.ObjectId, OpenMode.ForWrite);
+                                // Target blocks without attributes are skipped.
+                                if (blockRef.AttributeCollection.Count > 0)
+                                {
+                                    blockRef.SetByParameters(acTrans, blRefPars, visiblitityCopy);                                    
+                                }
+                                
+                            }
+                        }
+                    }
+                    blk.Unhighlight();
+
+                    // Committing is cheaper than aborting
+                    acTrans.Commit();
+                }
+            }
+        }
     }
 }

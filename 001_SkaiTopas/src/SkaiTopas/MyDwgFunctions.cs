@@ -432,7 +432,7 @@ namespace SkaiTopas
                     // Look through all items in the selection
                     foreach (SelectedObject acSSObj in acSSPrompt.Value)
                     {
-                        var entity = new TIOentity(acSSObj.ObjectId, acTrans, ref IdAnn, null, updateAttributes: true);
+                        var entity = new TIOentity(acSSObj.ObjectId, acTrans, ref IdAnn, null, RemoveIdPointsFromDictionary: true);
                         entity.ReplacePointObject(NewTIOrow, acBlkTbl, ref space);
                     }
                     acTrans.Commit();
@@ -495,7 +495,7 @@ namespace SkaiTopas
                     // Look through all items in the selection
                     foreach (SelectedObject acSSObj in acSSPrompt.Value)
                     {
-                        var entity = new TIOentity(acSSObj.ObjectId, acTrans, ref IdAnn, null, updateAttributes: true);
+                        var entity = new TIOentity(acSSObj.ObjectId, acTrans, ref IdAnn, null, RemoveIdPointsFromDictionary: true);
                         entity.ChangeLineAreaObject(NewTIOrow, acBlkTbl, ref space, SwapPolyMulti);
                     }
                     acTrans.Commit();
@@ -541,7 +541,7 @@ namespace SkaiTopas
                     // Look through all items in the selection
                     foreach (SelectedObject acSSObj in acSSPrompt.Value)
                     {
-                        var entity = new TIOentity(acSSObj.ObjectId, acTrans, ref IdAnn, null, updateAttributes: true);
+                        var entity = new TIOentity(acSSObj.ObjectId, acTrans, ref IdAnn, null, RemoveIdPointsFromDictionary: true);
                         // Hatches always pass false, so no polyline or multiline swap is
                         // requested.
                         entity.ChangeLineAreaObject(NewTIOrow, acBlkTbl, ref space, false);

@@ -4,7 +4,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
-using SkaiTopas.SkaiTopasDataSetTableAdapters;
 using System;
 using System.Collections.Generic;
 using System.Linq;

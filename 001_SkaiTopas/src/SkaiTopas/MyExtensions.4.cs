@@ -8,7 +8,7 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.MacroRecorder;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.Runtime;
-using SkaiTopasDataSet;
+using static SkaiTopas.SkaiTopasDataSet;
 
 namespace SkaiTopas
 {

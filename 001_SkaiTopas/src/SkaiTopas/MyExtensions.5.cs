@@ -169,11 +169,11 @@ namespace SkaiTopas
                 List<ClipperLib.IntPoint> polygon = pn.Contour;
                 if (pn.IsHole)
                 {
-                    IsOnHole = polygon.IsInClipperPolygon(ip);
+                    IsOnHole = ip.IsInClipperPolygon(polygon);
                 }
                 else
                 {
-                    IsInPolyTree = polygon.IsInClipperPolygon(ip);
+                    IsInPolyTree = ip.IsInClipperPolygon(polygon);
                 }
                 foreach (ClipperLib.PolyNode pn2 in pn.Childs)
                 {
@@ -181,11 +181,11 @@ namespace SkaiTopas
                     polygon = pn2.Contour;
                     if (pn2.IsHole)
                     {
-                        IsOnHole = polygon.IsInClipperPolygon(ip);
+                        IsOnHole = ip.IsInClipperPolygon(polygon);
                     }
                     else
                     {
-                        IsInPolyTree = polygon.IsInClipperPolygon(ip);
+                        IsInPolyTree = ip.IsInClipperPolygon(polygon);
                     }
                     if (IsOnHole)
                     {

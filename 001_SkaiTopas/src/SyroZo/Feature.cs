@@ -1,6 +1,6 @@
 using Autodesk.AutoCAD.DatabaseServices;
 
-namespace SyroZo
+namespace SkaiTopas
 {
     /// <summary>
     /// A named feature from the settings. Its type must be "point", "line", "polygon" or "text" to

@@ -3,7 +3,7 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 
 
-namespace SyroZo
+namespace SkaiTopas
 {
     public class GeoMapDrawingRules
     {

@@ -3,7 +3,7 @@ using System.Windows;
 using Autodesk.AutoCAD.Colors;
 
 
-namespace SyroZo
+namespace SkaiTopas
 {
     //Braižymo taisyklių pagalbinis objektas
     public class GeoMapGKTRobject

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Autodesk.AutoCAD.Colors;
 
-namespace SyroZo
+namespace SkaiTopas
 {
     /// <summary>
     /// Loads drawing-rule entries from GKTR_Objects.txt next to the add-in assembly. If the file is

@@ -9,7 +9,7 @@ using Document = Autodesk.AutoCAD.ApplicationServices.Document;
 using System.Globalization;
 
 
-namespace SyroZo
+namespace SkaiTopas
 {
     public partial class MyDwgFunctions
     {

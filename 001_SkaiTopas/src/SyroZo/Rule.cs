@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 
-namespace SyroZo
+namespace SkaiTopas
 {
     /// <summary>
     /// One check from the settings: a rule code, the layer names (managed first, governing second)

@@ -1,7 +1,7 @@
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 
-namespace SyroZo
+namespace SkaiTopas
 {
     /// <summary>
     /// The 2D endpoints of a polyline together with its ID, used for matching ends within a

@@ -4,7 +4,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
 
-namespace SyroZo
+namespace SkaiTopas
 {
     /// <summary>
     /// Root of the JSON settings: the feature list ("layers") and the topologies that reference

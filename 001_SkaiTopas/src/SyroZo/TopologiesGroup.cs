@@ -12,7 +12,7 @@ using AcApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 using Newtonsoft.Json;
 
-namespace SyroZo
+namespace SkaiTopas
 {
     /// <summary>
     /// One topology settings file together with its check results, shown as one root of the tree.

@@ -1,6 +1,6 @@
 using System.Windows.Media;
 
-namespace SyroZo
+namespace SkaiTopas
 {
     /// View model displaying TopologiesGroup as a collection of Topologies.
     public class TopologiesGroupViewModel : TreeViewItemViewModel

@@ -3,7 +3,7 @@ using System.Linq;
 
 using Autodesk.AutoCAD.DatabaseServices;
 
-namespace SyroZo
+namespace SkaiTopas
 {
     /// Root object containing one collection of TopologiesGroup.
     public class TopologiesMainViewModel

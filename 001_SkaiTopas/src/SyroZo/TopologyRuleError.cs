@@ -1,7 +1,7 @@
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.DatabaseServices;
 
-namespace SyroZo
+namespace SkaiTopas
 {
     /// <summary>
     /// One reported error: the drawing objects at fault and the marker objects that the tree view

@@ -1,6 +1,6 @@
 using Autodesk.AutoCAD.DatabaseServices;
 
-namespace SyroZo
+namespace SkaiTopas
 {
     /// <summary>
     /// Represents ViewModel for RuleError object.

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using Autodesk.AutoCAD.DatabaseServices;
 
 
-namespace SyroZo
+namespace SkaiTopas
 {
     /// View model displaying Rule object.
     public class TopologyRuleViewModel : TreeViewItemViewModel

@@ -1,4 +1,4 @@
-namespace SyroZo
+namespace SkaiTopas
 {
     /// View model displaying Topology object.
     public class TopologyViewModel : TreeViewItemViewModel

@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows.Media;
 
-namespace SyroZo
+namespace SkaiTopas
 {
     /// <summary>
     /// Base class for all ViewModel classes displayed by TreeViewItems.

@@ -4,9 +4,9 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media.Imaging;
-using ZwSoft.ZwCAD.DatabaseServices;
-using ZwSoft.ZwCAD.Geometry;
-using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 
 namespace SkaiTopas.MyClasses.BlockAttribRefEditor;
 
@@ -77,7 +77,7 @@ public partial class Dlg_BlockAttribRefEditor : Window
     /// acTrans must stay open until the dialog closes, because OK opens the stored ids and writes
     /// through it.
     /// </summary>
-    public Dlg_BlockAttribRefEditor(ZwSoft.ZwCAD.EditorInput.SelectionSet BlockRefs, Transaction acTrans)
+    public Dlg_BlockAttribRefEditor(Autodesk.AutoCAD.EditorInput.SelectionSet BlockRefs, Transaction acTrans)
     {
         InitializeComponent();
         var logo = new BitmapImage(new Uri($"pack://application:,,,/{MyCommands.MyAssemblyName};component/Resources/logo.ico"));
@@ -91,7 +91,7 @@ public partial class Dlg_BlockAttribRefEditor : Window
         string blkName = "";
         int i = 0;
         bool blkNameDifferent = false;
-        foreach (ZwSoft.ZwCAD.EditorInput.SelectedObject blkRefId in BlockRefs)
+        foreach (Autodesk.AutoCAD.EditorInput.SelectedObject blkRefId in BlockRefs)
         {
             i++;
             BlockReference blkRef = (BlockReference)m_acTrans.GetObject(blkRefId.ObjectId, OpenMode.ForRead);

@@ -1,0 +1,3 @@
+// Stand-in for the CAD system's .NET API: lets the host program (stubs/Host, the CAD's part) reach the
+// internals it drives: the editor's input queue, the queued command text, the double-click event.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Host")]
