@@ -415,21 +415,25 @@ namespace SkaiTopas
         #region UI Colors
 
         /// <summary>
-        /// These brushes are not frozen, so they belong to the thread that first initialises
-        /// MyConstants, and using them from another thread throws InvalidOperationException.
+        /// These brushes are not frozen, so they belong to the thread that first reads them, and
+        /// using them from another thread throws InvalidOperationException.
         /// Setting Color on one changes every control that shares it.
         /// </summary>
-        public static SolidColorBrush Kortele_DistanceColor =
-            new SolidColorBrush(Colors.Khaki);
+        public static SolidColorBrush Kortele_DistanceColor =>
+            (SolidColorBrush)(s_DistanceColor ?? (s_DistanceColor = new SolidColorBrush(Colors.Khaki)));
 
-        public static SolidColorBrush Kortele_ErrorColor =
-            new SolidColorBrush(Colors.LightPink);
+        public static SolidColorBrush Kortele_ErrorColor =>
+            (SolidColorBrush)(s_ErrorColor ?? (s_ErrorColor = new SolidColorBrush(Colors.LightPink)));
 
-        public static SolidColorBrush Kortele_TransparentBackground =
-            new SolidColorBrush(Colors.Transparent);
+        public static SolidColorBrush Kortele_TransparentBackground =>
+            (SolidColorBrush)(s_TransparentBackground ?? (s_TransparentBackground = new SolidColorBrush(Colors.Transparent)));
 
-        public static SolidColorBrush Kortele_PipeLinkedColor =
-            new SolidColorBrush(Colors.Aqua);
+        public static SolidColorBrush Kortele_PipeLinkedColor =>
+            (SolidColorBrush)(s_PipeLinkedColor ?? (s_PipeLinkedColor = new SolidColorBrush(Colors.Aqua)));
+
+        // Kept as object, made on first use: a static field of a WPF type keeps the whole class from
+        // loading where WPF is missing (Mono), and every command reads MyConstants.
+        private static object s_DistanceColor, s_ErrorColor, s_TransparentBackground, s_PipeLinkedColor;
 
         #endregion UI Colors
 

@@ -17,7 +17,6 @@ using ed = System.Windows.Forms.Application;
 using INTERSECTIONMODES = Autodesk.AutoCAD.DatabaseServices.Intersect;
 using MimeKit;
 using Autodesk.AutoCAD.PlottingServices;
-using static SkaiTopas.EdrConstants;
 
 
 
@@ -324,7 +323,10 @@ namespace SkaiTopas
         [CommandMethod("SkaiTopas", "STK2_POLI_POLI3D", CommandFlags.Session)]
         public void STK2_POLI_POLI3D()
         {
-            AppFunctions.PolylineTo3Dpolyline();
+            if (AppLicense.IsActive)
+            {
+                AppFunctions.PolylineTo3Dpolyline();
+            }
         }
 
         #endregion

@@ -61,19 +61,10 @@ namespace SkaiTopas
             }
 
             double h1fixed = h1.Fix();
-            double h = 0;
 
-            // Chooses the first label level above the rounded start height. Example with h1fixed =
-            // 10.0, h1 = 10.3 and step 0.25: 10.25 ≤ 10.3, so the first level is 10.5. With h1 =
-            // 10.2 the test fails and the first level is 10.25.
-            if (h1fixed + step <= h1)
-            {
-                h = h1fixed + (2 * step);
-            }
-            else
-            {
-                h = h1fixed + step;
-            }
+            // The first label level is the first multiple of step above h1. Example with step
+            // 0.25: h1 = 10.3 gives 10.5, h1 = 10.2 gives 10.25 and h1 = 10.6 gives 10.75.
+            double h = h1fixed + step * (Math.Floor((h1 - h1fixed) / step) + 1);
 
             TextStyleTable st = (TextStyleTable)acTrans.GetObject(acCurDb.TextStyleTableId, OpenMode.ForRead);
 

@@ -31,8 +31,20 @@ namespace SkaiTopas
 
             if (dr == DialogResult.OK)
             {
-                string[] files = OpFileDilog.FileNames; //Pasirinktų failų sąrašas
+                SHP_Import(OpFileDilog.FileNames); //Pasirinktų failų sąrašas
+            }
+        }
 
+        /// <summary>
+        /// The import after SHP_Import's file dialog: the picked .shp files and the .shp files inside
+        /// the picked .zip files.
+        /// </summary>
+        public void SHP_Import(string[] files)
+        {
+            Document dwg = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
+            Editor ed = dwg.Editor;
+            Database db = dwg.Database;
+            {
                 List<string> shps = new List<string>(); //Shape failų sąrašas
                 List<string> mydirs = new List<string>(); //Katalogų sąrašas (ištrauktų zip failų SHP failų kintamiesiems)
 

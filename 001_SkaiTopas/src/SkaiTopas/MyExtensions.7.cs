@@ -383,7 +383,7 @@ namespace SkaiTopas
             double e2 = (Math.Pow(a, 2) - Math.Pow(b, 2)) / (Math.Pow(b, 2));
             double E_ = Math.Sqrt(e2);
             double n = (a - b) / (a + b);
-            double MoLL = a * (1 - n) * (1 - Math.Pow(n, 2)) * (1 + 2 * Math.Pow(n, 2) + 3 * Math.Pow(n, 4)) * (GEO_PI / 180);
+            double MoLL = a * (1 - n) * (1 - Math.Pow(n, 2)) * (1 + 9.0 / 4 * Math.Pow(n, 2) + 225.0 / 64 * Math.Pow(n, 4)) * (GEO_PI / 180);
 
             //aprēķina brīvo ģeogrāfisko koordinātu transformācijas lielumus un koeficientus
             double XAj = (Y - 0) * m;
@@ -395,7 +395,7 @@ namespace SkaiTopas
             // Footpoint latitude from the arc, as a series in n up to n^4.
             double spFi = XAR + ((3 * n / 2) - (27 * Math.Pow(n, 3) / 32)) * Math.Sin(2 * (XAR)) + ((21 * Math.Pow(n, 2) / 16) - (55 * Math.Pow(n, 4) / 32)) * Math.Sin(4 * (XAR))
                 + (151 * Math.Pow(n, 3) / 96) * Math.Sin(6 * (XAR)) + (1097 * Math.Pow(n, 4) / 512) * Math.Sin(8 * (XAR));
-            double M = a * (1 - e1) / Math.Pow((1 - e1 * Math.Sin(spFi) * Math.Sin(spFi)), 1);
+            double M = a * (1 - e1) / Math.Pow((1 - e1 * Math.Sin(spFi) * Math.Sin(spFi)), 1.5);
             double N = a / Math.Sqrt(1 - e1 * Math.Sin(spFi) * Math.Sin(spFi));
             double w = N / M;
             double TFi = Math.Tan(spFi);

@@ -342,7 +342,7 @@ namespace SkaiTopas
                     }
                     AddLineSegmentsToColl(APolyline, ref M_LineSegments, AnID);
 
-                    HashSet<TopologyLineSegmentsIntersection> MyIntersections = LinesIntersectionPoints(M_LineSegments, Tolerance, true);
+                    HashSet<TopologyLineSegmentsIntersection> MyIntersections = LinesIntersectionPoints(M_LineSegments, Tolerance, false);
                     foreach (TopologyLineSegmentsIntersection Inters in MyIntersections)
                     {
                         ObjectIdCollection TopologyMarker = DrawTopologyErrorMarker(Inters.IntersectionPoint, TopologyRules.PolylineCannotSelfIntersect, acTrans, CurSpace);

@@ -11,7 +11,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using SkaiTopas;
-using SkaiTopas.VrRegistrQueryService;
 using static SkaiTopas.KorteleData;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 

@@ -21,8 +21,8 @@ namespace SkaiTopas
     {
         private Topologies m_Topologies;
         /// <summary>
-        /// Reads the JSON settings as UTF-8. The Header line below reads m_Topologies, so the file
-        /// must exist when this runs.
+        /// Reads the JSON settings as UTF-8. A missing file leaves the group not valid, with no
+        /// settings and no Header.
         /// </summary>
         public TopologiesGroup(string TopologiesSettingsFileName)
         {
@@ -33,10 +33,10 @@ namespace SkaiTopas
                 string rules = reader.ReadToEnd();
                 m_Topologies = JsonConvert.DeserializeObject<Topologies>(rules);
                 IsValid = true;
+                // Before CheckTopologies runs, this count is still the 0 set by the Topologies
+                // constructor.
+                Header = "Topologijų klaidos (" + m_Topologies.ErrorCount + ")";
             }
-            // Before CheckTopologies runs, this count is still the 0 set by the Topologies
-            // constructor.
-            Header = "Topologijų klaidos (" + m_Topologies.ErrorCount + ")";
         }
 
         public bool IsValid { get; }

@@ -123,6 +123,17 @@ namespace Autodesk.AutoCAD.EditorInput
             {
                 throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "A keyword needs a name.");
             }
+            // The CAD passes keywords on as one space-separated list, so a name of several words is several
+            // keywords, each answering for itself ("jungtis Lanku": L gives "Lanku"); the first shows the name.
+            string[] words = globalName.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length > 1 && (localName == null || localName == globalName))
+            {
+                for (int i = 0; i < words.Length; i++)
+                {
+                    m_keywords.Add(new Keyword(words[i], words[i], i == 0 ? displayName ?? globalName : words[i], visible && i == 0, enabled));
+                }
+                return;
+            }
             m_keywords.Add(new Keyword(globalName, localName ?? globalName, displayName ?? localName ?? globalName, visible, enabled));
         }
 
