@@ -6,6 +6,7 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using SkaiTopas;
 using Xunit;
+using static SkaiTopas.Tests.Drawings;
 
 namespace SkaiTopas.Tests
 {
@@ -178,7 +179,7 @@ namespace SkaiTopas.Tests
             {
                 p.SetValue(saved, p.PropertyType == typeof(string) ? "v" + p.Name : p.PropertyType == typeof(bool) ? !(bool)p.GetValue(saved) : System.Convert.ChangeType(7, p.PropertyType));
             }
-            ImportTests.WithSetting("CoordEx_CurrentSettingsFile", null, () => saved.Save());
+            WithSetting("CoordEx_CurrentSettingsFile", null, () => saved.Save());
             var read = new CoordExSettingsData();
             read.Open(file);
             Assert.Equal(Newtonsoft.Json.JsonConvert.SerializeObject(saved), Newtonsoft.Json.JsonConvert.SerializeObject(read));

@@ -6,6 +6,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using Xunit;
+using static SkaiTopas.Tests.Drawings;
 using G = SkaiTopas.SkaiTopasDataSet.GeometrinisElementas;
 
 namespace SkaiTopas.Tests
@@ -44,44 +45,10 @@ namespace SkaiTopas.Tests
         }
 
         /// <summary>A block definition with attribute definitions, a layer and a linetype of that name.</summary>
-        private static void Define(Database db, string name, params string[] tags)
+        private static void Define(Document doc, string name, params string[] tags)
         {
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                var lt = (LinetypeTable)tr.GetObject(db.LinetypeTableId, OpenMode.ForWrite);
-                if (!lt.Has(name)) tr.AddNewlyCreatedDBObject(Get(lt.Add(new LinetypeTableRecord { Name = name })), true);
-                var lyr = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForWrite);
-                if (!lyr.Has(name)) tr.AddNewlyCreatedDBObject(Get(lyr.Add(new LayerTableRecord { Name = name })), true);
-                var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
-                var btr = new BlockTableRecord { Name = name };
-                bt.Add(btr);
-                tr.AddNewlyCreatedDBObject(btr, true);
-                foreach (string tag in tags)
-                {
-                    var ad = new AttributeDefinition(Point3d.Origin, "", tag, tag, ObjectId.Null);
-                    btr.AppendEntity(ad);
-                    tr.AddNewlyCreatedDBObject(ad, true);
-                }
-                tr.Commit();
-            }
-        }
-
-        private static DBObject Get(ObjectId id) => id.GetObject(OpenMode.ForRead);
-
-        /// <summary>Appends entities to model space; returns their handles (as the editor takes them).</summary>
-        private static string Add(Database db, params Entity[] ents)
-        {
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                BlockTableRecord ms = db.GetCurrentSpace(tr, OpenMode.ForWrite);
-                foreach (Entity e in ents)
-                {
-                    ms.AppendEntity(e);
-                    tr.AddNewlyCreatedDBObject(e, true);
-                }
-                tr.Commit();
-            }
-            return string.Join(" ", ents.Select(e => e.Handle.ToString()));
+            Tables(doc, new[] { name }, name);
+            DefineBlock(doc, name, tags);
         }
 
         private static BlockReference Insert(Database db, string name, Point3d at, string value = "")
@@ -119,7 +86,7 @@ namespace SkaiTopas.Tests
             // two points, a wrong answer re-asked, Enter ends
             var doc = PluginFixture.NewDrawing("10,20", "abc", "30,40", "");
             SkaiTopasDataSet.TIO_Row row = MyCommands.DataSet.TIO.FindByKodas("3122");
-            Define(doc.Database, "3122", row.SavybiuSarasas.ToArray());
+            Define(doc, "3122", row.SavybiuSarasas.ToArray());
             Draw("3122");
             Assert.Equal("3122 10,20 r0 s1 3122 | 3122 30,40 r0 s1 3122", Blocks(doc.Database));
             Assert.Equal(new[] { row.SavybiuSarasas, row.SavybiuSarasas }, Read<BlockReference, List<string>[]>(doc.Database,
@@ -133,7 +100,7 @@ namespace SkaiTopas.Tests
         public void Code2131AsksWhetherAltitudeTakesTheZ(string answer, string altitude)
         {
             var doc = PluginFixture.NewDrawing("Gal", answer, "1,2,5.5", "3,4,5.5", "*Cancel*");
-            Define(doc.Database, "2131", "Altitude");
+            Define(doc, "2131", "Altitude");
             Draw("2131");
             Assert.Equal($"2131 1,2 r0 s1 2131 {altitude} | 2131 3,4 r0 s1 2131 {altitude}", Blocks(doc.Database, "Altitude"));
         }
@@ -144,7 +111,7 @@ namespace SkaiTopas.Tests
             // insertion, direction, number (Enter = 1); insertion, Enter = no turn, 0 refused, 7; Enter ends
             var doc = PluginFixture.NewDrawing("0,0", "10,10", "", "5,5", "", "0", "7", "");
             doc.Database.Ltscale = 2;
-            Define(doc.Database, "3155", "Imones_nr");
+            Define(doc, "3155", "Imones_nr");
             Draw("3155");
             Assert.Equal("3155 0,0 r0.7854 s2 3155 1 | 3155 5,5 r0 s2 3155 7", Blocks(doc.Database, "Imones_nr"));
         }
@@ -154,7 +121,7 @@ namespace SkaiTopas.Tests
         {
             // position, direction point; position, a wrong angle re-asked, typed angle (degrees); cancel ends
             var doc = PluginFixture.NewDrawing("10,0", "20,10", "5,5", "abc", "90", "*Cancel*");
-            Define(doc.Database, "2241");
+            Define(doc, "2241");
             Draw("2241");
             Assert.Equal("2241 10,0 r0.7854 s1 2241 | 2241 5,5 r1.5708 s1 2241", Blocks(doc.Database));
         }
@@ -204,7 +171,7 @@ namespace SkaiTopas.Tests
         {
             // a wrong keyword re-asked; points under the altitude turn 7, the others 1
             var doc = PluginFixture.NewDrawing("X", "B", "120");
-            Define(doc.Database, "2131", "Altitude");
+            Define(doc, "2131", "Altitude");
             Insert(doc.Database, "2131", new Point3d(0, 0, 0), "119.99");
             Insert(doc.Database, "2131", new Point3d(5, 0, 0), "120");
             Draw("2121");
@@ -218,15 +185,15 @@ namespace SkaiTopas.Tests
             // only polylines whose own linetype is 2121/2122 are taken: the third (ByLayer on layer 2121) is not
             var doc = PluginFixture.NewDrawing("G", "ALL");
             Database db = doc.Database;
-            Define(db, "2121");
-            Define(db, "2122");
+            Define(doc, "2121");
+            Define(doc, "2122");
             Polyline[] lines = new[] { "2121", "2122", "ByLayer" }.Select(lt =>
             {
                 var p = new Polyline { Linetype = lt };
                 for (int i = 0; i < 4; i++) p.AddVertexAt(i, new Point2d(i * 10, i % 2 * 10), 0, 0, 0);
                 return p;
             }).ToArray();
-            Add(db, lines);
+            Add(doc, lines);
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 ((Polyline)tr.GetObject(lines[2].ObjectId, OpenMode.ForWrite)).Layer = "2121";
@@ -256,7 +223,7 @@ namespace SkaiTopas.Tests
             var ml = new Mline();
             ml.AppendSegment(new Point3d(0, 0, 0));
             ml.AppendSegment(new Point3d(10, 0, 0));
-            string handle = Add(doc.Database, ml);
+            string handle = Add(doc, ml)[0];
             Draw("3154");
             Assert.Equal("_.ml\n", PluginFixture.QueuedText(doc));
             PluginFixture.Answer("K", "0", "2", handle);
@@ -293,7 +260,7 @@ namespace SkaiTopas.Tests
             // relative scale 0.50, point, a wrong keyword re-asked, 1.00, point, Enter ends
             var doc = PluginFixture.NewDrawing("0.50", "100.5,200.25", "2.00", "1.00", "300,400", "");
             doc.Database.Luprec = 2;
-            Define(doc.Database, "_XY", "X", "Y");
+            Define(doc, "_XY", "X", "Y");
             Draw("_XY");
             Assert.Equal("_XY 100.5,200.25 r0 s0.5 _XY 200.25/100.50 | _XY 300,400 r0 s1 _XY 400.00/300.00", Read<BlockReference, string>(doc.Database, (l, tr) =>
                 string.Join(" | ", l.Select(b => FormattableString.Invariant($"{b.Name} {b.Position.X},{b.Position.Y} r{b.Rotation} s{b.ScaleFactors.X} {b.Layer} {Att(b, tr, "X")}/{Att(b, tr, "Y")}")))));
@@ -312,13 +279,13 @@ namespace SkaiTopas.Tests
         {
             var doc = PluginFixture.NewDrawing();
             Database db = doc.Database;
-            Define(db, "3155", "Imones_nr", "Altitude");
-            Define(db, "3122", MyCommands.DataSet.TIO.FindByKodas("3122").SavybiuSarasas.ToArray());
+            Define(doc, "3155", "Imones_nr", "Altitude");
+            Define(doc, "3122", MyCommands.DataSet.TIO.FindByKodas("3122").SavybiuSarasas.ToArray());
             BlockReference a = Insert(db, "3155", new Point3d(1, 2, 0), "12.50"), b = Insert(db, "3155", new Point3d(3, 4, 0), "7.00");
             var pl = new Polyline();
             pl.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
             pl.AddVertexAt(1, new Point2d(9, 9), 0, 0, 0);
-            string other = Add(db, pl);
+            string other = Add(doc, pl)[0];
             MyCommands.AppFunctions.DrawingMode_Change();
             // the polyline is no point object: it is left out of the selection
             PluginFixture.Answer($"{a.Handle} {other} {b.Handle}");
@@ -338,14 +305,14 @@ namespace SkaiTopas.Tests
             // a polyline at y 0 and a multiline at y 5; a line code makes both polylines, a multiline code swaps on "Taip"
             var doc = PluginFixture.NewDrawing();
             Database db = doc.Database;
-            Define(db, code);
+            Define(doc, code);
             var pl = new Polyline();
             pl.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
             pl.AddVertexAt(1, new Point2d(9, 0), 0, 0, 0);
             var ml = new Mline();
             ml.AppendSegment(new Point3d(0, 5, 0));
             ml.AppendSegment(new Point3d(9, 5, 0));
-            string handles = Add(db, pl, ml);
+            string handles = string.Join(" ", Add(doc, pl, ml));
             MyCommands.AppFunctions.DrawingMode_Change();
             PluginFixture.Answer(swap.Length > 0 ? new[] { swap, handles } : new[] { handles });
             Draw(code);
@@ -359,12 +326,12 @@ namespace SkaiTopas.Tests
             // a 3101 pipe with its id point (linked by GUID) becomes 3201: the id point is a 3201 block in the same place
             var doc = PluginFixture.NewDrawing();
             Database db = doc.Database;
-            Define(db, "3101", MyCommands.DataSet.TIO.FindByKodas("3101").SavybiuSarasas.ToArray());
-            Define(db, "3201");
+            Define(doc, "3101", MyCommands.DataSet.TIO.FindByKodas("3101").SavybiuSarasas.ToArray());
+            Define(doc, "3201");
             var pl = new Polyline { Layer = "3101", Linetype = "3101" };
             pl.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
             pl.AddVertexAt(1, new Point2d(9, 0), 0, 0, 0);
-            string handle = Add(db, pl);
+            string handle = Add(doc, pl)[0];
             BlockReference id = Insert(db, "3101", new Point3d(4, 0, 0));
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
@@ -386,13 +353,13 @@ namespace SkaiTopas.Tests
             Database db = doc.Database;
             db.Ltscale = 2;
             string code = Row(G.Plotas).Kodas;
-            Define(db, code);
+            Define(doc, code);
             var hatches = Enumerable.Range(0, 2).Select(i => { var h = new Hatch(); h.SetHatchPattern(HatchPatternType.PreDefined, "SOLID"); return h; }).ToArray();
             var pl = new Polyline();
             pl.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
             pl.AddVertexAt(1, new Point2d(9, 9), 0, 0, 0);
             // the polyline is no area object: it is left out of the selection
-            string handles = Add(db, hatches[0], pl, hatches[1]);
+            string handles = string.Join(" ", Add(doc, hatches[0], pl, hatches[1]));
             MyCommands.AppFunctions.DrawingMode_Change();
             PluginFixture.Answer(handles);
             Draw(code);
@@ -411,9 +378,9 @@ namespace SkaiTopas.Tests
             Database db = doc.Database;
             SkaiTopasDataSet.TIO_Row row = Row(G.Plotas);
             string[] layers = row.Bruksniuote_riboja.Split('/');
-            foreach (string layer in layers) Define(db, layer);
+            foreach (string layer in layers) Define(doc, layer);
             Polyline[] lines = Enumerable.Range(0, 4).Select(i => { var p = new Polyline(); p.AddVertexAt(0, new Point2d(i, 0), 0, 0, 0); p.AddVertexAt(1, new Point2d(i, 5), 0, 0, 0); return p; }).ToArray();
-            Add(db, lines);
+            Add(doc, lines);
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 for (int i = 0; i < 3; i++) ((Polyline)tr.GetObject(lines[i].ObjectId, OpenMode.ForWrite)).Layer = layers[i % layers.Length];

@@ -4,6 +4,7 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Xunit;
+using static SkaiTopas.Tests.Drawings;
 
 namespace SkaiTopas.Tests
 {
@@ -14,92 +15,19 @@ namespace SkaiTopas.Tests
     /// </summary>
     public class ExchangeTests
     {
-        // ---- drawing helpers ----
-
-        /// <summary>Inserts a block (defined on first use with an attribute definition per tag) with "Tag=value" attributes.</summary>
-        private static ObjectId Insert(Document doc, string block, double x, double y, params string[] attributes)
-        {
-            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
-            {
-                var bt = (BlockTable)tr.GetObject(doc.Database.BlockTableId, OpenMode.ForWrite);
-                if (!bt.Has(block))
-                {
-                    var def = new BlockTableRecord { Name = block };
-                    bt.Add(def);
-                    tr.AddNewlyCreatedDBObject(def, true);
-                    foreach (string a in attributes)
-                    {
-                        var ad = new AttributeDefinition { Tag = a.Split('=')[0], Height = 0.5 };
-                        def.AppendEntity(ad);
-                        tr.AddNewlyCreatedDBObject(ad, true);
-                    }
-                }
-                var br = new BlockReference(new Point3d(x, y, 0), bt[block]);
-                Space(tr, doc).AppendEntity(br);
-                tr.AddNewlyCreatedDBObject(br, true);
-                foreach (string a in attributes)
-                {
-                    string[] kv = a.Split('=');
-                    var ar = new AttributeReference { Tag = kv[0], TextString = kv[1], Position = br.Position, Height = 0.5 };
-                    br.AttributeCollection.AppendAttribute(ar);
-                    tr.AddNewlyCreatedDBObject(ar, true);
-                }
-                tr.Commit();
-                return br.ObjectId;
-            }
-        }
-
-        /// <summary>A polyline through (x,y) pairs drawn with the linetype (made if missing), with "Name=value" GKTR 2020 data.</summary>
-        private static ObjectId Pipe(Document doc, string linetype, double[] xy, params string[] data)
-        {
-            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
-            {
-                var lt = (LinetypeTable)tr.GetObject(doc.Database.LinetypeTableId, OpenMode.ForWrite);
-                if (!lt.Has(linetype))
-                {
-                    var ltr = new LinetypeTableRecord { Name = linetype };
-                    lt.Add(ltr);
-                    tr.AddNewlyCreatedDBObject(ltr, true);
-                }
-                var pl = new Polyline();
-                for (int i = 0; i < xy.Length; i += 2)
-                {
-                    pl.AddVertexAt(i / 2, new Point2d(xy[i], xy[i + 1]), 0, 0, 0);
-                }
-                Space(tr, doc).AppendEntity(pl);
-                tr.AddNewlyCreatedDBObject(pl, true);
-                pl.Linetype = linetype;
-                pl.AttachXDataGKTR2020(tr, data.ToDictionary(d => d.Split('=')[0], d => d.Split('=')[1]));
-                tr.Commit();
-                return pl.ObjectId;
-            }
-        }
-
-        private static BlockTableRecord Space(Transaction tr, Document doc) =>
-            (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(doc.Database.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
-
         /// <summary>The references of a block as "layer x,y Tag=value ..." (tags sorted).</summary>
         private static List<string> References(Document doc, string block)
         {
             using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
             {
-                return Space(tr, doc).Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>()
+                return ((BlockTableRecord)tr.GetObject(doc.Database.CurrentSpaceId, OpenMode.ForRead)).Cast<ObjectId>()
+                    .Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>()
                     .Where(br => br.Name == block)
                     .Select(br => br.Layer + " " + br.Position.X.ToString("0.##") + "," + br.Position.Y.ToString("0.##") + " " +
                         string.Join(" ", br.GetAllAttribRefValues(tr).OrderBy(a => a.Key, System.StringComparer.Ordinal).Select(a => a.Key + "=" + a.Value)))
                     .ToList();
             }
         }
-
-        private static List<DBText> Texts(Document doc)
-        {
-            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
-            {
-                return Space(tr, doc).Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<DBText>().ToList();
-            }
-        }
-
-        private static string H(ObjectId id) => id.Handle.ToString();
 
         // ---- SKADA_3x09_DUOM ----
 
@@ -186,7 +114,7 @@ namespace SkaiTopas.Tests
 
             MyCommands.AppFunctions.SKADA_VamzdynoGylis();
 
-            DBText text = Assert.Single(Texts(doc));
+            DBText text = Assert.Single(All<DBText>(doc));
             Assert.Equal(("gylis = 1.50", "_SKADA_VAMZDYNU_GYLIAI", new Point3d(5, 2, 0)), (text.TextString, text.Layer, text.Position));
             Assert.Contains("Parink tik bloką!", PluginFixture.Output.ToString());
         }
@@ -207,7 +135,7 @@ namespace SkaiTopas.Tests
 
             MyCommands.AppFunctions.SKADA_VamzdynoGylis();
 
-            Assert.Empty(Texts(doc));
+            Assert.Empty(All<DBText>(doc));
         }
 
         // ---- STK2_EDR_3X09 ----

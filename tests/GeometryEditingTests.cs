@@ -6,6 +6,7 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Xunit;
+using static SkaiTopas.Tests.Drawings;
 
 namespace SkaiTopas.Tests
 {
@@ -15,22 +16,6 @@ namespace SkaiTopas.Tests
         private static MyDwgFunctions F => MyCommands.AppFunctions;
 
         private static string Said => PluginFixture.Output.ToString();
-
-        /// <summary>Adds entities to model space and returns their handles.</summary>
-        private static string[] Add(Document doc, params Entity[] entities)
-        {
-            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
-            {
-                var space = (BlockTableRecord)tr.GetObject(doc.Database.CurrentSpaceId, OpenMode.ForWrite);
-                foreach (Entity e in entities)
-                {
-                    space.AppendEntity(e);
-                    tr.AddNewlyCreatedDBObject(e, true);
-                }
-                tr.Commit();
-            }
-            return entities.Select(e => e.Handle.ToString()).ToArray();
-        }
 
         /// <summary>A polyline from "x,y[,bulge] x,y ..." vertices.</summary>
         private static Polyline Pl(string vertices, bool closed = false)
@@ -64,32 +49,10 @@ namespace SkaiTopas.Tests
             return h;
         }
 
-        /// <summary>The live entities of type T in model space, in drawing order.</summary>
-        private static List<T> All<T>(Document doc) where T : Entity
-        {
-            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
-            {
-                var space = (BlockTableRecord)tr.GetObject(doc.Database.CurrentSpaceId, OpenMode.ForRead);
-                var result = space.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<T>().ToList();
-                tr.Commit();
-                return result;
-            }
-        }
-
         /// <summary>The entity on the layer of a catalogue code (3125 is in the catalogue).</summary>
         private static T Coded<T>(Document doc, T entity, string code = "3125") where T : Entity
         {
-            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
-            {
-                var layers = (LayerTable)tr.GetObject(doc.Database.LayerTableId, OpenMode.ForWrite);
-                if (!layers.Has(code))
-                {
-                    var layer = new LayerTableRecord { Name = code };
-                    layers.Add(layer);
-                    tr.AddNewlyCreatedDBObject(layer, true);
-                }
-                tr.Commit();
-            }
+            Tables(doc, new string[0], code);
             entity.Layer = code;
             return entity;
         }
@@ -100,33 +63,19 @@ namespace SkaiTopas.Tests
         /// </summary>
         private static void WithCatalogue(Action<Document> test)
         {
-            string file = System.IO.Path.GetTempFileName();
-            System.IO.File.WriteAllText(file, "<SkaiTopasDataSet><TIOS><ID>404</ID><Pavadinimas>Medz</Pavadinimas></TIOS><TIO><Kodas>9001</Kodas>" +
-                "<Geometrinis_elementas>Plotas</Geometrinis_elementas><SavybiuID>404</SavybiuID><IdTaskas>true</IdTaskas></TIO></SkaiTopasDataSet>");
             Document doc = PluginFixture.NewDrawing();
             SkaiTopasDataSet catalogue = MyCommands.DataSet;
-            MyCommands.DataSet = new SkaiTopasDataSet(file);
+            MyCommands.DataSet = CatalogueOf("<SkaiTopasDataSet><TIOS><ID>404</ID><Pavadinimas>Medz</Pavadinimas></TIOS><TIO><Kodas>9001</Kodas>" +
+                "<Geometrinis_elementas>Plotas</Geometrinis_elementas><SavybiuID>404</SavybiuID><IdTaskas>true</IdTaskas></TIO></SkaiTopasDataSet>");
             try
             {
-                using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
-                {
-                    var linetype = new LinetypeTableRecord { Name = "9001" };
-                    ((LinetypeTable)tr.GetObject(doc.Database.LinetypeTableId, OpenMode.ForWrite)).Add(linetype);
-                    tr.AddNewlyCreatedDBObject(linetype, true);
-                    var def = new BlockTableRecord { Name = "9001" };
-                    ((BlockTable)tr.GetObject(doc.Database.BlockTableId, OpenMode.ForWrite)).Add(def);
-                    tr.AddNewlyCreatedDBObject(def, true);
-                    var tag = new AttributeDefinition(Point3d.Origin, "", "Medz", "Medz", doc.Database.Textstyle);
-                    def.AppendEntity(tag);
-                    tr.AddNewlyCreatedDBObject(tag, true);
-                    tr.Commit();
-                }
+                Tables(doc, new[] { "9001" });
+                DefineBlock(doc, "9001", "Medz");
                 test(doc);
             }
             finally
             {
                 MyCommands.DataSet = catalogue;
-                System.IO.File.Delete(file);
             }
         }
 

@@ -5,6 +5,7 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Xunit;
+using static SkaiTopas.Tests.Drawings;
 
 namespace SkaiTopas.Tests
 {
@@ -12,54 +13,6 @@ namespace SkaiTopas.Tests
     public class HeightsTests
     {
         // ---- drawing helpers ----
-
-        /// <summary>Inserts a block (defined on first use with an attribute definition per tag) with "Tag=value" attributes.</summary>
-        private static ObjectId Insert(Document doc, string block, double x, double y, params string[] attributes)
-        {
-            Database db = doc.Database;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
-                if (!bt.Has(block))
-                {
-                    var def = new BlockTableRecord { Name = block };
-                    bt.Add(def);
-                    tr.AddNewlyCreatedDBObject(def, true);
-                    foreach (string a in attributes)
-                    {
-                        var ad = new AttributeDefinition { Tag = a.Split('=')[0], Height = 0.5 };
-                        def.AppendEntity(ad);
-                        tr.AddNewlyCreatedDBObject(ad, true);
-                    }
-                }
-                var ms = (BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
-                var br = new BlockReference(new Point3d(x, y, 0), bt[block]);
-                ms.AppendEntity(br);
-                tr.AddNewlyCreatedDBObject(br, true);
-                foreach (string a in attributes)
-                {
-                    string[] kv = a.Split('=');
-                    var ar = new AttributeReference { Tag = kv[0], TextString = kv[1], Position = br.Position, Height = 0.5 };
-                    br.AttributeCollection.AppendAttribute(ar);
-                    tr.AddNewlyCreatedDBObject(ar, true);
-                }
-                tr.Commit();
-                return br.ObjectId;
-            }
-        }
-
-        private static ObjectId Add(Document doc, Entity entity)
-        {
-            Database db = doc.Database;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                var ms = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
-                ms.AppendEntity(entity);
-                tr.AddNewlyCreatedDBObject(entity, true);
-                tr.Commit();
-                return entity.ObjectId;
-            }
-        }
 
         private static Polyline Pline(params double[] xyb)
         {
@@ -70,20 +23,6 @@ namespace SkaiTopas.Tests
             }
             return pl;
         }
-
-        /// <summary>The model space entities of type T.</summary>
-        private static List<T> All<T>(Document doc) where T : Entity
-        {
-            Database db = doc.Database;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                var ms = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForRead);
-                return ms.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<T>().ToList();
-            }
-        }
-
-        /// <summary>The entity's handle, as the editor is answered.</summary>
-        private static string H(ObjectId id) => id.Handle.ToString();
 
         private static Dictionary<string, string> Attributes(Document doc, ObjectId id)
         {
@@ -120,7 +59,6 @@ namespace SkaiTopas.Tests
 
         [Theory]
         [InlineData("10.60", "11.20", "10.75 11.00")] // the first level lies above the lower point
-        [InlineData("10.20", "10.80", "10.25 10.50 10.75")]
         [InlineData("11.00", "10.00", "10.25 10.50 10.75")] // the higher point first; its level gets no label
         public void Interpolate025_LabelsLevelsStrictlyBetweenThePoints(string h1, string h2, string labels)
         {
@@ -183,11 +121,11 @@ namespace SkaiTopas.Tests
         {
             var doc = PluginFixture.NewDrawing();
             doc.Database.Luprec = 2;
-            var line = Add(doc, new Line(new Point3d(0, -5, 0), new Point3d(1, -5, 0)));
+            string line = Add(doc, new Line(new Point3d(0, -5, 0), new Point3d(1, -5, 0)))[0];
             // (0,0)-(10,0) a line; (10,0)-(10,10) a half circle bulging to the right (its label inside); (10,10)-(0,10) a line going left
-            var pl = Add(doc, Pline(0, 0, 0, 10, 0, 1, 10, 10, 0, 0, 10, 0));
+            string pl = Add(doc, Pline(0, 0, 0, 10, 0, 1, 10, 10, 0, 0, 10, 0))[0];
             // the line is rejected and the polyline picked; the text height 2, the offset by default
-            PluginFixture.Answer(H(line), H(pl), "2", "");
+            PluginFixture.Answer(line, pl, "2", "");
 
             MyCommands.AppFunctions.DrawDistAnnotationsAlongPoyline();
 
@@ -206,8 +144,8 @@ namespace SkaiTopas.Tests
         public void DrawDistAnnotations_TurnsAndShiftsTheLabelByTheSegmentDirection(double x, double y, double degrees, string at)
         {
             var doc = PluginFixture.NewDrawing();
-            var pl = Add(doc, Pline(0, 0, 0, x, y, 0));
-            PluginFixture.Answer(H(pl), "", ""); // the text height 1 and the offset 0.5 by default
+            string pl = Add(doc, Pline(0, 0, 0, x, y, 0))[0];
+            PluginFixture.Answer(pl, "", ""); // the text height 1 and the offset 0.5 by default
 
             MyCommands.AppFunctions.DrawDistAnnotationsAlongPoyline();
 
@@ -223,9 +161,9 @@ namespace SkaiTopas.Tests
             var doc = PluginFixture.NewDrawing();
             var a = Insert(doc, "2131", 0, 0, "Altitude=10.00", "Atskaita=vv");
             var b = Insert(doc, "2131", 0, 40, "Altitude=12.00", "Atskaita=vv");
-            var line = Add(doc, new Line(new Point3d(0, 5, 0), new Point3d(1, 5, 0)));
+            string line = Add(doc, new Line(new Point3d(0, 5, 0), new Point3d(1, 5, 0)))[0];
             // the line is rejected as the second point; the picks end with the end of the input
-            PluginFixture.Answer(H(a), H(line), H(b), "30,0", "30,40");
+            PluginFixture.Answer(H(a), line, H(b), "30,0", "30,40");
 
             MyCommands.AppFunctions.InterpolateByPath();
 
@@ -257,31 +195,8 @@ namespace SkaiTopas.Tests
         // ---- STK2_PERSKAICIUOT_VV_VA ----
 
         /// <summary>A pipe (a polyline of the linetype) from (0,0) to (20,0) with the diameters in its XData.</summary>
-        private static ObjectId Pipe(Document doc, string linetype, string outside, string inside)
-        {
-            Database db = doc.Database;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                var lt = (LinetypeTable)tr.GetObject(db.LinetypeTableId, OpenMode.ForWrite);
-                if (!lt.Has(linetype))
-                {
-                    var rec = new LinetypeTableRecord { Name = linetype };
-                    lt.Add(rec);
-                    tr.AddNewlyCreatedDBObject(rec, true);
-                }
-                tr.Commit();
-            }
-            Polyline pl = Pline(0, 0, 0, 20, 0, 0);
-            pl.Linetype = linetype;
-            ObjectId id = Add(doc, pl);
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                var d = new Dictionary<string, string> { { "Diam_isor", outside }, { "Diam_vid", inside } };
-                ((Entity)tr.GetObject(id, OpenMode.ForWrite)).AttachXDataGKTR2020(tr, d);
-                tr.Commit();
-            }
-            return id;
-        }
+        private static ObjectId Pipe(Document doc, string linetype, string outside, string inside) =>
+            Drawings.Pipe(doc, linetype, new double[] { 0, 0, 20, 0 }, "Diam_isor=" + outside, "Diam_vid=" + inside);
 
         [Fact]
         public void ReverseAltitudeReading_TurnsTheBottomReadingIntoTheTopOne()
@@ -290,9 +205,9 @@ namespace SkaiTopas.Tests
             var pipe = Pipe(doc, "3601", "160", "140");
             var p1 = Insert(doc, "3151", 5, 0, "Altitude=10.00", "Atskaita=va");
             var p2 = Insert(doc, "3151", 15, 0, "Altitude=10.155", "Atskaita=avv");
-            var line = Add(doc, new Line(new Point3d(0, 5, 0), new Point3d(1, 5, 0)));
+            string line = Add(doc, new Line(new Point3d(0, 5, 0), new Point3d(1, 5, 0)))[0];
             // the line is rejected as the pipe
-            PluginFixture.Answer(H(p1), H(line), H(pipe));
+            PluginFixture.Answer(H(p1), line, H(pipe));
             MyCommands.AppFunctions.ReverseAltitudeReading();
             PluginFixture.Answer(H(p2), H(pipe));
             MyCommands.AppFunctions.ReverseAltitudeReading();

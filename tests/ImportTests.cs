@@ -11,6 +11,7 @@ using NetTopologySuite.Features;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.IO.Esri;
 using Xunit;
+using static SkaiTopas.Tests.Drawings;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 
@@ -34,25 +35,7 @@ namespace SkaiTopas.Tests
         }
 
         /// <summary>Point block 3122 (a Taskas row of the catalogue) with the attributes the imports fill.</summary>
-        private static void AddPointBlock(Database db) => AddBlock(db, "3122", "Altitude", "Numeris");
-
-        private static void AddBlock(Database db, string name, params string[] tags)
-        {
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
-                var btr = new BlockTableRecord { Name = name };
-                bt.Add(btr);
-                tr.AddNewlyCreatedDBObject(btr, true);
-                foreach (string tag in tags)
-                {
-                    var ad = new AttributeDefinition(Point3d.Origin, "", tag, tag, ObjectId.Null);
-                    btr.AppendEntity(ad);
-                    tr.AddNewlyCreatedDBObject(ad, true);
-                }
-                tr.Commit();
-            }
-        }
+        private static void AddPointBlock(Document doc) => DefineBlock(doc, "3122", "Altitude", "Numeris");
 
         /// <summary>"Class layer x,y ..." of each entity in model space; a block adds the given attributes ("(h)": hidden).</summary>
         private static string[] Entities(Database db, params string[] tags)
@@ -79,7 +62,7 @@ namespace SkaiTopas.Tests
         public void PointImportPlacesEachPointOfTheFileAsTheBlockOfItsCode()
         {
             var doc = PluginFixture.NewDrawing();
-            AddPointBlock(doc.Database);
+            AddPointBlock(doc);
             string[] lines = { "Nr;Y;X;Z;Kodas", "1;200,00;100,00;12,345;3122", "", "2;210,50;101,25;13,1;", "3;220;102;14;9999" };
             var points = Dlg_PointImport.NuskaitykTaskus(lines, ";", "ID/Y/X/Z/C", ",", "3122", out int skipped);
             var args = new object[] { points, 0 };
@@ -130,7 +113,7 @@ namespace SkaiTopas.Tests
             File.WriteAllText(Path.Combine(dir, "notes.txt"), "not a shapefile");
 
             var doc = PluginFixture.NewDrawing();
-            AddPointBlock(doc.Database);
+            AddPointBlock(doc);
             MyCommands.AppFunctions.SHP_Import(new[] { Path.Combine(dir, "roads.shp"), Path.Combine(dir, "areas.shp"), zip, Path.Combine(dir, "notes.txt") });
 
             Assert.Equal(new[]
@@ -164,8 +147,8 @@ namespace SkaiTopas.Tests
             }, Path.Combine(dir, "wells.shp"));
             Shapefile.WriteAllFeatures(new[] { Feature(Gf.CreatePolygon(Coords(0, 0, 0, 10, 10, 10, 10, 0, 0, 0)), ("KODAS", line), ("TIIIS_NR", "5"), ("Busena", "v")) },
                 Path.Combine(dir, "zones.shp"));
-            AddBlock(doc.Database, line, "Busena", "Altitude", "Foo");
-            AddBlock(doc.Database, card, "Kort_nr");
+            DefineBlock(doc, line, "Busena", "Altitude", "Foo");
+            DefineBlock(doc, card, "Kort_nr");
             MyCommands.AppFunctions.SHP_Import(new[] { "pipes", "wells", "zones" }.Select(n => Path.Combine(dir, n + ".shp")).ToArray());
 
             Assert.Equal(new[]
@@ -232,26 +215,6 @@ namespace SkaiTopas.Tests
             WithSetting("ORT10LT_Path", ortDir, () => shown = Record.Exception(() => MyCommands.AppFunctions.InsertORT10LT()));
             Assert.Contains("System.Windows.Forms", shown?.ToString() ?? "no message");
             Assert.Empty(Entities(doc.Database));
-        }
-
-        /// <summary>
-        /// Runs the action with a user setting set to value (null: as it is), then puts back what it was: the
-        /// plug-in saves the settings to disk (STK2_ITLEO_PASTORINTAI), and every test run reads them back.
-        /// </summary>
-        internal static void WithSetting(string name, object value, Action action)
-        {
-            object settings = typeof(MyCommands).Assembly.GetType("SkaiTopas.Properties.Settings").GetProperty("Default").GetValue(null);
-            var s = (System.Configuration.ApplicationSettingsBase)settings;
-            object before = s[name];
-            try
-            {
-                if (value != null) s[name] = value;
-                action();
-            }
-            finally
-            {
-                s[name] = before;
-            }
         }
     }
 }

@@ -100,11 +100,6 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             BeginDoubleClick?.Invoke(null, new BeginDoubleClickEventArgs(location));
         }
 
-        /// <summary>Shows a WPF window as a dialog of the CAD (not possible under Mono, which has no WPF).</summary>
-        public static bool? ShowModalWindow(System.Windows.Window window) => ShowModalWindow(IntPtr.Zero, window, true);
-
-        public static bool? ShowModalWindow(IntPtr owner, System.Windows.Window window) => ShowModalWindow(owner, window, true);
-
         public static bool? ShowModalWindow(IntPtr owner, System.Windows.Window window, bool persistSizeAndPosition)
         {
             if (window == null)
@@ -113,10 +108,6 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             }
             return window.ShowDialog();
         }
-
-        public static void ShowModelessWindow(System.Windows.Window window) => ShowModelessWindow(IntPtr.Zero, window, true);
-
-        public static void ShowModelessWindow(IntPtr owner, System.Windows.Window window) => ShowModelessWindow(owner, window, true);
 
         public static void ShowModelessWindow(IntPtr owner, System.Windows.Window window, bool persistSizeAndPosition)
         {
@@ -130,9 +121,6 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         /// <summary>Shows a Windows Forms dialog as a dialog of the CAD.</summary>
         public static System.Windows.Forms.DialogResult ShowModalDialog(System.Windows.Forms.Form formToShow) => ShowModalDialog(null, formToShow, true);
 
-        public static System.Windows.Forms.DialogResult ShowModalDialog(System.Windows.Forms.IWin32Window owner, System.Windows.Forms.Form formToShow) =>
-            ShowModalDialog(owner, formToShow, true);
-
         public static System.Windows.Forms.DialogResult ShowModalDialog(System.Windows.Forms.IWin32Window owner, System.Windows.Forms.Form formToShow,
                                                                         bool persistSizeAndPosition)
         {
@@ -141,15 +129,6 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                 throw new ArgumentNullException(nameof(formToShow));
             }
             return owner == null ? formToShow.ShowDialog() : formToShow.ShowDialog(owner);
-        }
-
-        public static void ShowModelessDialog(System.Windows.Forms.Form formToShow)
-        {
-            if (formToShow == null)
-            {
-                throw new ArgumentNullException(nameof(formToShow));
-            }
-            formToShow.Show();
         }
     }
 }
@@ -179,31 +158,14 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public static void SetSystemVariable(string name, object value) => Core.Application.SetSystemVariable(name, value);
 
-        public static bool? ShowModalWindow(System.Windows.Window window) => Core.Application.ShowModalWindow(window);
-
-        public static bool? ShowModalWindow(IntPtr owner, System.Windows.Window window) => Core.Application.ShowModalWindow(owner, window);
-
         public static bool? ShowModalWindow(IntPtr owner, System.Windows.Window window, bool persistSizeAndPosition) =>
             Core.Application.ShowModalWindow(owner, window, persistSizeAndPosition);
-
-        public static void ShowModelessWindow(System.Windows.Window window) => Core.Application.ShowModelessWindow(window);
-
-        public static void ShowModelessWindow(IntPtr owner, System.Windows.Window window) => Core.Application.ShowModelessWindow(owner, window);
 
         public static void ShowModelessWindow(IntPtr owner, System.Windows.Window window, bool persistSizeAndPosition) =>
             Core.Application.ShowModelessWindow(owner, window, persistSizeAndPosition);
 
         public static System.Windows.Forms.DialogResult ShowModalDialog(System.Windows.Forms.Form formToShow) =>
             Core.Application.ShowModalDialog(formToShow);
-
-        public static System.Windows.Forms.DialogResult ShowModalDialog(System.Windows.Forms.IWin32Window owner, System.Windows.Forms.Form formToShow) =>
-            Core.Application.ShowModalDialog(owner, formToShow);
-
-        public static System.Windows.Forms.DialogResult ShowModalDialog(System.Windows.Forms.IWin32Window owner, System.Windows.Forms.Form formToShow,
-                                                                        bool persistSizeAndPosition) =>
-            Core.Application.ShowModalDialog(owner, formToShow, persistSizeAndPosition);
-
-        public static void ShowModelessDialog(System.Windows.Forms.Form formToShow) => Core.Application.ShowModelessDialog(formToShow);
     }
 
     public delegate void SystemVariableChangedEventHandler(object sender, SystemVariableChangedEventArgs e);

@@ -10,8 +10,6 @@ using Autodesk.AutoCAD.EditorInput;
 
 namespace Autodesk.AutoCAD.ApplicationServices
 {
-    public enum DocumentLockMode { NotLocked = 0, AutoWrite = 1, NotLockedAutoWrite = 2, ProtectedAutoWrite = 4, Read = 8, Write = 16, ExclusiveWrite = 32 }
-
     /// <summary>A drawing open in the CAD.</summary>
     public sealed partial class Document
     {
@@ -32,17 +30,11 @@ namespace Autodesk.AutoCAD.ApplicationServices
         /// <summary>The drawing's file (full path), or "DrawingN.dwg" for a new one.</summary>
         public string Name { get; internal set; }
 
-        /// <summary>True while a DocumentLock is held.</summary>
-        public bool IsLocked => m_lockCount > 0;
-
         /// <summary>True when the drawing has changed since it was read or saved (DBMOD).</summary>
         internal bool IsModified => Database.IsModified;
 
         /// <summary>Locks the document for changes made outside a command (a modeless dialog, an event).</summary>
         public DocumentLock LockDocument() => new DocumentLock(this);
-
-        public DocumentLock LockDocument(DocumentLockMode lockMode, string globalCommandName, string localCommandName, bool promptIfFails) =>
-            new DocumentLock(this);
 
         internal void AddLock(int delta)
         {
@@ -99,8 +91,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
         private int m_newCount;
 
         internal DocumentCollection() { }
-
-        public int Count => m_documents.Count;
 
         /// <summary>The document the user works in; setting it makes its drawing the working database.</summary>
         public Document MdiActiveDocument

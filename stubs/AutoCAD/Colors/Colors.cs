@@ -82,15 +82,6 @@ namespace Autodesk.AutoCAD.Colors
 
         public bool IsByLayer => m_method == ColorMethod.ByLayer;
         public bool IsByBlock => m_method == ColorMethod.ByBlock;
-        /// <summary>The colour as shown (ByLayer/ByBlock shown white).</summary>
-        public System.Drawing.Color ColorValue
-        {
-            get
-            {
-                if (IsByLayer || IsByBlock) return System.Drawing.Color.FromArgb(255, 255, 255);
-                return System.Drawing.Color.FromArgb(m_red, m_green, m_blue);
-            }
-        }
 
         public string ColorNameForDisplay
         {
@@ -144,9 +135,6 @@ namespace Autodesk.AutoCAD.Colors
             m_alpha = alpha;
         }
 
-        /// <summary>The method; a default (zero) value is ByLayer.</summary>
-        public TransparencyMethod Method => m_method;
-
         public byte Alpha => m_alpha;
 
         public bool IsByLayer => m_method == TransparencyMethod.ByLayer;
@@ -157,8 +145,6 @@ namespace Autodesk.AutoCAD.Colors
 
         public override bool Equals(object obj) => obj is Transparency t && Equals(t);
         public override int GetHashCode() => ((int)m_method << 8) | (m_method == TransparencyMethod.ByAlpha ? m_alpha : 0);
-        public static bool operator ==(Transparency a, Transparency b) => a.Equals(b);
-        public static bool operator !=(Transparency a, Transparency b) => !a.Equals(b);
 
         public override string ToString()
         {

@@ -314,10 +314,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public ObjectId this[int index] => Live[index];
 
-        /// <summary>The attribute of a tag (ObjectId.Null when there is none).</summary>
-        public ObjectId this[string tag] =>
-            Live.FirstOrDefault(id => id.Target is AttributeReference a && string.Equals(a.Tag, tag, StringComparison.OrdinalIgnoreCase));
-
         /// <summary>Adds a new attribute reference to the block reference (which must be in a drawing).</summary>
         public ObjectId AppendAttribute(AttributeReference attributeToAdd)
         {
@@ -415,10 +411,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private readonly List<DynamicBlockReferenceProperty> m_items;
 
         internal DynamicBlockReferencePropertyCollection(List<DynamicBlockReferenceProperty> items) { m_items = items; }
-
-        public int Count => m_items.Count;
-
-        public DynamicBlockReferenceProperty this[int index] => m_items[index];
 
         public IEnumerator<DynamicBlockReferenceProperty> GetEnumerator() => m_items.ToList().GetEnumerator();
 

@@ -69,9 +69,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             set { NoteModified(); m_layoutId = value; }
         }
 
-        /// <summary>True for unnamed blocks (names starting with '*', other than the layout blocks).</summary>
-        internal bool IsAnonymous => Name.StartsWith("*", StringComparison.Ordinal) && !IsLayout;
-
         /// <summary>True when the block has attribute definitions among its entities.</summary>
         public bool HasAttributeDefinitions => EntityIds.Any(id => id.ObjectClass?.DxfName == "ATTDEF");
 

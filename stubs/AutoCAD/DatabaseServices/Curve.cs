@@ -39,9 +39,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             t = param - index;
         }
 
-        /// <summary>d(parameter)/d(fraction) on a piece.</summary>
-        internal virtual double ParamRate(List<Seg> segs, int index) => 1.0;
-
         public virtual double StartParam => 0.0;
 
         public virtual double EndParam => GetSegs().Count;
@@ -49,9 +46,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Point3d StartPoint => GetPointAtParameter(StartParam);
 
         public Point3d EndPoint => GetPointAtParameter(EndParam);
-
-        /// <summary>True when the curve ends where it starts (by flag or by geometry).</summary>
-        public bool Closed => IsClosedCurve;
 
         // ---- points and parameters ----
 
@@ -135,34 +129,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return closest;
         }
 
-        /// <summary>The nearest point seen along a direction (the curve and the point projected along it).</summary>
-        public Point3d GetClosestPointTo(Point3d givenPoint, Vector3d direction, bool extend)
-        {
-            if (direction.Length == 0) return GetClosestPointTo(givenPoint, extend);
-            Vector3d dir = direction.GetNormal();
-            List<Seg> segs = GetSegs();
-            if (segs.Count == 0) return EmptyCurvePoint();
-            // Sample finely, then refine on the best piece.
-            Point3d best = segs[0].Start;
-            double bestD = double.MaxValue;
-            foreach (Seg s in segs)
-            {
-                int n = s.IsArc ? 256 : 1;
-                for (int k = 0; k <= n; k++)
-                {
-                    Point3d p = s.PointAt((double)k / n);
-                    Vector3d v = p - givenPoint;
-                    Vector3d perp = v - dir * v.DotProduct(dir);
-                    if (perp.Length < bestD)
-                    {
-                        bestD = perp.Length;
-                        best = p;
-                    }
-                }
-            }
-            return best;
-        }
-
         internal void FindClosest(List<Seg> segs, Point3d p, bool extend, out int index, out double t, out Point3d closest)
         {
             index = 0;
@@ -192,22 +158,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        /// <summary>The first derivative (tangent) with respect to the parameter.</summary>
-        public Vector3d GetFirstDerivative(double value)
-        {
-            List<Seg> segs = GetSegs();
-            if (segs.Count == 0) return new Vector3d(0, 0, 0);
-            CheckParam(value);
-            PieceOf(segs, value, out int i, out double t);
-            return segs[i].DerivativeAt(t) / ParamRate(segs, i);
-        }
-
-        public Vector3d GetFirstDerivative(Point3d point) => GetFirstDerivative(GetParameterAtPoint(point));
-
         // ---- area ----
-
-        /// <summary>The area enclosed (an open curve counts as closed by its chord).</summary>
-        public virtual double Area => Math.Abs(SignedArea(GetSegs(), PlaneNormal));
 
         /// <summary>Signed area in the plane of a normal (positive counterclockwise about it).</summary>
         internal static double SignedArea(List<Seg> segs, Vector3d normal)
@@ -421,14 +372,5 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         // ---- reversing ----
-
-        /// <summary>Turns the curve's direction around.</summary>
-        public void ReverseCurve()
-        {
-            NoteModified();
-            ReverseCore();
-        }
-
-        internal virtual void ReverseCore() => throw Database.Error(ErrorStatus.NotApplicable, GetType().Name + " cannot be reversed.");
     }
 }

@@ -40,14 +40,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return Center + XAxis * (Radius * Math.Cos(a)) + YAxis * (Radius * Math.Sin(a));
         }
 
-        /// <summary>d(point)/dt.</summary>
-        public Vector3d DerivativeAt(double t)
-        {
-            if (!IsArc) return End - Start;
-            double a = StartAngle + t * Sweep;
-            return (XAxis * (-Math.Sin(a)) + YAxis * Math.Cos(a)) * (Radius * Sweep);
-        }
-
         /// <summary>The parameter t of the closest point (t clamped to [0,1] unless extend).</summary>
         public double ClosestT(Point3d p, bool extend)
         {
@@ -71,8 +63,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             // Outside: the nearer end.
             return p.DistanceTo(Start) <= p.DistanceTo(End) ? 0 : 1;
         }
-
-        public double DistanceTo(Point3d p) => PointAt(ClosestT(p, false)).DistanceTo(p);
 
         /// <summary>The parameter t at a length along the piece.</summary>
         public double TAtLength(double length)

@@ -55,12 +55,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>The table styles (dictionary ACAD_TABLESTYLE of the named objects dictionary).</summary>
         public ObjectId TableStyleDictionaryId => GetNamedDictionary("ACAD_TABLESTYLE");
 
-        /// <summary>The multiline styles (dictionary ACAD_MLINESTYLE of the named objects dictionary).</summary>
-        internal ObjectId MLStyleDictionaryId => GetNamedDictionary("ACAD_MLINESTYLE");
-
-        /// <summary>The groups (dictionary ACAD_GROUP of the named objects dictionary).</summary>
-        internal ObjectId GroupDictionaryId => GetNamedDictionary("ACAD_GROUP");
-
         private ObjectId GetNamedDictionary(string name)
         {
             var nod = m_namedObjectsDictionaryId.Target as DBDictionary;

@@ -56,12 +56,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return m_objects.Count - 1;
         }
 
-        internal void Remove(DBObject value) { m_objects.Remove(value); }
-
-        internal bool Contains(DBObject value) => m_objects.Contains(value);
-
-        internal void Clear() { m_objects.Clear(); }
-
         public IEnumerator<DBObject> GetEnumerator() => m_objects.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -58,9 +58,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private int IndexOf(string key) =>
             m_entries.FindIndex(e => string.Equals(e.Key, key, StringComparison.OrdinalIgnoreCase) && !e.Value.IsErased && e.Value.IsValid);
 
-        /// <summary>Number of entries.</summary>
-        internal int Count => LiveEntries.Count();
-
         public bool Contains(string searchKey) => searchKey != null && IndexOf(searchKey) >= 0;
 
         public bool Contains(ObjectId id) => LiveEntries.Any(e => e.Value == id);
@@ -130,14 +127,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             ObjectId id = m_entries[i].Value;
             m_entries.RemoveAt(i);
             return id;
-        }
-
-        internal void Remove(ObjectId id)
-        {
-            int i = m_entries.FindIndex(e => e.Value == id);
-            if (i < 0) throw Database.Error(ErrorStatus.KeyNotFound, "The object is not in the dictionary.");
-            NoteModified();
-            m_entries.RemoveAt(i);
         }
 
         public IEnumerator<DBDictionaryEntry> GetEnumerator() =>

@@ -67,16 +67,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             var moved = objectIds.Where(id => order.Contains(id)).Distinct().ToList();
             m_order = moved.Concat(order.Where(id => !moved.Contains(id))).ToList();
         }
-
-        /// <summary>Puts the entities on top (drawn last), keeping their order among themselves.</summary>
-        internal void MoveToTop(ObjectIdCollection objectIds)
-        {
-            if (objectIds == null) throw Database.Error(ErrorStatus.NullObjectPointer, "No ids.");
-            NoteModified();
-            List<ObjectId> order = FullDrawOrder();
-            var moved = objectIds.Where(id => order.Contains(id)).Distinct().ToList();
-            m_order = order.Where(id => !moved.Contains(id)).Concat(moved).ToList();
-        }
     }
 
     public partial class BlockTableRecord

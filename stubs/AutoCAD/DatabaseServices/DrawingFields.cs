@@ -17,8 +17,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private readonly Dictionary<string, string> m_values = new Dictionary<string, string>();
         private readonly List<string> m_keys = new List<string>();
 
-        public DrawingFields() { }
-
         internal DrawingFields(Database database) { Database = database; }
 
         /// <summary>The drawing the object is read into / written from (resolves ObjectIds by handle).</summary>
@@ -78,14 +76,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             string s = Get(key);
             return s == null ? defaultValue : int.Parse(s.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture);
-        }
-
-        public void SetLong(string key, long value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
-
-        public long GetLong(string key, long defaultValue = 0)
-        {
-            string s = Get(key);
-            return s == null ? defaultValue : long.Parse(s.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture);
         }
 
         public void SetBool(string key, bool value) { Set(key, FormatBool(value)); }
@@ -198,12 +188,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public List<string> GetStrings(string key) => GetList(key, s => s);
         public void SetDoubleList(string key, IEnumerable<double> items) { SetList(key, items, FormatDouble); }
         public List<double> GetDoubleList(string key) => GetList(key, ParseDouble);
-        public void SetInts(string key, IEnumerable<int> items) { SetList(key, items, v => v.ToString(CultureInfo.InvariantCulture)); }
-        public List<int> GetInts(string key) => GetList(key, s => int.Parse(s.Trim(), CultureInfo.InvariantCulture));
         public void SetPoint3ds(string key, IEnumerable<Point3d> items) { SetList(key, items, FormatPoint3d); }
         public List<Point3d> GetPoint3ds(string key) => GetList(key, ParsePoint3d);
-        public void SetPoint2ds(string key, IEnumerable<Point2d> items) { SetList(key, items, FormatPoint2d); }
-        public List<Point2d> GetPoint2ds(string key) => GetList(key, ParsePoint2d);
         public void SetIds(string key, IEnumerable<ObjectId> items) { SetList(key, items, FormatHandle); }
         public List<ObjectId> GetIds(string key) => GetList(key, ParseId);
 

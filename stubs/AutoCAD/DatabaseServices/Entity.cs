@@ -195,12 +195,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        /// <summary>The block the entity is in (its owner).</summary>
-        public ObjectId BlockId => OwnerId;
-
-        /// <summary>The name of the block the entity is in ("" when in none).</summary>
-        public string BlockName => (OwnerId.Target as BlockTableRecord)?.Name ?? "";
-
         /// <summary>Shows the entity highlighted (a flag in the stand-in).</summary>
         public void Highlight() { m_highlighted = true; }
 
@@ -253,14 +247,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         /// <summary>The kind's own transformation of its geometry.</summary>
         internal abstract void TransformCore(Matrix3d transform);
-
-        /// <summary>A transformed copy (not in any drawing).</summary>
-        public Entity GetTransformedCopy(Matrix3d transform)
-        {
-            Entity copy = CopyEntity();
-            copy.TransformCore(transform);
-            return copy;
-        }
 
         /// <summary>The box around the entity; throws InvalidExtents when it has none (e.g. empty).</summary>
         public Extents3d GeometricExtents
@@ -326,22 +312,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             m_linetypeScale = source.m_linetypeScale;
         }
 
-        /// <summary>Points where this entity meets another (see Intersections for the kinds handled).</summary>
-        public void IntersectWith(Entity entityPointer, Intersect intersectType, Point3dCollection points, IntPtr thisGraphicSystemMarker, IntPtr otherGraphicSystemMarker)
-        {
-            foreach (Point3d p in Intersections.Find(this, entityPointer, intersectType)) points.Add(p);
-        }
-
-        public void IntersectWith(Entity entityPointer, Intersect intersectType, Point3dCollection points, long thisGraphicSystemMarker, long otherGraphicSystemMarker)
-        {
-            foreach (Point3d p in Intersections.Find(this, entityPointer, intersectType)) points.Add(p);
-        }
-
-        public void IntersectWith(Entity entityPointer, Intersect intersectType, Plane projectionPlane, Point3dCollection points, IntPtr thisGraphicSystemMarker, IntPtr otherGraphicSystemMarker)
-        {
-            foreach (Point3d p in Intersections.Find(this, entityPointer, intersectType)) points.Add(p);
-        }
-
         // ---- copies ----
 
         /// <summary>A copy of the entity with the same values, not in any drawing.</summary>
@@ -377,9 +347,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         /// <summary>After a member-wise copy: gives the copy its own lists and sub-objects.</summary>
         internal virtual void DeepCopyFields() { }
-
-        /// <summary>A copy of the entity (not in any drawing).</summary>
-        public virtual object Clone() => CopyEntity();
 
         // ---- helpers for the kinds ----
 

@@ -77,12 +77,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return m_items.Count - 1;
         }
 
-        public void Insert(int index, BulgeVertex value) { m_items.Insert(index, value); }
-
-        public void RemoveAt(int index) { m_items.RemoveAt(index); }
-
-        public void Clear() { m_items.Clear(); }
-
         public IEnumerator<BulgeVertex> GetEnumerator() => m_items.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
@@ -91,8 +85,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     /// <summary>A boundary loop of a hatch.</summary>
     public partial class HatchLoop
     {
-        public HatchLoop() : this(HatchLoopTypes.Default) { }
-
         public HatchLoop(HatchLoopTypes loopType)
         {
             LoopType = loopType;
@@ -378,16 +370,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        public Vector3d Normal
-        {
-            get => m_normal;
-            set
-            {
-                NoteModified();
-                m_normal = value.GetNormal();
-            }
-        }
-
         // ---- loops ----
 
         public int NumberOfLoops => m_loops.Count;
@@ -511,8 +493,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             NoteModified();
             m_evaluated = true;
         }
-
-        internal bool IsEvaluated => m_evaluated;
 
         // ---- geometry ----
 

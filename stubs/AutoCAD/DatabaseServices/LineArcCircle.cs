@@ -60,29 +60,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        /// <summary>Angle of the line in the XY plane.</summary>
-        public double Angle => NormalizeAngle(Math.Atan2(m_end.Y - m_start.Y, m_end.X - m_start.X));
-
-        public Vector3d Normal
-        {
-            get => m_normal;
-            set
-            {
-                NoteModified();
-                m_normal = value.GetNormal();
-            }
-        }
-
-        public double Thickness
-        {
-            get => m_thickness;
-            set
-            {
-                NoteModified();
-                m_thickness = value;
-            }
-        }
-
         internal override List<Seg> GetSegs() => new List<Seg> { Seg.Line(m_start, m_end) };
 
         public override double EndParam => m_start.DistanceTo(m_end);
@@ -95,8 +72,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             double len = segs[0].Length;
             t = len == 0 ? 0 : param / len;
         }
-
-        internal override double ParamRate(List<Seg> segs, int index) => segs[0].Length == 0 ? 1 : segs[0].Length;
 
         internal override Vector3d PlaneNormal => m_normal;
 
@@ -112,13 +87,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             if (pieces.Count == 1 && !pieces[0].IsArc) return new Line(pieces[0].Start, pieces[0].End);
             return base.PieceFrom(pieces, closed);
-        }
-
-        internal override void ReverseCore()
-        {
-            Point3d s = m_start;
-            m_start = m_end;
-            m_end = s;
         }
 
         internal override List<Entity> ExplodeCore() => null;
@@ -181,47 +149,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return ccw ? new Arc(s.Center, n, s.Radius, angleA, angleB) : new Arc(s.Center, n, s.Radius, angleB, angleA);
         }
 
-        public Point3d Center
-        {
-            get => m_center;
-            set
-            {
-                NoteModified();
-                m_center = value;
-            }
-        }
-
-        public double Radius
-        {
-            get => m_radius;
-            set
-            {
-                if (value <= 0) throw Database.Error(ErrorStatus.InvalidInput, "The radius must be positive.");
-                NoteModified();
-                m_radius = value;
-            }
-        }
-
-        public double StartAngle
-        {
-            get => m_startAngle;
-            set
-            {
-                NoteModified();
-                m_startAngle = NormalizeAngle(value);
-            }
-        }
-
-        public double EndAngle
-        {
-            get => m_endAngle;
-            set
-            {
-                NoteModified();
-                m_endAngle = NormalizeAngle(value);
-            }
-        }
-
         /// <summary>The angle the arc spans (counterclockwise from start to end).</summary>
         internal double TotalAngle
         {
@@ -229,26 +156,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             {
                 double sweep = NormalizeAngle(m_endAngle - m_startAngle);
                 return sweep == 0 ? 2 * Math.PI : sweep;
-            }
-        }
-
-        public Vector3d Normal
-        {
-            get => m_normal;
-            set
-            {
-                NoteModified();
-                m_normal = value.GetNormal();
-            }
-        }
-
-        public double Thickness
-        {
-            get => m_thickness;
-            set
-            {
-                NoteModified();
-                m_thickness = value;
             }
         }
 
@@ -272,8 +179,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             index = 0;
             t = (param - m_startAngle) / TotalAngle;
         }
-
-        internal override double ParamRate(List<Seg> segs, int index) => TotalAngle;
 
         internal override void TransformCore(Matrix3d transform)
         {
@@ -385,21 +290,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        public double Thickness
-        {
-            get => m_thickness;
-            set
-            {
-                NoteModified();
-                m_thickness = value;
-            }
-        }
-
         internal override Vector3d PlaneNormal => m_normal;
 
         internal override bool IsClosedCurve => true;
-
-        public override double Area => Math.PI * m_radius * m_radius;
 
         internal override List<Seg> GetSegs()
         {
@@ -417,8 +310,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             index = 0;
             t = param / (2 * Math.PI);
         }
-
-        internal override double ParamRate(List<Seg> segs, int index) => 2 * Math.PI;
 
         internal override void TransformCore(Matrix3d transform)
         {
@@ -494,22 +385,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             m_endAngle = fields.GetDouble("endAngle", 2 * Math.PI);
         }
 
-        public Point3d Center
-        {
-            get => m_center;
-            set
-            {
-                NoteModified();
-                m_center = value;
-            }
-        }
-
-        public Vector3d Normal => m_normal;
         internal Vector3d MinorAxis => m_normal.CrossProduct(m_majorAxis).GetNormal() * (m_majorAxis.Length * m_radiusRatio);
-        internal double MajorRadius => m_majorAxis.Length;
-        internal double MinorRadius => m_majorAxis.Length * m_radiusRatio;
-        public double StartAngle => m_startAngle;
-        public double EndAngle => m_endAngle;
 
         internal override Vector3d PlaneNormal => m_normal;
 
@@ -537,19 +413,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             double u = (param - m_startAngle) / (m_endAngle - m_startAngle) * Pieces;
             base.PieceOf(segs, u, out index, out t);
-        }
-
-        internal override double ParamRate(List<Seg> segs, int index) => (m_endAngle - m_startAngle) / Pieces;
-
-        public override double Area
-        {
-            get
-            {
-                double a = MajorRadius, b = MinorRadius;
-                if (IsClosedCurve) return Math.PI * a * b;
-                // Sector area minus nothing: an open ellipse closes by its chord.
-                return base.Area;
-            }
         }
 
         internal override void TransformCore(Matrix3d transform)
@@ -595,16 +458,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             {
                 NoteModified();
                 m_position = value;
-            }
-        }
-
-        public Vector3d Normal
-        {
-            get => m_normal;
-            set
-            {
-                NoteModified();
-                m_normal = value.GetNormal();
             }
         }
 

@@ -97,16 +97,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        public MlineJustification Justification
-        {
-            get => m_justification;
-            set
-            {
-                NoteModified();
-                m_justification = value;
-            }
-        }
-
         public bool IsClosed
         {
             get => m_closed;

@@ -20,8 +20,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public override bool Equals(object obj) => obj is Handle h && Equals(h);
         public override int GetHashCode() => m_value.GetHashCode();
         public override string ToString() => m_value.ToString("X", CultureInfo.InvariantCulture);
-        public static bool operator ==(Handle a, Handle b) => a.m_value == b.m_value;
-        public static bool operator !=(Handle a, Handle b) => a.m_value != b.m_value;
     }
 
     /// <summary>Names an object of a drawing: the drawing plus the object's handle.</summary>
@@ -100,8 +98,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public ObjectIdCollection() { }
 
-        public ObjectIdCollection(ObjectId[] ids) { m_ids.AddRange(ids); }
-
         internal ObjectIdCollection(IEnumerable<ObjectId> ids) { m_ids.AddRange(ids); }
 
         public int Count => m_ids.Count;
@@ -118,19 +114,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return m_ids.Count - 1;
         }
 
-        public void Remove(ObjectId id) { m_ids.Remove(id); }
-
         public bool Contains(ObjectId id) => m_ids.Contains(id);
 
-        internal int IndexOf(ObjectId id) => m_ids.IndexOf(id);
-
-        internal void Insert(int index, ObjectId id) { m_ids.Insert(index, id); }
-
         internal void RemoveAt(int index) { m_ids.RemoveAt(index); }
-
-        internal void Clear() { m_ids.Clear(); }
-
-        internal void CopyTo(ObjectId[] array, int index) { m_ids.CopyTo(array, index); }
 
         public IEnumerator<ObjectId> GetEnumerator() => m_ids.GetEnumerator();
 

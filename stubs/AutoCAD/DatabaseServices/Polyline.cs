@@ -36,8 +36,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public Polyline() { }
 
-        public Polyline(int vertices) { m_vertices.Capacity = Math.Max(0, vertices); }
-
         protected internal override void SaveFields(DrawingFields fields)
         {
             base.SaveFields(fields);
@@ -411,35 +409,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             else m_elevation = Ocs.FromWorld(newNormal, Ocs.ToWorld(m_normal, 0, 0, m_elevation).TransformBy(transform)).Z;
             m_normal = newNormal;
             m_thickness *= scale;
-        }
-
-        internal override void ReverseCore()
-        {
-            int n = m_vertices.Count;
-            if (n < 2) return;
-            var old = new List<Vertex>(m_vertices);
-            var result = new List<Vertex>();
-            if (!m_closed)
-            {
-                for (int i = n - 1; i >= 0; i--)
-                {
-                    Vertex src = old[i];
-                    Vertex prev = i > 0 ? old[i - 1] : default(Vertex);
-                    result.Add(new Vertex { X = src.X, Y = src.Y, Bulge = i > 0 ? -prev.Bulge : 0, StartWidth = i > 0 ? prev.EndWidth : 0, EndWidth = i > 0 ? prev.StartWidth : 0 });
-                }
-            }
-            else
-            {
-                // Keep the first vertex first; the segment leaving vertex k now is the old segment k-1 backwards.
-                for (int k = 0; k < n; k++)
-                {
-                    int i = (n - k) % n;
-                    Vertex src = old[i];
-                    Vertex prev = old[(i - 1 + n) % n];
-                    result.Add(new Vertex { X = src.X, Y = src.Y, Bulge = -prev.Bulge, StartWidth = prev.EndWidth, EndWidth = prev.StartWidth });
-                }
-            }
-            m_vertices = result;
         }
 
         // ---- explode, join, convert ----

@@ -461,8 +461,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         internal override bool IsClosedCurve => m_closed;
 
-        public Poly3dType PolyType => m_polyType;
-
         internal override Vector3d PlaneNormal
         {
             get
@@ -511,8 +509,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (pieces.Count > 0 && !closed) pts.Add(pieces[pieces.Count - 1].End);
             return new Polyline3d(Poly3dType.SimplePoly, pts, closed);
         }
-
-        internal override void ReverseCore() { m_vertices.Reverse(); }
     }
 
     /// <summary>A vertex of a 3D polyline.</summary>

@@ -99,9 +99,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             m_loaded = true;
         }
 
-        /// <summary>Width and height in pixels.</summary>
-        public Vector2d Size => m_size;
-
         public Unit ResolutionUnits
         {
             get => m_resolutionUnits;
@@ -161,8 +158,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>Lets images follow changes of their definitions (a flag in the stand-in).</summary>
         public static void EnableReactors(bool enable) { s_reactorsEnabled = enable; }
 
-        internal static bool ReactorsEnabled => s_reactorsEnabled;
-
         public ObjectId ImageDefId
         {
             get => m_imageDefId;
@@ -216,8 +211,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         public double Width => m_u.Length;
-
-        public double Height => m_v.Length;
 
         internal override Extents3d? ComputeExtents() =>
             ExtentsOf(new[] { m_origin, m_origin + m_u, m_origin + m_u + m_v, m_origin + m_v });

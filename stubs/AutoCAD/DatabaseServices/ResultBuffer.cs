@@ -60,12 +60,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public void Add(TypedValue value) { m_values.Add(value); }
 
-        internal void Add(object value)
-        {
-            if (value is TypedValue tv) m_values.Add(tv);
-            else throw new ArgumentException("A ResultBuffer holds TypedValues.", nameof(value));
-        }
-
         public TypedValue[] AsArray() => m_values.ToArray();
 
         public ResultBufferEnumerator GetEnumerator() => new ResultBufferEnumerator(m_values);

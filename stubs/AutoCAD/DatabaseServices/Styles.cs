@@ -172,10 +172,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        /// <summary>A margin of a cell style (0 when never set).</summary>
-        internal double Margin(CellMargins margin, string cellStyle) =>
-            m_margins.TryGetValue(cellStyle + "." + margin, out double v) ? v : 0.0;
-
         public void SetDataType(DataType dataType, UnitType unitType, RowType rowType)
         {
             NoteModified();
@@ -202,14 +198,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             NoteModified();
             foreach (RowType row in Rows(rowTypes)) m_textHeights[row] = height;
-        }
-
-        /// <summary>Text style of a row type (the drawing's Standard style when never set).</summary>
-        internal ObjectId TextStyleOf(RowType row)
-        {
-            if (m_textStyles.TryGetValue(row, out ObjectId id)) return id;
-            var styles = Database?.TextStyleTableId.Target as TextStyleTable;
-            return styles != null && styles.Has("Standard") ? styles["Standard"] : ObjectId.Null;
         }
 
         /// <summary>Text height of a row type (0.18 when never set).</summary>

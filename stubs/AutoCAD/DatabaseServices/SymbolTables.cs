@@ -44,9 +44,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>True when a record of this name (case-insensitive) is in the table.</summary>
         public bool Has(string key) => Find(key) != null;
 
-        /// <summary>True when the record is in the table.</summary>
-        internal bool Has(ObjectId id) => m_records.Contains(id) && !id.IsErased;
-
         /// <summary>The record of a name; throws KeyNotFound when there is none.</summary>
         public ObjectId this[string key]
         {

@@ -103,27 +103,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        /// <summary>Direction of the rows (the table's X axis).</summary>
-        public Vector3d Direction
-        {
-            get => m_direction;
-            set
-            {
-                NoteModified();
-                m_direction = value.GetNormal();
-            }
-        }
-
-        public Vector3d Normal
-        {
-            get => m_normal;
-            set
-            {
-                NoteModified();
-                m_normal = value.GetNormal();
-            }
-        }
-
         /// <summary>The table style (the drawing's Standard table style when never set).</summary>
         public ObjectId TableStyle
         {
@@ -148,17 +127,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public RowsCollection Rows => new RowsCollection(this);
 
         public ColumnsCollection Columns => new ColumnsCollection(this);
-
-        /// <summary>Makes the table rows x columns (new cells empty, cut cells dropped).</summary>
-        public void SetSize(int rows, int columns)
-        {
-            if (rows < 1 || columns < 1) throw Database.Error(ErrorStatus.InvalidInput, "A table needs a row and a column.");
-            NoteModified();
-            while (m_rowHeights.Count > rows) DeleteRowData(m_rowHeights.Count - 1);
-            while (m_columnWidths.Count > columns) DeleteColumnData(m_columnWidths.Count - 1);
-            while (m_rowHeights.Count < rows) InsertRowData(m_rowHeights.Count, m_rowHeights.LastOrDefault() > 0 ? m_rowHeights.Last() : 1.0);
-            while (m_columnWidths.Count < columns) InsertColumnData(m_columnWidths.Count, m_columnWidths.LastOrDefault() > 0 ? m_columnWidths.Last() : 10.0);
-        }
 
         public void InsertRows(int row, double height, int rows)
         {
@@ -196,30 +164,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        private void DeleteRowData(int row)
-        {
-            m_rowHeights.RemoveAt(row);
-            m_cells.RemoveAt(row);
-            m_merges.RemoveAll(m => m[0] == row && m[2] == row);
-            foreach (int[] m in m_merges)
-            {
-                if (m[0] > row) m[0]--;
-                if (m[2] >= row) m[2]--;
-            }
-        }
-
-        private void DeleteColumnData(int col)
-        {
-            m_columnWidths.RemoveAt(col);
-            foreach (List<CellData> r in m_cells) r.RemoveAt(col);
-            m_merges.RemoveAll(m => m[1] == col && m[3] == col);
-            foreach (int[] m in m_merges)
-            {
-                if (m[1] > col) m[1]--;
-                if (m[3] >= col) m[3]--;
-            }
-        }
-
         // ---- cells ----
 
         public CellsCollection Cells => new CellsCollection(this);
@@ -242,10 +186,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             m_merges.RemoveAll(m => m[0] <= range.BottomRow && m[2] >= range.TopRow && m[1] <= range.RightColumn && m[3] >= range.LeftColumn);
             m_merges.Add(new[] { range.TopRow, range.LeftColumn, range.BottomRow, range.RightColumn });
         }
-
-        /// <summary>The merged range a cell is in, or null.</summary>
-        internal int[] MergeOf(int row, int column) =>
-            m_merges.FirstOrDefault(m => row >= m[0] && row <= m[2] && column >= m[1] && column <= m[3]);
 
         /// <summary>The kind of a row: the first is the title, the second the header, the rest data.</summary>
         internal RowType RowTypeOf(int row) => row == 0 ? RowType.TitleRow : row == 1 ? RowType.HeaderRow : RowType.DataRow;
@@ -345,12 +285,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        public object Value
-        {
-            get => Data.Text;
-            set => TextString = Convert.ToString(value, CultureInfo.InvariantCulture);
-        }
-
         /// <summary>Alignment of the cell (the table style's for its row kind when never set).</summary>
         public CellAlignment? Alignment
         {
@@ -401,17 +335,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             m_table = table;
             m_index = index;
         }
-
-        public double Height
-        {
-            get => m_table.m_rowHeights[m_index];
-            set
-            {
-                if (value <= 0) throw Database.Error(ErrorStatus.InvalidInput, "A row height must be positive.");
-                m_table.NoteModified();
-                m_table.m_rowHeights[m_index] = value;
-            }
-        }
     }
 
     public partial class Column
@@ -444,15 +367,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal RowsCollection(Table table) { m_table = table; }
 
         public int Count => m_table.m_rowHeights.Count;
-
-        public Row this[int index]
-        {
-            get
-            {
-                if (index < 0 || index >= Count) throw Database.Error(ErrorStatus.InvalidIndex, "Row " + index + ".");
-                return new Row(m_table, index);
-            }
-        }
 
         public IEnumerator<Row> GetEnumerator()
         {

@@ -270,28 +270,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        public TextHorizontalMode HorizontalMode
-        {
-            get => m_horizontal;
-            set
-            {
-                NoteModified();
-                m_horizontal = value;
-                AfterModeChange();
-            }
-        }
-
-        public TextVerticalMode VerticalMode
-        {
-            get => m_vertical;
-            set
-            {
-                NoteModified();
-                m_vertical = value;
-                AfterModeChange();
-            }
-        }
-
         /// <summary>The justification (horizontal and vertical modes together).</summary>
         public AttachmentPoint Justify
         {
@@ -493,16 +471,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        public string Prompt
-        {
-            get => m_prompt;
-            set
-            {
-                NoteModified();
-                m_prompt = value ?? "";
-            }
-        }
-
         public bool Invisible
         {
             get => m_invisible;
@@ -626,13 +594,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             m_tag = attDef.Tag;
             m_invisible = attDef.Invisible;
             m_lockPosition = attDef.LockPositionInBlock;
-            TransformCore(blockTransform);
-        }
-
-        /// <summary>Places the attribute by a block transform (after the reference moved).</summary>
-        public void SetAttributeFromBlock(Matrix3d blockTransform)
-        {
-            NoteModified();
             TransformCore(blockTransform);
         }
     }
@@ -768,37 +729,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        /// <summary>Width of the text box (0: no wrapping).</summary>
-        public double Width
-        {
-            get => m_width;
-            set
-            {
-                NoteModified();
-                m_width = value;
-            }
-        }
-
-        public double Rotation
-        {
-            get => m_rotation;
-            set
-            {
-                NoteModified();
-                m_rotation = NormalizeAngle(value);
-            }
-        }
-
-        public AttachmentPoint Attachment
-        {
-            get => m_attachment;
-            set
-            {
-                NoteModified();
-                m_attachment = value;
-            }
-        }
-
         public ObjectId TextStyleId
         {
             get
@@ -814,19 +744,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             {
                 NoteModified();
                 m_textStyleId = value;
-            }
-        }
-
-        /// <summary>The name of the text style.</summary>
-        public string TextStyleName => (TextStyleId.Target as SymbolTableRecord)?.Name ?? "";
-
-        public Vector3d Normal
-        {
-            get => m_normal;
-            set
-            {
-                NoteModified();
-                m_normal = value.GetNormal();
             }
         }
 

@@ -40,37 +40,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             m_on = fields.GetBool("on", true);
         }
 
-        /// <summary>Centre of the viewport on the paper.</summary>
-        public Point3d CenterPoint
-        {
-            get => m_centerPoint;
-            set
-            {
-                NoteModified();
-                m_centerPoint = value;
-            }
-        }
-
-        public double Width
-        {
-            get => m_width;
-            set
-            {
-                NoteModified();
-                m_width = value;
-            }
-        }
-
-        public double Height
-        {
-            get => m_height;
-            set
-            {
-                NoteModified();
-                m_height = value;
-            }
-        }
-
         /// <summary>The model space point shown at the viewport's centre.</summary>
         public Point2d ViewCenter
         {
@@ -102,16 +71,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             {
                 NoteModified();
                 m_locked = value;
-            }
-        }
-
-        public bool On
-        {
-            get => m_on;
-            set
-            {
-                NoteModified();
-                m_on = value;
             }
         }
 

@@ -128,11 +128,6 @@ namespace Autodesk.AutoCAD.EditorInput
         {
         }
 
-        /// <summary>Redraws the screen; the stand-in has no screen.</summary>
-        public void UpdateScreen()
-        {
-        }
-
         /// <summary>The current view of the document.</summary>
         public ViewTableRecord GetCurrentView()
         {
@@ -246,8 +241,6 @@ namespace Autodesk.AutoCAD.EditorInput
 
         // ---- prompts ----
 
-        public PromptResult GetString(string message) => GetString(new PromptStringOptions(message));
-
         public PromptResult GetString(PromptStringOptions options)
         {
             string line = Ask(options.FormatPrompt());
@@ -269,16 +262,6 @@ namespace Autodesk.AutoCAD.EditorInput
                 line = options.DefaultValue ?? "";
             }
             return new PromptResult(PromptStatus.OK, line);
-        }
-
-        public PromptResult GetKeywords(string message, params string[] globalKeywords)
-        {
-            var options = new PromptKeywordOptions(message);
-            foreach (string k in globalKeywords)
-            {
-                options.Keywords.Add(k);
-            }
-            return GetKeywords(options);
         }
 
         public PromptResult GetKeywords(PromptKeywordOptions options)
@@ -310,8 +293,6 @@ namespace Autodesk.AutoCAD.EditorInput
                 Say("\nInvalid option keyword.");
             }
         }
-
-        public PromptIntegerResult GetInteger(string message) => GetInteger(new PromptIntegerOptions(message));
 
         public PromptIntegerResult GetInteger(PromptIntegerOptions options)
         {
@@ -365,8 +346,6 @@ namespace Autodesk.AutoCAD.EditorInput
                 Say(options.Keywords.Count > 0 ? "\nRequires an integer value or option keyword." : "\nRequires an integer value.");
             }
         }
-
-        public PromptDoubleResult GetDouble(string message) => GetDouble(new PromptDoubleOptions(message));
 
         public PromptDoubleResult GetDouble(PromptDoubleOptions options)
         {
@@ -431,8 +410,6 @@ namespace Autodesk.AutoCAD.EditorInput
             return null;
         }
 
-        public PromptPointResult GetPoint(string message) => GetPoint(new PromptPointOptions(message));
-
         public PromptPointResult GetPoint(PromptPointOptions options)
         {
             while (true)
@@ -472,8 +449,6 @@ namespace Autodesk.AutoCAD.EditorInput
                 Say(options.Keywords.Count > 0 ? "\nPoint or option keyword required." : "\nInvalid point.");
             }
         }
-
-        public PromptEntityResult GetEntity(string message) => GetEntity(new PromptEntityOptions(message));
 
         public PromptEntityResult GetEntity(PromptEntityOptions options)
         {
@@ -538,8 +513,6 @@ namespace Autodesk.AutoCAD.EditorInput
             }
         }
 
-        public PromptNestedEntityResult GetNestedEntity(string message) => GetNestedEntity(new PromptNestedEntityOptions(message));
-
         public PromptNestedEntityResult GetNestedEntity(PromptNestedEntityOptions options)
         {
             while (true)
@@ -594,10 +567,6 @@ namespace Autodesk.AutoCAD.EditorInput
         }
 
         // ---- selections ----
-
-        public PromptSelectionResult GetSelection() => GetSelection(new PromptSelectionOptions(), null);
-
-        public PromptSelectionResult GetSelection(SelectionFilter filter) => GetSelection(new PromptSelectionOptions(), filter);
 
         public PromptSelectionResult GetSelection(PromptSelectionOptions options) => GetSelection(options, null);
 
@@ -719,9 +688,6 @@ namespace Autodesk.AutoCAD.EditorInput
             return result;
         }
 
-        /// <summary>Every entity of the drawing's layouts (model space and paper spaces).</summary>
-        public PromptSelectionResult SelectAll() => SelectAll(null);
-
         public PromptSelectionResult SelectAll(SelectionFilter filter)
         {
             ObjectId[] ids = LayoutEntities().Where(id => filter == null || filter.Matches(id)).ToArray();
@@ -742,11 +708,6 @@ namespace Autodesk.AutoCAD.EditorInput
         public void SetImpliedSelection(ObjectId[] selectedObjects)
         {
             m_implied = (ObjectId[])(selectedObjects ?? new ObjectId[0]).Clone();
-        }
-
-        public void SetImpliedSelection(SelectionSet selectionSet)
-        {
-            m_implied = selectionSet == null ? new ObjectId[0] : selectionSet.GetObjectIds();
         }
     }
 

@@ -49,17 +49,8 @@ namespace Autodesk.AutoCAD.EditorInput
         public JigPromptPointOptions(string message) : base(message) { }
     }
 
-    public partial class JigPromptDistanceOptions : JigPromptOptions
-    {
-        public JigPromptDistanceOptions() : base("") { }
-
-        public JigPromptDistanceOptions(string message) : base(message) { }
-    }
-
     public partial class JigPromptAngleOptions : JigPromptOptions
     {
-        public JigPromptAngleOptions() : base("") { }
-
         public JigPromptAngleOptions(string message) : base(message) { }
     }
 
@@ -75,8 +66,6 @@ namespace Autodesk.AutoCAD.EditorInput
 
         /// <summary>The status of the last answer (Drag returns it).</summary>
         internal PromptResult LastResult { get; private set; } = new PromptResult(PromptStatus.Cancel, "");
-
-        public PromptPointResult AcquirePoint(string message) => AcquirePoint(new JigPromptPointOptions(message));
 
         /// <summary>A point (x,y[,z]), a keyword, Enter (None) or a cancel.</summary>
         public PromptPointResult AcquirePoint(JigPromptPointOptions options)
@@ -94,18 +83,6 @@ namespace Autodesk.AutoCAD.EditorInput
             LastResult = result;
             return result;
         }
-
-        public PromptDoubleResult AcquireDistance(string message) => AcquireDistance(new JigPromptDistanceOptions(message));
-
-        /// <summary>A distance: a number, or a point whose distance from the base point is taken.</summary>
-        public PromptDoubleResult AcquireDistance(JigPromptDistanceOptions options)
-        {
-            PromptDoubleResult result = AcquireNumber(options, false);
-            LastResult = result;
-            return result;
-        }
-
-        public PromptDoubleResult AcquireAngle(string message) => AcquireAngle(new JigPromptAngleOptions(message));
 
         /// <summary>An angle in radians: typed in degrees, or a point whose direction from the base point is taken.</summary>
         public PromptDoubleResult AcquireAngle(JigPromptAngleOptions options)
@@ -185,9 +162,6 @@ namespace Autodesk.AutoCAD.EditorInput
         }
 
         protected Entity Entity { get; }
-
-        /// <summary>The jig's entity.</summary>
-        public Entity GetEntity() => Entity;
 
         protected abstract bool Update();
 

@@ -100,21 +100,9 @@ namespace Autodesk.AutoCAD.EditorInput
 
         public int Count => m_keywords.Count;
 
-        public Keyword this[int index] => m_keywords[index];
-
         public void Add(string globalName)
         {
             Add(globalName, globalName, globalName, true, true);
-        }
-
-        public void Add(string globalName, string localName)
-        {
-            Add(globalName, localName, localName, true, true);
-        }
-
-        public void Add(string globalName, string localName, string displayName)
-        {
-            Add(globalName, localName, displayName, true, true);
         }
 
         public void Add(string globalName, string localName, string displayName, bool visible, bool enabled)
@@ -135,12 +123,6 @@ namespace Autodesk.AutoCAD.EditorInput
                 return;
             }
             m_keywords.Add(new Keyword(globalName, localName ?? globalName, displayName ?? localName ?? globalName, visible, enabled));
-        }
-
-        public void Clear()
-        {
-            m_keywords.Clear();
-            m_default = "";
         }
 
         /// <summary>The global name of the keyword that Enter gives ("" for none).</summary>
@@ -273,14 +255,6 @@ namespace Autodesk.AutoCAD.EditorInput
     {
         public PromptKeywordOptions(string message) : base(message) { }
 
-        public PromptKeywordOptions(string messageAndKeywords, string globalKeywords) : base(messageAndKeywords)
-        {
-            foreach (string k in (globalKeywords ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                Keywords.Add(k);
-            }
-        }
-
         /// <summary>When true Enter gives PromptStatus.None.</summary>
         public bool AllowNone { get; set; }
 
@@ -303,12 +277,6 @@ namespace Autodesk.AutoCAD.EditorInput
     public partial class PromptIntegerOptions : PromptNumericalOptions
     {
         public PromptIntegerOptions(string message) : base(message) { }
-
-        public PromptIntegerOptions(string message, int lowerLimit, int upperLimit) : base(message)
-        {
-            LowerLimit = lowerLimit;
-            UpperLimit = upperLimit;
-        }
 
         public int DefaultValue { get; set; }
         public int LowerLimit { get; set; } = int.MinValue;
@@ -334,8 +302,6 @@ namespace Autodesk.AutoCAD.EditorInput
         public bool AllowArbitraryInput { get; set; }
         public Point3d BasePoint { get; set; }
         public bool UseBasePoint { get; set; }
-        public bool UseDashedLine { get; set; }
-        public bool LimitsChecked { get; set; }
     }
 
     public partial class PromptEntityOptions : PromptOptions
@@ -345,8 +311,6 @@ namespace Autodesk.AutoCAD.EditorInput
         public PromptEntityOptions(string message) : base(message) { }
 
         public bool AllowNone { get; set; }
-
-        public bool AllowObjectOnLockedLayer { get; set; } = true;
 
         internal string RejectMessage { get; private set; } = "";
 
@@ -365,11 +329,6 @@ namespace Autodesk.AutoCAD.EditorInput
                 throw new Runtime.Exception(Runtime.ErrorStatus.NotApplicable, "SetRejectMessage must be called before AddAllowedClass.");
             }
             m_allowed.Add(new KeyValuePair<Type, bool>(type, exactMatch));
-        }
-
-        public void RemoveAllowedClass(Type type)
-        {
-            m_allowed.RemoveAll(p => p.Key == type);
         }
 
         /// <summary>True if an object of this type may be picked (any when no class was added).</summary>
@@ -466,8 +425,5 @@ namespace Autodesk.AutoCAD.EditorInput
 
         /// <summary>From the picked object's block to the world.</summary>
         public Matrix3d Transform { get; }
-
-        /// <summary>The block references that hold the picked object, innermost first.</summary>
-        public ObjectId[] GetContainers() => (ObjectId[])m_containers.Clone();
     }
 }

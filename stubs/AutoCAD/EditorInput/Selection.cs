@@ -62,8 +62,6 @@ namespace Autodesk.AutoCAD.EditorInput
         {
             m_values = (TypedValue[])(value ?? new TypedValue[0]).Clone();
         }
-
-        public TypedValue[] GetFilter() => (TypedValue[])m_values.Clone();
     }
 
     public delegate void SelectionTextInputEventHandler(object sender, SelectionTextInputEventArgs e);
@@ -93,12 +91,6 @@ namespace Autodesk.AutoCAD.EditorInput
 
         /// <summary>When true the prompt ends after the first selection.</summary>
         public bool SingleOnly { get; set; }
-
-        public bool SinglePickInSpace { get; set; }
-
-        public bool RejectObjectsOnLockedLayers { get; set; }
-
-        public bool RejectPaperspaceViewport { get; set; }
 
         /// <summary>Raised when the user types a keyword (or, with no keyword matching, any text).</summary>
         public event SelectionTextInputEventHandler KeywordInput;

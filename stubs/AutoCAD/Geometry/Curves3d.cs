@@ -99,13 +99,6 @@ namespace Autodesk.AutoCAD.Geometry
             this.endAngle = endAngle;
         }
 
-        public Point3d Center => center;
-        public Vector3d Normal => normal;
-        public Vector3d ReferenceVector => xAxis;
-        public double Radius => radius;
-        public double StartAngle => startAngle;
-        public double EndAngle => endAngle;
-
         public override Point3d StartPoint => PointAtAngle(startAngle);
         public override Point3d EndPoint => PointAtAngle(endAngle);
 

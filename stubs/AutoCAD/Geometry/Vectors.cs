@@ -125,7 +125,6 @@ namespace Autodesk.AutoCAD.Geometry
         public static Vector3d operator -(Vector3d a) => new Vector3d(-a.x, -a.y, -a.z);
         public static Vector3d operator *(Vector3d a, double f) => a.MultiplyBy(f);
         public static Vector3d operator *(double f, Vector3d a) => a.MultiplyBy(f);
-        public static Vector3d operator /(Vector3d a, double f) => a.DivideBy(f);
 
         public override string ToString()
         {

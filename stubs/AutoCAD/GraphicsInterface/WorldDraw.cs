@@ -25,18 +25,9 @@ namespace Autodesk.AutoCAD.GraphicsInterface
     {
         private readonly List<object> m_drawn = new List<object>();
 
-        /// <summary>What was drawn: entities, and Point3d pairs for lines.</summary>
-        public IReadOnlyList<object> Drawn => m_drawn;
-
         public bool Draw(Entity entity)
         {
             m_drawn.Add(entity);
-            return true;
-        }
-
-        public bool WorldLine(Point3d startPoint, Point3d endPoint)
-        {
-            m_drawn.Add(new[] { startPoint, endPoint });
             return true;
         }
     }

@@ -52,17 +52,6 @@ namespace Autodesk.AutoCAD.Runtime
     /// <summary>The exception the CAD throws; its message is the status name with an "e" in front.</summary>
     public partial class Exception : System.Exception
     {
-        public Exception()
-            : this(ErrorStatus.NotApplicable)
-        {
-        }
-
-        public Exception(ErrorStatus errorStatus)
-            : base("e" + errorStatus)
-        {
-            ErrorStatus = errorStatus;
-        }
-
         public Exception(ErrorStatus errorStatus, string message)
             : base(string.IsNullOrEmpty(message) ? "e" + errorStatus : "e" + errorStatus + ": " + message)
         {

@@ -18,11 +18,6 @@ namespace Autodesk.AutoCAD.Runtime
             m_limit = max;
         }
 
-        public void Start()
-        {
-            Start("");
-        }
-
         public void Start(string displayString)
         {
             m_position = 0;

@@ -65,9 +65,6 @@ namespace Autodesk.AutoCAD.Runtime
         /// <summary>The DXF name, e.g. LWPOLYLINE.</summary>
         public string DxfName { get; }
 
-        /// <summary>The class of the base type, or null at the root.</summary>
-        public RXClass MyParent => Type.BaseType == null || Type.BaseType == typeof(object) ? null : GetClass(Type.BaseType);
-
         /// <summary>The one RXClass of a .NET type.</summary>
         public static RXClass GetClass(Type type)
         {
@@ -85,9 +82,6 @@ namespace Autodesk.AutoCAD.Runtime
                 return c;
             }
         }
-
-        /// <summary>True if this class is the other class or derives from it.</summary>
-        public bool IsDerivedFrom(RXClass other) => other != null && other.Type.IsAssignableFrom(Type);
 
         public override string ToString() => Name;
     }

@@ -9,8 +9,6 @@ namespace Autodesk.AutoCAD.Windows
         /// <summary>The colour shown first and, after OK, the colour chosen.</summary>
         public Color Color { get; set; } = Color.FromColorIndex(ColorMethod.ByAci, 7);
 
-        public bool IncludeByBlockByLayer { get; set; }
-
         public System.Windows.Forms.DialogResult ShowDialog()
         {
             using (var dialog = new System.Windows.Forms.ColorDialog { FullOpen = true, AnyColor = true })

@@ -1,0 +1,118 @@
+using System.IO;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Xunit;
+
+namespace SkaiTopas.Tests
+{
+    /// <summary>The data files shipped beside SkaiTopas.dll (001_SkaiTopas/data) load and do their work.</summary>
+    public class DataFilesTests
+    {
+        private static void Add(Transaction tr, Database db, Entity e, string layer)
+        {
+            db.SetLayer(tr, layer, 7, "Continuous", -3, "", false);
+            e.Layer = layer;
+            var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
+            ((BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite)).AppendEntity(e);
+            tr.AddNewlyCreatedDBObject(e, true);
+        }
+
+        private static Polyline Pline(bool closed, params double[] xy)
+        {
+            var pl = new Polyline();
+            for (int i = 0; i < xy.Length; i += 2)
+            {
+                pl.AddVertexAt(i / 2, new Point2d(xy[i], xy[i + 1]), 0, 0, 0);
+            }
+            pl.Closed = closed;
+            return pl;
+        }
+
+        private static void Insert(Transaction tr, Database db, string code, double x, double y)
+        {
+            var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
+            if (!bt.Has(code))
+            {
+                var btr = new BlockTableRecord { Name = code };
+                bt.Add(btr);
+                tr.AddNewlyCreatedDBObject(btr, true);
+            }
+            Add(tr, db, new BlockReference(new Point3d(x, y, 0), bt[code]), code);
+        }
+
+        [Fact]
+        public void ShippedTopologyRulesFindAnIdPointOffItsPipe()
+        {
+            // STK2_TOPOLOGIJOS_PATIKRA: the work area 2810, a sewer pipe 3601 with its id point on it and one
+            // beside it, two well cards 3609 apart, all inside the work area.
+            Document doc = PluginFixture.NewDrawing();
+            Database db = doc.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                Add(tr, db, Pline(true, 0, 0, 100, 0, 100, 100, 0, 100), "2810");
+                Add(tr, db, Pline(false, 10, 10, 50, 10), "3601");
+                Insert(tr, db, "3601", 30, 10);
+                Insert(tr, db, "3601", 30, 20);
+                Insert(tr, db, "3609", 10, 10);
+                Insert(tr, db, "3609", 50, 10);
+                tr.Commit();
+            }
+
+            // The file that CheckTopology2 reads; its results window is WPF.
+            var group = new TopologiesGroup(MyCommands.MyAssemblyPath + @"\" + @"SkaiTopasTopologyRules.json");
+            Assert.True(group.IsValid);
+            group.CheckTopologies();
+
+            Assert.Equal("Topologijų klaidos (1)", group.Header);
+            Rule rule = group.Topologies.topologies[1].rules[2];
+            Assert.Equal("„Tinklų identifikavimo taškai“ ir „Tinklų linijos“ → taškas privalo būti ant linijos (1)", rule.Description);
+        }
+
+        [Fact]
+        public void ShippedExportRulesAndTemplatesHoldTheCodesBlocksAndLines()
+        {
+            // STK2_EDR_GM and STK2_EDR_ST (their save dialog is WPF): the rules by code and type, and the
+            // templates that must hold a block for a point code and a layer and linetype for a line code.
+            PluginFixture.Start();
+            var rules = new GeoMapGKTRobjects();
+            Assert.NotNull(rules.Find("3609", GeoMapGKTRobjectType.Blokas));
+            Assert.NotNull(rules.Find("3601", GeoMapGKTRobjectType.Linija));
+            Assert.NotNull(rules.Find("2810", GeoMapGKTRobjectType.Linija_plotas));
+            Assert.Null(rules.Find("3601", GeoMapGKTRobjectType.Blokas));
+            foreach (string template in new[] { "GKTR_2020.dwt", "SkaiTopas2_GKTR_3.01.2023_export_TIIIS.dwt" })
+            {
+                var db = new Database(false, true);
+                db.ReadDwgFile(MyCommands.MyAssemblyPath + "\\" + template, FileShare.Read, true, null);
+                db.CloseInput(true);
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                {
+                    Assert.True(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead)).Has("3609"));
+                    Assert.True(((LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead)).Has("3601"));
+                    Assert.True(((LinetypeTable)tr.GetObject(db.LinetypeTableId, OpenMode.ForRead)).Has("3601"));
+                }
+            }
+        }
+
+        [Fact]
+        public void LinetypeFileGivesACodeItsLinetypeWhereTheDrawingLacksIt()
+        {
+            // STK2_SLUOKSNIAI_KODAIS on a drawing without the code's linetype: SetLayer loads it from skaitopas2.lin
+            Document doc = PluginFixture.NewDrawing("");
+            Database db = doc.Database;
+            ObjectId id;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                Polyline pl = Pline(false, 0, 0, 10, 0);
+                Add(tr, db, pl, "3601");
+                id = pl.ObjectId;
+                tr.Commit();
+            }
+            MyCommands.AppFunctions.AssignLayerAndLinetypeByCode();
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                Assert.Equal("3601", ((Entity)tr.GetObject(id, OpenMode.ForRead)).Linetype);
+            }
+        }
+    }
+}
