@@ -3,6 +3,7 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Xunit;
+using static SkaiTopas.Tests.Drawings;
 
 namespace SkaiTopas.Tests
 {
@@ -11,66 +12,13 @@ namespace SkaiTopas.Tests
     {
         // ---- drawing helpers ----
 
-        private static ObjectId Add(Transaction tr, Database db, Entity e, string layer, string linetype = null)
-        {
-            db.SetLayer(tr, layer, 7, "Continuous", -3, "", false);
-            if (linetype != null)
-            {
-                var ltt = (LinetypeTable)tr.GetObject(db.LinetypeTableId, OpenMode.ForWrite);
-                if (!ltt.Has(linetype))
-                {
-                    var ltr = new LinetypeTableRecord { Name = linetype };
-                    ltt.Add(ltr);
-                    tr.AddNewlyCreatedDBObject(ltr, true);
-                }
-                e.Linetype = linetype;
-            }
-            e.Layer = layer;
-            var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
-            var ms = (BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
-            ObjectId id = ms.AppendEntity(e);
-            tr.AddNewlyCreatedDBObject(e, true);
-            return id;
-        }
-
-        private static Polyline Pline(bool closed, params double[] xy)
-        {
-            var pl = new Polyline();
-            for (int i = 0; i < xy.Length; i += 2)
-            {
-                pl.AddVertexAt(i / 2, new Point2d(xy[i], xy[i + 1]), 0, 0, 0);
-            }
-            pl.Closed = closed;
-            return pl;
-        }
-
         private static string[] Layers(Database db, Transaction tr)
         {
             var lt = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead);
             return lt.Cast<ObjectId>().Select(id => ((LayerTableRecord)tr.GetObject(id, OpenMode.ForRead)).Name).ToArray();
         }
 
-        private static ObjectId Insert(Transaction tr, Database db, string name, double x, double y, string layer = null)
-        {
-            var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
-            if (!bt.Has(name))
-            {
-                var btr = new BlockTableRecord { Name = name };
-                bt.Add(btr);
-                tr.AddNewlyCreatedDBObject(btr, true);
-            }
-            return Add(tr, db, new BlockReference(new Point3d(x, y, 0), bt[name]), layer ?? name);
-        }
-
-        private static int CountOn(Database db, string layer)
-        {
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
-                var ms = (BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead);
-                return ms.Cast<ObjectId>().Count(id => ((Entity)tr.GetObject(id, OpenMode.ForRead)).Layer == layer);
-            }
-        }
+        private static int CountOn(Document doc, string layer) => All<Entity>(doc).Count(e => e.Layer == layer);
 
         private static Hatch Area(params double[] xy)
         {
@@ -91,10 +39,8 @@ namespace SkaiTopas.Tests
         // ---- STK2_PATIKRA (its results window is WPF): the value checks it makes on each object ----
 
         /// <summary>A catalogue of its own: two properties and the rules between values.</summary>
-        private static SkaiTopasDataSet Catalogue()
-        {
-            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "job14-catalogue-" + System.Guid.NewGuid().ToString("N") + ".xml");
-            System.IO.File.WriteAllText(file, "<SkaiTopasDataSet><TIOS><ID>1</ID><Pavadinimas>Medz</Pavadinimas></TIOS>" +
+        private static SkaiTopasDataSet Catalogue() =>
+            CatalogueOf("<SkaiTopasDataSet><TIOS><ID>1</ID><Pavadinimas>Medz</Pavadinimas></TIOS>" +
                 "<TIOS><ID>2</ID><Pavadinimas>Altitude</Pavadinimas><Tipas>RealusisSkaicius</Tipas></TIOS>" +
                 "<Klasifikatoriai><Savybes_ID>1</Savybes_ID><Reiksme>Pl</Reiksme></Klasifikatoriai>" +
                 "<Klasifikatoriai><Savybes_ID>1</Savybes_ID><Reiksme>Gelz</Reiksme></Klasifikatoriai>" +
@@ -102,10 +48,6 @@ namespace SkaiTopas.Tests
                 "<Sablonas>.+</Sablonas><Pranesimas>nenurodyta medžiaga</Pranesimas></DuomenuTikrinimas>" +
                 "<DuomenuTikrinimas><TikrinamaSavybe>Diam</TikrinamaSavybe><Sablonas>^[0-9]*$</Sablonas><Pranesimas>skersmuo ne skaičius</Pranesimas></DuomenuTikrinimas>" +
                 "</SkaiTopasDataSet>");
-            var ds = new SkaiTopasDataSet(file);
-            System.IO.File.Delete(file);
-            return ds;
-        }
 
         [Theory]
         [InlineData(1, "Gelz", null)]
@@ -209,8 +151,8 @@ namespace SkaiTopas.Tests
             Rule[] rules = group.Topologies.topologies[0].rules;
             Assert.Equal("„Sulinys“ ir „Vamzdziai“ → taškas privalo būti ant linijos (1)", rules[0].Description);
             Assert.Equal(new[] { 1, 1, 0, 0 }, rules.Select(r => r.ErrorCount));
-            Assert.Equal(1, CountOn(doc.Database, onLine));
-            Assert.Equal(1, CountOn(doc.Database, Marker(TopologyRules.Point_must_be_single)));
+            Assert.Equal(1, CountOn(doc, onLine));
+            Assert.Equal(1, CountOn(doc, Marker(TopologyRules.Point_must_be_single)));
         }
 
         [Fact]
@@ -244,7 +186,7 @@ namespace SkaiTopas.Tests
             TopologiesGroup group = RunRules("{" + rule + "}");
             Assert.Equal(errors, group.Topologies.ErrorCount);
             // A line crossing the work area has a marker on each piece outside it.
-            Assert.Equal(markers < 0 ? errors : markers, CountOn(doc.Database, Marker(marker)));
+            Assert.Equal(markers < 0 ? errors : markers, CountOn(doc, Marker(marker)));
         }
 
         // ---- STK2_ITLEO_ATASKAITA: the lengths of the bold network lines, by code and property ----
@@ -254,13 +196,6 @@ namespace SkaiTopas.Tests
             Polyline pl = Pline(false, xy);
             pl.LineWeight = weight;
             return Add(tr, db, pl, code, code);
-        }
-
-        private static Table OnlyTable(Database db, Transaction tr)
-        {
-            var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
-            var ms = (BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead);
-            return ms.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<Table>().Single();
         }
 
         /// <summary>Needs catalogue rows 3101 and 3201 (bold network lines).</summary>
@@ -286,16 +221,13 @@ namespace SkaiTopas.Tests
 
             MyCommands.AppFunctions.BoldNetworkLinesReport();
 
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                Table t = OnlyTable(db, tr);
-                Assert.Equal(10, t.Rows.Count);
-                Assert.Equal("Išmatuotų inžinerinių tinklų linijinių objektų ataskaita", t.Cells[0, 0].TextString);
-                Assert.Equal("3101. " + MyCommands.DataSet.TIO.FindByKodas("3101").Pavadinimas, t.Cells[1, 0].TextString);
-                Assert.Equal(new[] { "Viso:", "10.234" }, new[] { t.Cells[4, 0].TextString, t.Cells[4, 1].TextString });
-                Assert.Equal(new[] { "Viso:", "2.000" }, new[] { t.Cells[8, 0].TextString, t.Cells[8, 1].TextString });
-                Assert.Equal(new[] { "Iš viso:", "12.234" }, new[] { t.Cells[9, 0].TextString, t.Cells[9, 1].TextString });
-            }
+            Table t = All<Table>(doc).Single();
+            Assert.Equal(10, t.Rows.Count);
+            Assert.Equal("Išmatuotų inžinerinių tinklų linijinių objektų ataskaita", t.Cells[0, 0].TextString);
+            Assert.Equal("3101. " + MyCommands.DataSet.TIO.FindByKodas("3101").Pavadinimas, t.Cells[1, 0].TextString);
+            Assert.Equal(new[] { "Viso:", "10.234" }, new[] { t.Cells[4, 0].TextString, t.Cells[4, 1].TextString });
+            Assert.Equal(new[] { "Viso:", "2.000" }, new[] { t.Cells[8, 0].TextString, t.Cells[8, 1].TextString });
+            Assert.Equal(new[] { "Iš viso:", "12.234" }, new[] { t.Cells[9, 0].TextString, t.Cells[9, 1].TextString });
         }
 
         [Theory]

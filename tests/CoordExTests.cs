@@ -71,10 +71,7 @@ namespace SkaiTopas.Tests
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 db.CoordEx_SetEnvironment(tr);
-                var pl = new Polyline();
-                pl.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
-                pl.AddVertexAt(1, new Point2d(100, 0), 0, 0, 0);
-                pl.AddVertexAt(2, new Point2d(100, 50), 0, 0, 0);
+                Polyline pl = Pline(false, 0, 0, 100, 0, 100, 50);
                 BlockTableRecord space = db.GetCurrentSpace(tr, OpenMode.ForWrite);
                 space.AppendEntity(pl);
                 tr.AddNewlyCreatedDBObject(pl, true);

@@ -3,44 +3,13 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Xunit;
+using static SkaiTopas.Tests.Drawings;
 
 namespace SkaiTopas.Tests
 {
     /// <summary>The data files shipped beside SkaiTopas.dll (001_SkaiTopas/data) load and do their work.</summary>
     public class DataFilesTests
     {
-        private static void Add(Transaction tr, Database db, Entity e, string layer)
-        {
-            db.SetLayer(tr, layer, 7, "Continuous", -3, "", false);
-            e.Layer = layer;
-            var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
-            ((BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite)).AppendEntity(e);
-            tr.AddNewlyCreatedDBObject(e, true);
-        }
-
-        private static Polyline Pline(bool closed, params double[] xy)
-        {
-            var pl = new Polyline();
-            for (int i = 0; i < xy.Length; i += 2)
-            {
-                pl.AddVertexAt(i / 2, new Point2d(xy[i], xy[i + 1]), 0, 0, 0);
-            }
-            pl.Closed = closed;
-            return pl;
-        }
-
-        private static void Insert(Transaction tr, Database db, string code, double x, double y)
-        {
-            var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
-            if (!bt.Has(code))
-            {
-                var btr = new BlockTableRecord { Name = code };
-                bt.Add(btr);
-                tr.AddNewlyCreatedDBObject(btr, true);
-            }
-            Add(tr, db, new BlockReference(new Point3d(x, y, 0), bt[code]), code);
-        }
-
         [Fact]
         public void ShippedTopologyRulesFindAnIdPointOffItsPipe()
         {

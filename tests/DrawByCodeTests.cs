@@ -140,9 +140,9 @@ namespace SkaiTopas.Tests
             Assert.Equal(sheet, new Point3d(263700, 5942300, 0).Nomenklatura(ltscale, integer));
         }
 
-        private static string Vertices(Database db) => Read<Polyline, string>(db, (l, tr) => string.Join(" | ", l.Select(p =>
+        private static string Vertices(Document doc) => string.Join(" | ", All<Polyline>(doc).Select(p =>
             string.Join(" ", Enumerable.Range(0, p.NumberOfVertices).Select(i => FormattableString.Invariant($"{p.GetPoint2dAt(i).X},{p.GetPoint2dAt(i).Y}") + (p.GetBulgeAt(i) != 0 ? "b" + p.GetBulgeAt(i) : "")))
-            + (p.Closed ? " closed " : " ") + p.Layer)));
+            + (p.Closed ? " closed " : " ") + p.Layer));
 
         [Fact]
         public void X52CodeDrawsAChamberOfTheChosenShapeAndKeepsTheLastSizes()
@@ -151,7 +151,7 @@ namespace SkaiTopas.Tests
             var doc = PluginFixture.NewDrawing("Apskritimo", "-1", "2", "10,20", "N", "", "1", "0,0");
             Draw("3152");
             Draw("3152");
-            Assert.Equal("10,21b1 10,19b1 closed 3152 | -0.2,-1 -0.5,-0.7 -0.5,0.7 -0.2,1 0.2,1 0.5,0.7 0.5,-0.7 0.2,-1 closed 3152", Vertices(doc.Database));
+            Assert.Equal("10,21b1 10,19b1 closed 3152 | -0.2,-1 -0.5,-0.7 -0.5,0.7 -0.2,1 0.2,1 0.5,0.7 0.5,-0.7 0.2,-1 closed 3152", Vertices(doc));
         }
 
         [Theory]
@@ -163,7 +163,7 @@ namespace SkaiTopas.Tests
         {
             var doc = PluginFixture.NewDrawing(answers.Split('|'));
             Draw("3152");
-            Assert.Equal((polylines, queued), (Vertices(doc.Database), PluginFixture.QueuedText(doc)));
+            Assert.Equal((polylines, queued), (Vertices(doc), PluginFixture.QueuedText(doc)));
         }
 
         [Fact]
@@ -176,7 +176,7 @@ namespace SkaiTopas.Tests
             Insert(doc.Database, "2131", new Point3d(5, 0, 0), "120");
             Draw("2121");
             Assert.Equal("_.pline\n", PluginFixture.QueuedText(doc));
-            Assert.Equal(new[] { 7, 1 }, Read<BlockReference, int[]>(doc.Database, (l, tr) => l.Select(b => b.ColorIndex).ToArray()));
+            Assert.Equal(new[] { 7, 1 }, All<BlockReference>(doc).Select(b => b.ColorIndex));
         }
 
         [Fact]
@@ -189,8 +189,8 @@ namespace SkaiTopas.Tests
             Define(doc, "2122");
             Polyline[] lines = new[] { "2121", "2122", "ByLayer" }.Select(lt =>
             {
-                var p = new Polyline { Linetype = lt };
-                for (int i = 0; i < 4; i++) p.AddVertexAt(i, new Point2d(i * 10, i % 2 * 10), 0, 0, 0);
+                Polyline p = Pline(false, 0, 0, 10, 10, 20, 0, 30, 10);
+                p.Linetype = lt;
                 return p;
             }).ToArray();
             Add(doc, lines);
@@ -200,8 +200,8 @@ namespace SkaiTopas.Tests
                 tr.Commit();
             }
             Draw("2121");
-            Assert.Equal(new[] { "2121 >4 0", "2122 >4 0", "ByLayer 4 0" }, Read<Polyline, string[]>(db, (l, tr) => l.Select(p =>
-                $"{p.Linetype} {(p.NumberOfVertices > 4 ? ">4" : "4")} {Enumerable.Range(0, p.NumberOfVertices).Count(i => p.GetBulgeAt(i) != 0)}").OrderBy(x => x).ToArray()));
+            Assert.Equal(new[] { "2121 >4 0", "2122 >4 0", "ByLayer 4 0" }, All<Polyline>(doc).Select(p =>
+                $"{p.Linetype} {(p.NumberOfVertices > 4 ? ">4" : "4")} {Enumerable.Range(0, p.NumberOfVertices).Count(i => p.GetBulgeAt(i) != 0)}").OrderBy(x => x));
         }
 
         [Fact]
@@ -228,7 +228,7 @@ namespace SkaiTopas.Tests
             Assert.Equal("_.ml\n", PluginFixture.QueuedText(doc));
             PluginFixture.Answer("K", "0", "2", handle);
             Draw("3154");
-            Assert.Equal((2.0, 4.0), Read<Mline, (double, double)>(doc.Database, (l, tr) => (l[0].Scale, l[0].LinetypeScale)));
+            Assert.Equal((2.0, 4.0), All<Mline>(doc).Select(m => (m.Scale, m.LinetypeScale)).First());
         }
 
         [Fact]
@@ -282,9 +282,7 @@ namespace SkaiTopas.Tests
             Define(doc, "3155", "Imones_nr", "Altitude");
             Define(doc, "3122", MyCommands.DataSet.TIO.FindByKodas("3122").SavybiuSarasas.ToArray());
             BlockReference a = Insert(db, "3155", new Point3d(1, 2, 0), "12.50"), b = Insert(db, "3155", new Point3d(3, 4, 0), "7.00");
-            var pl = new Polyline();
-            pl.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
-            pl.AddVertexAt(1, new Point2d(9, 9), 0, 0, 0);
+            Polyline pl = Pline(false, 0, 0, 9, 9);
             string other = Add(doc, pl)[0];
             MyCommands.AppFunctions.DrawingMode_Change();
             // the polyline is no point object: it is left out of the selection
@@ -304,11 +302,8 @@ namespace SkaiTopas.Tests
         {
             // a polyline at y 0 and a multiline at y 5; a line code makes both polylines, a multiline code swaps on "Taip"
             var doc = PluginFixture.NewDrawing();
-            Database db = doc.Database;
             Define(doc, code);
-            var pl = new Polyline();
-            pl.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
-            pl.AddVertexAt(1, new Point2d(9, 0), 0, 0, 0);
+            Polyline pl = Pline(false, 0, 0, 9, 0);
             var ml = new Mline();
             ml.AppendSegment(new Point3d(0, 5, 0));
             ml.AppendSegment(new Point3d(9, 5, 0));
@@ -316,8 +311,8 @@ namespace SkaiTopas.Tests
             MyCommands.AppFunctions.DrawingMode_Change();
             PluginFixture.Answer(swap.Length > 0 ? new[] { swap, handles } : new[] { handles });
             Draw(code);
-            Assert.Equal(lines, Read<Entity, string>(db, (l, tr) => string.Join(" | ", l.Select(e => FormattableString.Invariant(
-                $"{e.GetType().Name} {(e is Mline m ? m.VertexAt(0).Y : ((Polyline)e).GetPoint2dAt(0).Y)} {e.Layer}")).OrderBy(x => x.Split(' ')[1]))));
+            Assert.Equal(lines, string.Join(" | ", All<Entity>(doc).Select(e => FormattableString.Invariant(
+                $"{e.GetType().Name} {(e is Mline m ? m.VertexAt(0).Y : ((Polyline)e).GetPoint2dAt(0).Y)} {e.Layer}")).OrderBy(x => x.Split(' ')[1])));
         }
 
         [Fact]
@@ -328,9 +323,8 @@ namespace SkaiTopas.Tests
             Database db = doc.Database;
             Define(doc, "3101", MyCommands.DataSet.TIO.FindByKodas("3101").SavybiuSarasas.ToArray());
             Define(doc, "3201");
-            var pl = new Polyline { Layer = "3101", Linetype = "3101" };
-            pl.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
-            pl.AddVertexAt(1, new Point2d(9, 0), 0, 0, 0);
+            Polyline pl = Pline(false, 0, 0, 9, 0);
+            pl.Layer = pl.Linetype = "3101";
             string handle = Add(doc, pl)[0];
             BlockReference id = Insert(db, "3101", new Point3d(4, 0, 0));
             using (Transaction tr = db.TransactionManager.StartTransaction())
@@ -342,7 +336,7 @@ namespace SkaiTopas.Tests
             MyCommands.AppFunctions.DrawingMode_Change();
             PluginFixture.Answer(handle);
             Draw("3201");
-            Assert.Equal(("3201 4,0 r0 s1 3201", "3201"), (Blocks(db), Read<Polyline, string>(db, (l, tr) => l[0].Layer)));
+            Assert.Equal(("3201 4,0 r0 s1 3201", "3201"), (Blocks(db), All<Polyline>(doc)[0].Layer));
             Assert.Equal("g1", Read<BlockReference, string>(db, (l, tr) => l[0].GetLinkGuidGKTR2020(tr)));
         }
 
@@ -355,16 +349,14 @@ namespace SkaiTopas.Tests
             string code = Row(G.Plotas).Kodas;
             Define(doc, code);
             var hatches = Enumerable.Range(0, 2).Select(i => { var h = new Hatch(); h.SetHatchPattern(HatchPatternType.PreDefined, "SOLID"); return h; }).ToArray();
-            var pl = new Polyline();
-            pl.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
-            pl.AddVertexAt(1, new Point2d(9, 9), 0, 0, 0);
+            Polyline pl = Pline(false, 0, 0, 9, 9);
             // the polyline is no area object: it is left out of the selection
             string handles = string.Join(" ", Add(doc, hatches[0], pl, hatches[1]));
             MyCommands.AppFunctions.DrawingMode_Change();
             PluginFixture.Answer(handles);
             Draw(code);
-            Assert.Equal($"{code} {code} 2 | {code} {code} 2", Read<Hatch, string>(db, (l, tr) => string.Join(" | ", l.Select(h => $"{h.Layer} {h.PatternName} {h.PatternScale}"))));
-            Assert.Equal("0", Read<Polyline, string>(db, (l, tr) => l[0].Layer));
+            Assert.Equal($"{code} {code} 2 | {code} {code} 2", string.Join(" | ", All<Hatch>(doc).Select(h => $"{h.Layer} {h.PatternName} {h.PatternScale}")));
+            Assert.Equal("0", All<Polyline>(doc)[0].Layer);
         }
 
         [Theory]
@@ -379,7 +371,7 @@ namespace SkaiTopas.Tests
             SkaiTopasDataSet.TIO_Row row = Row(G.Plotas);
             string[] layers = row.Bruksniuote_riboja.Split('/');
             foreach (string layer in layers) Define(doc, layer);
-            Polyline[] lines = Enumerable.Range(0, 4).Select(i => { var p = new Polyline(); p.AddVertexAt(0, new Point2d(i, 0), 0, 0, 0); p.AddVertexAt(1, new Point2d(i, 5), 0, 0, 0); return p; }).ToArray();
+            Polyline[] lines = Enumerable.Range(0, 4).Select(i => Pline(false, i, 0, i, 5)).ToArray();
             Add(doc, lines);
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {

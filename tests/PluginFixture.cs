@@ -38,20 +38,13 @@ namespace SkaiTopas.Tests
                 MyCommands.TEDRdataSet = new TEDR_DataSet();
                 MyCommands.AppFunctions = new MyDwgFunctions();
                 MyCommands.CoordExSettings = new CoordExSettingsData();
-                MyCommands.CoordExSettings.Open((string)Setting("CoordEx_CurrentSettingsFile"));
+                MyCommands.CoordExSettings.Open((string)Drawings.Settings["CoordEx_CurrentSettingsFile"]);
                 MyCommands.MyActivityDetails = new ActivityDetails.ActivityDetails();
                 MyCommands.MyActivityDetails.InitializeDefaultSpecialistai();
-                MyCommands.MyActivityDetails.Open((string)Setting("ActivityDetails_CurrentDataFile"));
-                MyCommands.NetworksLineWeightBold = (bool)Setting("NetworksLineWeightBold");
+                MyCommands.MyActivityDetails.Open((string)Drawings.Settings["ActivityDetails_CurrentDataFile"]);
+                MyCommands.NetworksLineWeightBold = (bool)Drawings.Settings["NetworksLineWeightBold"];
                 s_started = true;
             }
-        }
-
-        /// <summary>A user setting of the plug-in (its Settings class is internal).</summary>
-        public static object Setting(string name)
-        {
-            object settings = typeof(MyCommands).Assembly.GetType("SkaiTopas.Properties.Settings").GetProperty("Default").GetValue(null);
-            return ((System.Configuration.ApplicationSettingsBase)settings)[name];
         }
 
         private static Database ReadTemplate(string name)

@@ -42,10 +42,5 @@ namespace ClipperLib
         {
             return (X.GetHashCode() * 397) ^ Y.GetHashCode();
         }
-
-        public override string ToString()
-        {
-            return X + "," + Y;
-        }
     }
 }

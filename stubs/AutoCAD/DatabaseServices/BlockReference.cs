@@ -113,23 +113,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Vector3d Normal
         {
             get => m_normal;
-            set
-            {
-                NoteModified();
-                m_normal = value.GetNormal();
-            }
         }
 
         /// <summary>The block definition.</summary>
         public ObjectId BlockTableRecord
         {
             get => m_blockId;
-            set
-            {
-                NoteModified();
-                m_blockId = value;
-                m_dynamicProperties = null;
-            }
         }
 
         /// <summary>The block definition a dynamic block reference was made from (the same block in the stand-in).</summary>
@@ -401,8 +390,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
             return new DynamicBlockReferenceProperty(owner, name, v);
         }
-
-        public override string ToString() => PropertyName + "=" + m_value;
     }
 
     /// <summary>The dynamic properties of a block reference.</summary>

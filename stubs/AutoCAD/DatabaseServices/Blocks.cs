@@ -55,7 +55,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal Point3d Origin
         {
             get => m_origin;
-            set { NoteModified(); m_origin = value; }
         }
 
         /// <summary>True for model space and the paper spaces (blocks of a layout).</summary>

@@ -370,7 +370,5 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
             return result;
         }
-
-        // ---- reversing ----
     }
 }

@@ -19,17 +19,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// </summary>
         public static Database WorkingDatabase
         {
-            get => s_workingDatabase ?? ActiveDatabase?.Invoke();
+            get => s_workingDatabase;
             set => s_workingDatabase = value;
         }
 
         private static Database s_workingDatabase;
-
-        /// <summary>
-        /// The active document's drawing, used while WorkingDatabase was never set (the application part
-        /// of the stand-in sets this; it should also set WorkingDatabase when another document becomes active).
-        /// </summary>
-        internal static Func<Database> ActiveDatabase { get; set; }
     }
 
     /// <summary>Security settings of a saved drawing (the stand-in keeps none).</summary>

@@ -79,7 +79,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public BlockScaling BlockScaling
         {
             get => m_blockScaling;
-            set { NoteModified(); m_blockScaling = value; }
         }
 
         /// <summary>The draw order of the block's entities (made when the block has none yet).</summary>

@@ -19,7 +19,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private LineWeight m_lineWeight = LineWeight.ByLayer;
         private Transparency m_transparency = new Transparency(TransparencyMethod.ByLayer);
         private bool m_visible = true;
-        internal bool m_highlighted;
 
         protected Entity() { }
 
@@ -195,10 +194,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        /// <summary>Shows the entity highlighted (a flag in the stand-in).</summary>
-        public void Highlight() { m_highlighted = true; }
+        /// <summary>Shows the entity highlighted (the stand-in has no screen: nothing to show).</summary>
+        public void Highlight() { }
 
-        public void Unhighlight() { m_highlighted = false; }
+        public void Unhighlight() { }
 
         /// <summary>Gives the entity the current layer, linetype, colour ... of the working drawing.</summary>
         public void SetDatabaseDefaults() { SetDatabaseDefaults(TablesDatabase); }
@@ -324,7 +323,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             copy.m_erased = false;
             copy.m_writeEnabled = true;
             copy.m_extensionDictionary = ObjectId.Null;
-            copy.m_highlighted = false;
             copy.m_xdata = m_xdata.Select(a => new KeyValuePair<string, List<TypedValue>>(a.Key, a.Value.ToList())).ToList();
             copy.DeepCopyFields();
             return copy;

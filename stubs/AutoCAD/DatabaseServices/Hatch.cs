@@ -215,7 +215,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private bool m_associative;
         private double m_elevation;
         private Vector3d m_normal = Vector3d.ZAxis;
-        private bool m_evaluated;
 
         public Hatch() { }
 
@@ -253,7 +252,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             m_associative = fields.GetBool("associative");
             m_elevation = fields.GetDouble("elevation");
             m_normal = fields.GetVector3d("normal", Vector3d.ZAxis);
-            m_evaluated = true;
         }
 
         internal override void DeepCopyFields() { m_loops = m_loops.Select(l => l.Copy()).ToList(); }
@@ -391,7 +389,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (empty) throw Database.Error(ErrorStatus.InvalidInput, "The loop is empty.");
             NoteModified();
             m_loops.Insert(loopIndex, hatchLoop.Copy());
-            m_evaluated = false;
         }
 
         /// <summary>Adds a loop made of the boundary objects (a closed polyline, a circle, or curves meeting end to end).</summary>
@@ -487,11 +484,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
             m_loops.RemoveAt(loopIndex);
         }
 
-        /// <summary>Works out the fill from the loops (checks that every loop closes).</summary>
+        /// <summary>Rebuilds the fill: the stand-in works the fill out from the loops whenever it is asked for (area,
+        /// extents), so this only marks the hatch changed.</summary>
         public void EvaluateHatch(bool underEstimateNumLines)
         {
             NoteModified();
-            m_evaluated = true;
         }
 
         // ---- geometry ----

@@ -1,6 +1,4 @@
-// Stand-in for the CAD system's .NET API: where two entities meet (Entity.IntersectWith), seen from above.
-using System.Collections.Generic;
-using Autodesk.AutoCAD.Geometry;
+// Stand-in for the CAD system's .NET API: the Intersect enum (modes of IntersectWith; the plug-in names it in a using alias).
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {

@@ -43,21 +43,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public new Point3d StartPoint
         {
             get => m_start;
-            set
-            {
-                NoteModified();
-                m_start = value;
-            }
         }
 
         public new Point3d EndPoint
         {
             get => m_end;
-            set
-            {
-                NoteModified();
-                m_end = value;
-            }
         }
 
         internal override List<Seg> GetSegs() => new List<Seg> { Seg.Line(m_start, m_end) };

@@ -187,7 +187,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public bool HasBulges => m_vertices.Any(v => v.Bulge != 0);
 
-        public new bool Closed
+        public bool Closed
         {
             get => m_closed;
             set

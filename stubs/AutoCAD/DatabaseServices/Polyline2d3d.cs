@@ -116,14 +116,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        public new bool Closed
+        public bool Closed
         {
             get => m_closed;
-            set
-            {
-                NoteModified();
-                m_closed = value;
-            }
         }
 
         internal override bool IsClosedCurve => m_closed;
@@ -131,21 +126,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double Elevation
         {
             get => m_elevation;
-            set
-            {
-                NoteModified();
-                m_elevation = value;
-            }
         }
 
         public Vector3d Normal
         {
             get => m_normal;
-            set
-            {
-                NoteModified();
-                m_normal = value.GetNormal();
-            }
         }
 
         internal override Vector3d PlaneNormal => m_normal;
@@ -153,21 +138,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double Thickness
         {
             get => m_thickness;
-            set
-            {
-                NoteModified();
-                m_thickness = value;
-            }
         }
 
         internal bool LinetypeGenerationOn
         {
             get => m_linetypeGeneration;
-            set
-            {
-                NoteModified();
-                m_linetypeGeneration = value;
-            }
         }
 
         /// <summary>Removes a curve or spline fit: only the vertices given by the user remain, straight.</summary>
@@ -449,7 +424,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return ObjectId.Null;
         }
 
-        public new bool Closed
+        public bool Closed
         {
             get => m_closed;
             set
@@ -535,11 +510,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Point3d Position
         {
             get => m_position;
-            set
-            {
-                NoteModified();
-                m_position = value;
-            }
         }
 
         internal override void TransformCore(Matrix3d transform) { m_position = m_position.TransformBy(transform); }

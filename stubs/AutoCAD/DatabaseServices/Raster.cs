@@ -123,8 +123,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     /// <summary>An image placed in the drawing: its lower left corner and the vectors of its bottom and left edges.</summary>
     public partial class RasterImage : Entity
     {
-        private static bool s_reactorsEnabled;
-
         private ObjectId m_imageDefId;
         private Point3d m_origin;
         private Vector3d m_u = new Vector3d(1, 0, 0), m_v = new Vector3d(0, 1, 0);
@@ -155,8 +153,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             m_showImage = fields.GetBool("showImage", true);
         }
 
-        /// <summary>Lets images follow changes of their definitions (a flag in the stand-in).</summary>
-        public static void EnableReactors(bool enable) { s_reactorsEnabled = enable; }
+        /// <summary>Lets images follow changes of their definitions (the stand-in has no reactors: nothing to do).</summary>
+        public static void EnableReactors(bool enable) { }
 
         public ObjectId ImageDefId
         {

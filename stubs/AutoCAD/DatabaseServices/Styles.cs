@@ -38,7 +38,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal List<double> ElementOffsets
         {
             get => m_offsets;
-            set { NoteModified(); m_offsets = value ?? new List<double>(); }
         }
 
         /// <summary>The Standard style of a new drawing.</summary>

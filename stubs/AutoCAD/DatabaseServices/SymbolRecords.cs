@@ -56,14 +56,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool IsFrozen
         {
             get => m_isFrozen;
-            set { NoteModified(); m_isFrozen = value; }
         }
 
         /// <summary>The layer is hidden from the layer lists.</summary>
         public bool IsHidden
         {
             get => m_isHidden;
-            set { NoteModified(); m_isHidden = value; }
         }
 
         /// <summary>Colour of the layer (white, 7, when never set).</summary>

@@ -325,18 +325,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
     }
 
-    public partial class Row
-    {
-        private readonly Table m_table;
-        private readonly int m_index;
-
-        internal Row(Table table, int index)
-        {
-            m_table = table;
-            m_index = index;
-        }
-    }
-
     public partial class Column
     {
         private readonly Table m_table;
@@ -360,23 +348,16 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
     }
 
-    public partial class RowsCollection : IEnumerable<Row>
+    public partial class RowsCollection
     {
         private readonly Table m_table;
 
         internal RowsCollection(Table table) { m_table = table; }
 
         public int Count => m_table.m_rowHeights.Count;
-
-        public IEnumerator<Row> GetEnumerator()
-        {
-            for (int i = 0; i < Count; i++) yield return new Row(m_table, i);
-        }
-
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public partial class ColumnsCollection : IEnumerable<Column>
+    public partial class ColumnsCollection
     {
         private readonly Table m_table;
 
@@ -393,12 +374,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        public IEnumerator<Column> GetEnumerator()
-        {
-            for (int i = 0; i < Count; i++) yield return new Column(m_table, i);
-        }
-
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     /// <summary>A block of cells of a table.</summary>

@@ -224,11 +224,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Vector3d Normal
         {
             get => m_normal;
-            set
-            {
-                NoteModified();
-                m_normal = value.GetNormal();
-            }
         }
 
         public AnnotativeStates Annotative
@@ -739,11 +734,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
                     if (db != null) return db.Textstyle;
                 }
                 return m_textStyleId;
-            }
-            set
-            {
-                NoteModified();
-                m_textStyleId = value;
             }
         }
 

@@ -252,10 +252,10 @@ namespace Autodesk.AutoCAD.EditorInput
                 }
                 if (!best.IsNull)
                 {
-                    return new PromptNestedEntityResult(PromptStatus.OK, "", best, point, Matrix3d.Identity, new[] { top });
+                    return new PromptNestedEntityResult(PromptStatus.OK, "", best, point, Matrix3d.Identity);
                 }
             }
-            return new PromptNestedEntityResult(PromptStatus.OK, "", top, picked, Matrix3d.Identity, null);
+            return new PromptNestedEntityResult(PromptStatus.OK, "", top, picked, Matrix3d.Identity);
         }
 
         /// <summary>A nested pick by handle: any entity; an attribute comes with its block reference as container.</summary>
@@ -267,9 +267,7 @@ namespace Autodesk.AutoCAD.EditorInput
             {
                 return null;
             }
-            ObjectId owner = entity.OwnerId;
-            ObjectId[] containers = owner.Target is BlockReference ? new[] { owner } : null;
-            return new PromptNestedEntityResult(PromptStatus.OK, "", id, PointOn(entity), Matrix3d.Identity, containers);
+            return new PromptNestedEntityResult(PromptStatus.OK, "", id, PointOn(entity), Matrix3d.Identity);
         }
     }
 }

@@ -3,7 +3,8 @@
 // is written to Editor.Output (default Console.Out), and each answer is echoed after its prompt.
 //   point            x,y[,z]  (or @dx,dy[,dz] from the last point)
 //   keyword          its name, its capital letters, or a beginning of it (a leading _ is ignored)
-//   Enter            an empty line: the default keyword or value, else PromptStatus.None (GetString: OK with "";
+//   Enter            an empty line: the default keyword or value, else PromptStatus.None where the prompt allows
+//                    none (AllowNone; keyword, number and point prompts ask again otherwise; GetString: OK with "";
 //                    a selection prompt: Error, nothing selected)
 //   cancel           *Cancel*, or the end of the input
 //   entity           its handle (hex), or a point x,y: the nearest entity within Editor.PickTolerance
@@ -47,7 +48,7 @@ namespace Autodesk.AutoCAD.EditorInput
         public static TextWriter Output { get; set; } = Console.Out;
 
         /// <summary>How far (drawing units) from a picked point an entity may be and still be picked.</summary>
-        public static double PickTolerance { get; set; } = 1.0;
+        public static double PickTolerance { get; } = 1.0;
 
         public Document Document { get; }
 
@@ -58,7 +59,7 @@ namespace Autodesk.AutoCAD.EditorInput
         internal Point3d LastPoint { get; set; }
 
         /// <summary>The user coordinate system: from UCS to WCS.</summary>
-        public Matrix3d CurrentUserCoordinateSystem { get; set; } = Matrix3d.Identity;
+        public Matrix3d CurrentUserCoordinateSystem { get; } = Matrix3d.Identity;
 
         /// <summary>The viewport the user works in: the overall paper space viewport in a layout, else none.</summary>
         public ObjectId CurrentViewportObjectId => Document.Database.PaperSpaceVportId;
@@ -279,7 +280,12 @@ namespace Autodesk.AutoCAD.EditorInput
                     {
                         return new PromptResult(PromptStatus.OK, options.Keywords.Default);
                     }
-                    return new PromptResult(PromptStatus.None, "");
+                    if (options.AllowNone)
+                    {
+                        return new PromptResult(PromptStatus.None, "");
+                    }
+                    Say("\nInvalid option keyword.");
+                    continue;
                 }
                 Keyword k = options.Keywords.Find(line);
                 if (k != null)
@@ -313,7 +319,12 @@ namespace Autodesk.AutoCAD.EditorInput
                     {
                         return new PromptIntegerResult(PromptStatus.OK, "", options.DefaultValue);
                     }
-                    return new PromptIntegerResult(PromptStatus.None, "", 0);
+                    if (options.AllowNone)
+                    {
+                        return new PromptIntegerResult(PromptStatus.None, "", 0);
+                    }
+                    Say("\nRequires an integer value.");
+                    continue;
                 }
                 Keyword exact = ExactKeyword(options.Keywords, line);
                 if (exact != null)
@@ -366,7 +377,12 @@ namespace Autodesk.AutoCAD.EditorInput
                     {
                         return new PromptDoubleResult(PromptStatus.OK, "", options.DefaultValue);
                     }
-                    return new PromptDoubleResult(PromptStatus.None, "", 0);
+                    if (options.AllowNone)
+                    {
+                        return new PromptDoubleResult(PromptStatus.None, "", 0);
+                    }
+                    Say("\nRequires a numeric value.");
+                    continue;
                 }
                 Keyword exact = ExactKeyword(options.Keywords, line);
                 if (exact != null)
@@ -425,7 +441,12 @@ namespace Autodesk.AutoCAD.EditorInput
                     {
                         return new PromptPointResult(PromptStatus.Keyword, options.Keywords.Default, Point3d.Origin);
                     }
-                    return new PromptPointResult(PromptStatus.None, "", Point3d.Origin);
+                    if (options.AllowNone)
+                    {
+                        return new PromptPointResult(PromptStatus.None, "", Point3d.Origin);
+                    }
+                    Say("\nPoint or option keyword required.");
+                    continue;
                 }
                 Keyword exact = ExactKeyword(options.Keywords, line);
                 if (exact != null)
@@ -529,20 +550,20 @@ namespace Autodesk.AutoCAD.EditorInput
                 }
                 if (line == null)
                 {
-                    return new PromptNestedEntityResult(PromptStatus.Cancel, "", ObjectId.Null, Point3d.Origin, Matrix3d.Identity, null);
+                    return new PromptNestedEntityResult(PromptStatus.Cancel, "", ObjectId.Null, Point3d.Origin, Matrix3d.Identity);
                 }
                 if (line.Length == 0)
                 {
                     if (options.Keywords.Default.Length > 0)
                     {
-                        return new PromptNestedEntityResult(PromptStatus.Keyword, options.Keywords.Default, ObjectId.Null, Point3d.Origin, Matrix3d.Identity, null);
+                        return new PromptNestedEntityResult(PromptStatus.Keyword, options.Keywords.Default, ObjectId.Null, Point3d.Origin, Matrix3d.Identity);
                     }
-                    return new PromptNestedEntityResult(PromptStatus.None, "", ObjectId.Null, Point3d.Origin, Matrix3d.Identity, null);
+                    return new PromptNestedEntityResult(PromptStatus.None, "", ObjectId.Null, Point3d.Origin, Matrix3d.Identity);
                 }
                 Keyword k = ExactKeyword(options.Keywords, line);
                 if (k != null)
                 {
-                    return new PromptNestedEntityResult(PromptStatus.Keyword, k.GlobalName, ObjectId.Null, Point3d.Origin, Matrix3d.Identity, null);
+                    return new PromptNestedEntityResult(PromptStatus.Keyword, k.GlobalName, ObjectId.Null, Point3d.Origin, Matrix3d.Identity);
                 }
                 PromptNestedEntityResult result;
                 if (TryParsePoint(line, out Point3d ucsPoint))
@@ -560,7 +581,7 @@ namespace Autodesk.AutoCAD.EditorInput
                 }
                 if (options.UseNonInteractivePickPoint || options.AllowNone)
                 {
-                    return new PromptNestedEntityResult(PromptStatus.None, "", ObjectId.Null, Point3d.Origin, Matrix3d.Identity, null);
+                    return new PromptNestedEntityResult(PromptStatus.None, "", ObjectId.Null, Point3d.Origin, Matrix3d.Identity);
                 }
                 Say("\nNothing selected.");
             }

@@ -176,14 +176,10 @@ namespace Autodesk.AutoCAD.EditorInput
     {
         protected abstract bool WorldDraw(GraphicsInterface.WorldDraw draw);
 
-        /// <summary>What the last WorldDraw drew.</summary>
-        public GraphicsInterface.WorldDraw LastDraw { get; private set; }
-
         internal override void Apply()
         {
             var draw = new GraphicsInterface.WorldDraw();
             WorldDraw(draw);
-            LastDraw = draw;
         }
     }
 

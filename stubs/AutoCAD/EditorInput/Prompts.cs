@@ -242,11 +242,11 @@ namespace Autodesk.AutoCAD.EditorInput
         public PromptStringOptions(string message) : base(message) { }
 
         /// <summary>When false a space ends the text, as Enter does.</summary>
-        public bool AllowSpaces { get; set; }
+        public bool AllowSpaces { get; }
 
         public string DefaultValue { get; set; } = "";
 
-        public bool UseDefaultValue { get; set; }
+        public bool UseDefaultValue { get; }
 
         internal override string DefaultDisplay => UseDefaultValue ? DefaultValue : null;
     }
@@ -346,9 +346,9 @@ namespace Autodesk.AutoCAD.EditorInput
     {
         public PromptNestedEntityOptions(string message) : base(message) { }
 
-        public bool AllowNone { get; set; }
-        public Point3d NonInteractivePickPoint { get; set; }
-        public bool UseNonInteractivePickPoint { get; set; }
+        public bool AllowNone { get; }
+        public Point3d NonInteractivePickPoint { get; }
+        public bool UseNonInteractivePickPoint { get; }
     }
 
     /// <summary>The answer to a prompt: its status and, for a keyword or text, the text.</summary>
@@ -413,14 +413,11 @@ namespace Autodesk.AutoCAD.EditorInput
 
     public partial class PromptNestedEntityResult : PromptEntityResult
     {
-        private readonly ObjectId[] m_containers;
-
         internal PromptNestedEntityResult(PromptStatus status, string stringResult, ObjectId objectId, Point3d pickedPoint,
-                                          Matrix3d transform, ObjectId[] containers)
+                                          Matrix3d transform)
             : base(status, stringResult, objectId, pickedPoint)
         {
             Transform = transform;
-            m_containers = containers ?? new ObjectId[0];
         }
 
         /// <summary>From the picked object's block to the world.</summary>

@@ -48,8 +48,6 @@ namespace Autodesk.AutoCAD.EditorInput
         public IEnumerator<SelectedObject> GetEnumerator() => m_objects.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => m_objects.GetEnumerator();
-
-        public override string ToString() => "<Selection set: " + Count + ">";
     }
 
     /// <summary>A filter of a selection: DXF group codes with the values an object must have, and the
@@ -120,7 +118,5 @@ namespace Autodesk.AutoCAD.EditorInput
 
         /// <summary>The selection set (null unless Status is OK).</summary>
         public SelectionSet Value { get; }
-
-        public override string ToString() => "(" + Status + "," + (Value == null ? "null" : Value.ToString()) + ")";
     }
 }

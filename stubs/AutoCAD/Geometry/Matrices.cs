@@ -164,8 +164,6 @@ namespace Autodesk.AutoCAD.Geometry
         public double Z => z;
 
         public Scale3d MultiplyBy(double f) => new Scale3d(x * f, y * f, z * f);
-
-        public override string ToString() => "(" + x + "," + y + "," + z + ")";
     }
 
     /// <summary>

@@ -48,11 +48,6 @@ namespace Autodesk.AutoCAD.Geometry
 
         public static Vector2d operator +(Vector2d a, Vector2d b) => new Vector2d(a.x + b.x, a.y + b.y);
         public static Vector2d operator -(Vector2d a, Vector2d b) => new Vector2d(a.x - b.x, a.y - b.y);
-
-        public override string ToString()
-        {
-            return "(" + x.ToString(CultureInfo.InvariantCulture) + "," + y.ToString(CultureInfo.InvariantCulture) + ")";
-        }
     }
 
     /// <summary>An immutable vector in space.</summary>

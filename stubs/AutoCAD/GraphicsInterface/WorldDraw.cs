@@ -1,6 +1,5 @@
 // Stand-in for the CAD system's .NET API: Autodesk.AutoCAD.GraphicsInterface, where a jig draws. The stand-in
-// has no screen: what is drawn is kept in a list.
-using System.Collections.Generic;
+// has no screen: nothing drawn is shown.
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 
@@ -20,14 +19,11 @@ namespace Autodesk.AutoCAD.GraphicsInterface
         public WorldGeometry Geometry { get; }
     }
 
-    /// <summary>Draws entities and lines; keeps what was drawn.</summary>
+    /// <summary>Draws entities (the stand-in has no screen, so nothing is shown).</summary>
     public partial class WorldGeometry
     {
-        private readonly List<object> m_drawn = new List<object>();
-
         public bool Draw(Entity entity)
         {
-            m_drawn.Add(entity);
             return true;
         }
     }

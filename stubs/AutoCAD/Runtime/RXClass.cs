@@ -82,8 +82,6 @@ namespace Autodesk.AutoCAD.Runtime
                 return c;
             }
         }
-
-        public override string ToString() => Name;
     }
 
     /// <summary>The type codes of values passed between LISP and .NET in a ResultBuffer.</summary>
