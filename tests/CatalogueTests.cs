@@ -17,13 +17,13 @@ namespace SkaiTopas.Tests
                 .SelectMany(m => m.GetCustomAttributes(typeof(CommandMethodAttribute), false).Cast<CommandMethodAttribute>())
                 .Select(a => a.GlobalName).Where(n => Regex.IsMatch(n, @"^STK2_\d{4}$")).Select(n => n.Substring(5)).ToArray();
             Assert.Equal(344, codes.Length);
-            Assert.Empty(codes.Where(c => MyCommands.DataSet.TIO.FindByKodas(c) == null));
+            Assert.DoesNotContain(codes, c => MyCommands.DataSet.TIO.FindByKodas(c) == null);
             Database db = MyCommands.TemplateDatabase;
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
                 var linetypes = (LinetypeTable)tr.GetObject(db.LinetypeTableId, OpenMode.ForRead);
-                Assert.Empty(codes.Where(c => !blocks.Has(c) || !linetypes.Has(c)));
+                Assert.DoesNotContain(codes, c => !blocks.Has(c) || !linetypes.Has(c));
             }
         }
     }
