@@ -16,7 +16,7 @@ namespace SkaiTopas.Tests
             string[] codes = typeof(MyCommands).GetMethods()
                 .SelectMany(m => m.GetCustomAttributes(typeof(CommandMethodAttribute), false).Cast<CommandMethodAttribute>())
                 .Select(a => a.GlobalName).Where(n => Regex.IsMatch(n, @"^STK2_\d{4}$")).Select(n => n.Substring(5)).ToArray();
-            Assert.Equal(344, codes.Length);
+            Assert.Equal(443, codes.Length);
             Assert.DoesNotContain(codes, c => MyCommands.DataSet.TIO.FindByKodas(c) == null);
             Database db = MyCommands.TemplateDatabase;
             using (Transaction tr = db.TransactionManager.StartTransaction())

@@ -30,8 +30,8 @@ namespace SkaiTopas.Tests
             MyCommands.DataSet.TIO.Rows.Cast<SkaiTopasDataSet.TIO_Row>().FirstOrDefault(r => r.Geometrinis_elementas == geometry) ?? AddRow(geometry);
 
         /// <summary>
-        /// The shipped catalogue holds no area and no text code (nothing in the plug-in tells one), so the tests of
-        /// those branches add a row of their own: an area bounded by the lines of two codes, or a text.
+        /// The shipped catalogue holds no text code and no area with boundary layers (nothing in the plug-in tells
+        /// them), so those tests add a row of their own: an area bounded by the lines of two codes, or a text.
         /// </summary>
         private static SkaiTopasDataSet.TIO_Row AddRow(G geometry)
         {
@@ -368,7 +368,7 @@ namespace SkaiTopas.Tests
         {
             var doc = PluginFixture.NewDrawing();
             Database db = doc.Database;
-            SkaiTopasDataSet.TIO_Row row = Row(G.Plotas);
+            SkaiTopasDataSet.TIO_Row row = MyCommands.DataSet.TIO.FindByKodas("9101") ?? AddRow(G.Plotas);
             string[] layers = row.Bruksniuote_riboja.Split('/');
             foreach (string layer in layers) Define(doc, layer);
             Polyline[] lines = Enumerable.Range(0, 4).Select(i => Pline(false, i, 0, i, 5)).ToArray();

@@ -1,18 +1,17 @@
-using AllFunctions;
 using SkaiTopas;
 using System;
 using System.Dynamic;
 using System.Net.NetworkInformation;
 
-using ZwSoft.ZwCAD.DatabaseServices;
+using Autodesk.AutoCAD.DatabaseServices;
 using static SkaiTopas.MyCommands;
 using static System.Net.Mime.MediaTypeNames;
-using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
+using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 using Exception = System.Exception;
 
 namespace SkaiTopas
 {
-    public partial class MyCommands : ZwSoft.ZwCAD.Runtime.IExtensionApplication
+    public partial class MyCommands : Autodesk.AutoCAD.Runtime.IExtensionApplication
     {
         /// <summary>
         /// The host registers this method under the group "SkaiTopas" and the global name given
@@ -23,7 +22,7 @@ namespace SkaiTopas
         /// Draw_TIO_entity. Every command in this class carries the same attribute shape, so
         /// changing the group or flag on one affects only that one command.
         /// </summary>
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2222", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2222", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2222()
         {
             // The licence state is read on every run, not once at load, so the value
@@ -44,7 +43,7 @@ namespace SkaiTopas
         /// <summary>
         /// Same pattern as STK2_2222. Name suffix 2223 and argument "2223" must stay identical.
         /// </summary>
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2223", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2223", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2223()
         {
             if (AppLicense.IsActive)
@@ -52,7 +51,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2223");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2231", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2231", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2231()
         {
             if (AppLicense.IsActive)
@@ -60,7 +59,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2231");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2232", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2232", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2232()
         {
             if (AppLicense.IsActive)
@@ -68,7 +67,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2232");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2233", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2233", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2233()
         {
             if (AppLicense.IsActive)
@@ -76,7 +75,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2233");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2234", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2234", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2234()
         {
             if (AppLicense.IsActive)
@@ -84,7 +83,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2234");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2235", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2235", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2235()
         {
             if (AppLicense.IsActive)
@@ -92,7 +91,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2235");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2236", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2236", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2236()
         {
             if (AppLicense.IsActive)
@@ -100,7 +99,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2236");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2237", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2237", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2237()
         {
             if (AppLicense.IsActive)
@@ -108,7 +107,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2237");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2238", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2238", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2238()
         {
             if (AppLicense.IsActive)
@@ -116,7 +115,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2238");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2239", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2239", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2239()
         {
             if (AppLicense.IsActive)
@@ -124,7 +123,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2239");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2240", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2240", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2240()
         {
             if (AppLicense.IsActive)
@@ -132,7 +131,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2240");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2241", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2241", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2241()
         {
             if (AppLicense.IsActive)
@@ -140,7 +139,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2241");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2242", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2242", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2242()
         {
             if (AppLicense.IsActive)
@@ -148,7 +147,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2242");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2243", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2243", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2243()
         {
             if (AppLicense.IsActive)
@@ -156,7 +155,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2243");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2244", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2244", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2244()
         {
             if (AppLicense.IsActive)
@@ -169,7 +168,7 @@ namespace SkaiTopas
         /// code appears once. A new command needs a name and an argument that are both unused in
         /// this list.
         /// </summary>
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2301", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2301", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2301()
         {
             if (AppLicense.IsActive)
@@ -179,7 +178,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2301");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2302", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2302", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2302()
         {
             if (AppLicense.IsActive)
@@ -187,7 +186,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2302");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2303", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2303", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2303()
         {
             if (AppLicense.IsActive)
@@ -195,7 +194,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2303");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2304", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2304", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2304()
         {
             if (AppLicense.IsActive)
@@ -203,7 +202,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2304");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2305", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2305", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2305()
         {
             if (AppLicense.IsActive)
@@ -211,7 +210,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2305");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2306", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2306", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2306()
         {
             if (AppLicense.IsActive)
@@ -219,7 +218,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2306");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2307", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2307", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2307()
         {
             if (AppLicense.IsActive)
@@ -227,7 +226,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2307");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2308", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2308", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2308()
         {
             if (AppLicense.IsActive)
@@ -239,7 +238,7 @@ namespace SkaiTopas
         /// 2310 comes straight after 2308, so the numbering skips here. Insert new commands at
         /// their sorted place so a repeated name or argument stays easy to find.
         /// </summary>
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2310", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2310", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2310()
         {
             if (AppLicense.IsActive)
@@ -251,7 +250,7 @@ namespace SkaiTopas
         /// 2321 follows 2310, another jump within the 23xx codes. Keep name and argument equal when
         /// copying this block.
         /// </summary>
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2321", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2321", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2321()
         {
             if (AppLicense.IsActive)
@@ -259,7 +258,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2321");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2322", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2322", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2322()
         {
             if (AppLicense.IsActive)
@@ -267,7 +266,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2322");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2323", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2323", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2323()
         {
             if (AppLicense.IsActive)
@@ -275,7 +274,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2323");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2324", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2324", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2324()
         {
             if (AppLicense.IsActive)
@@ -283,7 +282,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2324");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2325", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2325", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2325()
         {
             if (AppLicense.IsActive)
@@ -291,7 +290,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2325");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2331", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2331", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2331()
         {
             if (AppLicense.IsActive)
@@ -299,7 +298,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2331");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2332", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2332", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2332()
         {
             if (AppLicense.IsActive)
@@ -307,7 +306,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2332");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2333", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2333", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2333()
         {
             if (AppLicense.IsActive)
@@ -315,7 +314,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2333");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2334", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2334", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2334()
         {
             if (AppLicense.IsActive)
@@ -323,7 +322,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2334");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2335", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2335", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2335()
         {
             if (AppLicense.IsActive)
@@ -331,7 +330,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2335");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2336", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2336", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2336()
         {
             if (AppLicense.IsActive)
@@ -343,7 +342,7 @@ namespace SkaiTopas
         /// Start of the 24xx codes. The body is the same licence check and draw call, with "2401"
         /// as the argument.
         /// </summary>
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2401", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2401", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2401()
         {
             if (AppLicense.IsActive)
@@ -351,7 +350,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2401");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2402", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2402", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2402()
         {
             if (AppLicense.IsActive)
@@ -359,7 +358,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2402");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2403", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2403", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2403()
         {
             if (AppLicense.IsActive)
@@ -367,7 +366,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2403");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2404", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2404", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2404()
         {
             if (AppLicense.IsActive)
@@ -375,7 +374,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2404");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2405", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2405", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2405()
         {
             if (AppLicense.IsActive)
@@ -383,7 +382,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2405");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2406", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2406", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2406()
         {
             if (AppLicense.IsActive)
@@ -391,7 +390,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2406");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2407", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2407", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2407()
         {
             if (AppLicense.IsActive)
@@ -399,7 +398,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2407");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2408", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2408", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2408()
         {
             if (AppLicense.IsActive)
@@ -407,7 +406,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2408");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2409", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2409", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2409()
         {
             if (AppLicense.IsActive)
@@ -415,7 +414,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2409");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2410", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2410", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2410()
         {
             if (AppLicense.IsActive)
@@ -423,7 +422,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2410");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2411", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2411", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2411()
         {
             if (AppLicense.IsActive)
@@ -431,7 +430,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2411");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2412", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2412", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2412()
         {
             if (AppLicense.IsActive)
@@ -439,7 +438,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2412");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2413", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2413", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2413()
         {
             if (AppLicense.IsActive)
@@ -447,7 +446,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2413");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2414", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2414", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2414()
         {
             if (AppLicense.IsActive)
@@ -458,7 +457,7 @@ namespace SkaiTopas
         /// <summary>
         /// 2421 follows 2414. Numbering inside a leading group need not be continuous.
         /// </summary>
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2421", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2421", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2421()
         {
             if (AppLicense.IsActive)
@@ -466,7 +465,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2421");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2422", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2422", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2422()
         {
             if (AppLicense.IsActive)
@@ -474,7 +473,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2422");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2423", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2423", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2423()
         {
             if (AppLicense.IsActive)
@@ -482,7 +481,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2423");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2424", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2424", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2424()
         {
             if (AppLicense.IsActive)
@@ -490,7 +489,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2424");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2425", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2425", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2425()
         {
             if (AppLicense.IsActive)
@@ -498,7 +497,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2425");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2426", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2426", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2426()
         {
             if (AppLicense.IsActive)
@@ -506,7 +505,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2426");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2427", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2427", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2427()
         {
             if (AppLicense.IsActive)
@@ -514,7 +513,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2427");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2428", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2428", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2428()
         {
             if (AppLicense.IsActive)
@@ -526,7 +525,7 @@ namespace SkaiTopas
         /// 2430 comes straight after 2428, so the list skips a value here. Keep the ascending order
         /// if one is added.
         /// </summary>
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2430", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2430", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2430()
         {
             if (AppLicense.IsActive)
@@ -534,7 +533,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2430");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2431", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2431", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2431()
         {
             if (AppLicense.IsActive)
@@ -542,7 +541,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2431");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2432", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2432", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2432()
         {
             if (AppLicense.IsActive)
@@ -550,7 +549,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2432");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2433", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2433", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2433()
         {
             if (AppLicense.IsActive)
@@ -558,7 +557,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2433");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2434", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2434", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2434()
         {
             if (AppLicense.IsActive)
@@ -566,7 +565,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2434");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2435", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2435", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2435()
         {
             if (AppLicense.IsActive)
@@ -574,7 +573,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2435");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2436", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2436", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2436()
         {
             if (AppLicense.IsActive)
@@ -582,7 +581,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2436");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2437", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2437", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2437()
         {
             if (AppLicense.IsActive)
@@ -590,7 +589,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2437");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2438", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2438", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2438()
         {
             if (AppLicense.IsActive)
@@ -598,7 +597,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2438");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2439", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2439", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2439()
         {
             if (AppLicense.IsActive)
@@ -606,7 +605,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2439");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2440", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2440", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2440()
         {
             if (AppLicense.IsActive)
@@ -614,7 +613,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2440");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2441", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2441", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2441()
         {
             if (AppLicense.IsActive)
@@ -625,7 +624,7 @@ namespace SkaiTopas
         /// <summary>
         /// Start of the 25xx codes. Same rule: suffix 2501 and argument "2501" must match.
         /// </summary>
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2501", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2501", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2501()
         {
             if (AppLicense.IsActive)
@@ -633,7 +632,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2501");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2502", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2502", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2502()
         {
             if (AppLicense.IsActive)
@@ -641,7 +640,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2502");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2503", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2503", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2503()
         {
             if (AppLicense.IsActive)
@@ -649,7 +648,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2503");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2504", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2504", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2504()
         {
             if (AppLicense.IsActive)
@@ -660,7 +659,7 @@ namespace SkaiTopas
         /// <summary>
         /// 2511 follows 2504.
         /// </summary>
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2511", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2511", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2511()
         {
             if (AppLicense.IsActive)
@@ -668,7 +667,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2511");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2512", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2512", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2512()
         {
             if (AppLicense.IsActive)
@@ -679,7 +678,7 @@ namespace SkaiTopas
         /// <summary>
         /// 2514 comes straight after 2512. Keep the order when inserting.
         /// </summary>
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2514", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2514", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2514()
         {
             if (AppLicense.IsActive)
@@ -687,7 +686,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2514");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2515", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2515", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2515()
         {
             if (AppLicense.IsActive)
@@ -695,7 +694,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2515");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2516", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2516", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2516()
         {
             if (AppLicense.IsActive)
@@ -703,7 +702,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2516");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2517", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2517", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2517()
         {
             if (AppLicense.IsActive)
@@ -711,7 +710,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2517");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2518", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2518", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2518()
         {
             if (AppLicense.IsActive)
@@ -719,7 +718,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2518");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2519", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2519", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2519()
         {
             if (AppLicense.IsActive)
@@ -727,7 +726,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2519");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2520", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2520", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2520()
         {
             if (AppLicense.IsActive)
@@ -735,7 +734,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2520");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2521", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2521", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2521()
         {
             if (AppLicense.IsActive)
@@ -743,7 +742,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2521");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2522", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2522", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2522()
         {
             if (AppLicense.IsActive)
@@ -751,7 +750,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2522");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2523", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2523", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2523()
         {
             if (AppLicense.IsActive)
@@ -759,7 +758,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2523");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2524", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2524", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2524()
         {
             if (AppLicense.IsActive)
@@ -767,7 +766,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2524");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2525", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2525", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2525()
         {
             if (AppLicense.IsActive)
@@ -775,7 +774,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2525");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2526", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2526", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2526()
         {
             if (AppLicense.IsActive)
@@ -783,7 +782,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2526");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2527", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2527", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2527()
         {
             if (AppLicense.IsActive)
@@ -791,7 +790,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2527");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2528", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2528", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2528()
         {
             if (AppLicense.IsActive)
@@ -799,7 +798,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2528");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2529", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2529", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2529()
         {
             if (AppLicense.IsActive)
@@ -807,7 +806,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2529");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2530", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2530", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2530()
         {
             if (AppLicense.IsActive)
@@ -815,7 +814,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2530");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2531", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2531", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2531()
         {
             if (AppLicense.IsActive)
@@ -823,7 +822,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2531");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2532", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2532", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2532()
         {
             if (AppLicense.IsActive)
@@ -831,7 +830,7 @@ namespace SkaiTopas
                 AppFunctions.Draw_TIO_entity("2532");
             }
         }
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2533", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2533", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2533()
         {
             if (AppLicense.IsActive)
@@ -843,7 +842,7 @@ namespace SkaiTopas
         /// Last command in the list. A code above 2534 goes after it, named "STK2_" plus the code
         /// and passing that same code as a string.
         /// </summary>
-        [ZwSoft.ZwCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2534", ZwSoft.ZwCAD.Runtime.CommandFlags.UsePickSet)]
+        [Autodesk.AutoCAD.Runtime.CommandMethod("SkaiTopas", "STK2_2534", Autodesk.AutoCAD.Runtime.CommandFlags.UsePickSet)]
         public void STK2_2534()
         {
             if (AppLicense.IsActive)

@@ -1,8 +1,28 @@
+using Autodesk.AutoCAD.Runtime;
+
 namespace SkaiTopas
 {
     public partial class MyCommands : Autodesk.AutoCAD.Runtime.IExtensionApplication
     {
         #region LKTD
+
+        [CommandMethod("SkaiTopas", "STK2_2535", CommandFlags.UsePickSet)]
+        public void STK2_2535()
+        {
+            if (AppLicense.IsActive)
+            {
+                AppFunctions.Draw_TIO_entity("2535");
+            }
+        }
+
+        [CommandMethod("SkaiTopas", "STK2_2536", CommandFlags.UsePickSet)]
+        public void STK2_2536()
+        {
+            if (AppLicense.IsActive)
+            {
+                AppFunctions.Draw_TIO_entity("2536");
+            }
+        }
 
         /// <summary>
         /// Each method below registers one command, named STK2_ plus a symbol code, in the
