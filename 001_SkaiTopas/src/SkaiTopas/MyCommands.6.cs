@@ -323,10 +323,7 @@ namespace SkaiTopas
         [CommandMethod("SkaiTopas", "STK2_POLI_POLI3D", CommandFlags.Session)]
         public void STK2_POLI_POLI3D()
         {
-            if (AppLicense.IsActive)
-            {
-                AppFunctions.PolylineTo3Dpolyline();
-            }
+            AppFunctions.PolylineTo3Dpolyline();
         }
 
         #endregion

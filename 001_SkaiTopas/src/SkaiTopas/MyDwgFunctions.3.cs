@@ -500,7 +500,7 @@ namespace SkaiTopas
             pko.Keywords.Add("Ne");
             pko.Keywords.Default = "Ne";
             PromptResult pStrRes = ed.GetKeywords(pko);
-            if (pStrRes.Status == PromptStatus.OK)
+            if (pStrRes.Status == PromptStatus.OK && pStrRes.StringResult == "Taip")
             {
                 // VĖl sukuriame kintamąjį idPointsAnnotations, nes buvo keisti objekto sluoksniai.
                 idPointsAnnotations = new IdPointsAnnotations();
