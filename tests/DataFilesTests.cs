@@ -57,11 +57,12 @@ namespace SkaiTopas.Tests
                 db.CloseInput(true);
                 using (Transaction tr = db.TransactionManager.StartTransaction())
                 {
-                    Assert.True(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead)).Has("3609"));
+                    var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
+                    Assert.True(blocks.Has("3609"));
                     Assert.True(((LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead)).Has("3601"));
                     Assert.True(((LinetypeTable)tr.GetObject(db.LinetypeTableId, OpenMode.ForRead)).Has("3601"));
                     // STK2_EDR_GM writes the qualification number only into a Kval_nr that its template's block defines
-                    var block = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))["3609"], OpenMode.ForRead);
+                    var block = (BlockTableRecord)tr.GetObject(blocks["3609"], OpenMode.ForRead);
                     var kvalNr = block.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<AttributeDefinition>().Where(a => a.Tag == "Kval_nr");
                     Assert.Equal(template == "GKTR_2020.dwt" ? "True" : "", string.Join(" ", kvalNr.Select(a => a.Invisible)));
                 }
