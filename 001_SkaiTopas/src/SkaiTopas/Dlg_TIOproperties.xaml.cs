@@ -317,6 +317,8 @@ namespace SkaiTopas
                                 else
                                     ErrorString = "Vamzdžio gale nurodytas blokas neturi atributo „Altitude“ arba „Atskaita“!";
                             }
+                            else
+                                ErrorString = "Nurodyto bloko linijos tipas neatitinka vamzdžio kodą!";
                         }
                         else
                             ErrorString = "Vamzdžio pradžioje nurodyta altitudė nėra skaičius arba atskaita nėra „va“ arba \u0098„vv“, arba vamzdžio išorinis arba vidinis diametras nėra skaičius!";
