@@ -118,7 +118,8 @@ namespace SkaiTopas
                                                 if (Br.OriginName() == OriginName && Br.Layer == Layer && Br.Visible)
                                                 {
                                                     d = Br.GetAllAttribRefValues(acTrans);
-                                                    string NrStr3 = d[TagNumeris];
+                                                    string NrStr3 = "";
+                                                    if (d.ContainsKey(TagNumeris)) NrStr3 = d[TagNumeris];
                                                     string KodStr3 = "";
                                                     if (d.ContainsKey(TagKodas)) KodStr3 = d[TagKodas];
                                                     long NrInt3 = 0;
