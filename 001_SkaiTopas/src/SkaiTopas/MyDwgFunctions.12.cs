@@ -57,6 +57,7 @@ namespace SkaiTopas
                     pintoption.UseDefaultValue = true;
                     pintoption.AllowNone = false;
                     PromptIntegerResult pintres = ed.GetInteger(pintoption);
+                    if (pintres.Status != PromptStatus.OK) return;
                     liniNr = pintres.Value;
                     BlockTable blocktable = (BlockTable)transaction.GetObject(db.BlockTableId, OpenMode.ForRead);
                     BlockTableRecord currentblocktablerecord = MyExtensions.GetCurrentSpace(db, transaction, OpenMode.ForWrite);
