@@ -54,9 +54,9 @@ namespace SkaiTopas
                     pDisRes = acDoc.Editor.GetDouble(pDisOpts);
                     if (pDisRes.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.Keyword)
                     {
-                        // Any keyword result not starting with L takes the square branch. A round
+                        // Any keyword result not ending with Lanku takes the square branch. A round
                         // join always gets round end caps.
-                        if (pDisRes.StringResult.StartsWith("L"))
+                        if (pDisRes.StringResult.EndsWith("Lanku"))
                         {
                             pDisOpts.Keywords.Default = "jungtis Lanku";
                             jType = ClipperLib.JoinType.jtRound;
@@ -198,10 +198,11 @@ namespace SkaiTopas
                                                 paths[i].AddRange(paths[j]);
                                                 // Removing index j, which is below i, shifts the
                                                 // merged path down one place. The i-- keeps pointing
-                                                // at it, so the inner loop keeps chaining it against
-                                                // the earlier paths.
+                                                // at it, and j = i starts the inner loop again, so the
+                                                // earlier paths are checked against its new end.
                                                 paths.RemoveAt(j);
                                                 i--;
+                                                j = i;
                                             }
                                         }
                                     }
