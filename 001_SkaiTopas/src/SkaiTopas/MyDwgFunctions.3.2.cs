@@ -121,7 +121,8 @@ namespace SkaiTopas
 
                                                 // The polyline is never added to the drawing. It
                                                 // only measures distances along the path.
-                                                Autodesk.AutoCAD.DatabaseServices.Polyline acPoly = new Autodesk.AutoCAD.DatabaseServices.Polyline();
+                                                using (Autodesk.AutoCAD.DatabaseServices.Polyline acPoly = new Autodesk.AutoCAD.DatabaseServices.Polyline())
+                                                {
                                                 int vi = 0;
                                                 acPoly.AddVertexAt(vi, acBr.Position.ToPoint2d(),0,0,0);
                                                 foreach (Autodesk.AutoCAD.Geometry.Point3d acPt3d in acPt3dCln)
@@ -137,7 +138,7 @@ namespace SkaiTopas
                                                 {
                                                     // Each pick is a vertex, so this is the path length
                                                     // from the first block to that pick.
-                                                    double DistAtPoint = acPoly.GetDistAtPoint(acPt3d);
+                                                    double DistAtPoint = acPoly.GetDistAtPoint(new Autodesk.AutoCAD.Geometry.Point3d(acPt3d.X, acPt3d.Y, acPoly.Elevation));
                                                     double SomePart = (DistAtPoint / acPoly.Length);
                                                     double hDiffPart =  hDiff * SomePart;
                                                     // For example, with first 10.00, second 12.00,
@@ -181,6 +182,7 @@ namespace SkaiTopas
 
                                                     Autodesk.AutoCAD.DatabaseServices.Entity acEnt = acBtRfc;
                                                     acBr.CopyProperties(ref acEnt, false);
+                                                }
                                                 }
                                             }
                                         }
