@@ -106,8 +106,9 @@ namespace SkaiTopas
                         {
                             bool reverse_direction = false;
                             double text_rotation = MyExtensions.GetAnnotationRotation(crv, out reverse_direction, out double normal);
-                            double ilgis = crv.GetLength(0, 1, 0);
-                            Point3d locationpoint = crv.EvaluatePoint(0.5);
+                            Interval range = crv.GetInterval();
+                            double ilgis = crv.GetLength(range.LowerBound, range.UpperBound, 0);
+                            Point3d locationpoint = crv.EvaluatePoint((range.LowerBound + range.UpperBound) / 2);
                             double shift_dist = dist_from_plinia;
                             // Reversed labels are pushed one text height further out. With the
                             // defaults, 0.5 + 1 gives a shift of 1.5.

@@ -1,4 +1,4 @@
-// Stand-in for the CAD system's .NET API: Autodesk.AutoCAD.Geometry 3D curves (LineSegment3d, CircularArc3d, Line3d).
+// Stand-in for the CAD system's .NET API: Autodesk.AutoCAD.Geometry 3D curves (LineSegment3d, CircularArc3d, Line3d) and their Interval.
 using System;
 
 namespace Autodesk.AutoCAD.Geometry
@@ -21,6 +21,9 @@ namespace Autodesk.AutoCAD.Geometry
         /// <summary>The length between two parameters; the tolerance is not needed for lines and arcs.</summary>
         public abstract double GetLength(double fromParameter, double toParameter, double tolerance);
 
+        /// <summary>The parameter range of the curve, 0 to 1.</summary>
+        public Interval GetInterval() => new Interval(0.0, 1.0);
+
         /// <summary>The curve point closest to p.</summary>
         public Point3d GetClosestPointTo(Point3d p) => EvaluatePoint(GetParameterOf(p));
 
@@ -28,6 +31,19 @@ namespace Autodesk.AutoCAD.Geometry
         public bool IsOn(Point3d p, Tolerance t) => GetClosestPointTo(p).DistanceTo(p) <= t.EqualPoint;
 
         public void Dispose() { }
+    }
+
+    /// <summary>A parameter range from LowerBound to UpperBound.</summary>
+    public class Interval
+    {
+        public Interval(double lowerBound, double upperBound)
+        {
+            LowerBound = lowerBound;
+            UpperBound = upperBound;
+        }
+
+        public double LowerBound { get; }
+        public double UpperBound { get; }
     }
 
     /// <summary>The straight segment from StartPoint to EndPoint.</summary>
