@@ -60,7 +60,7 @@ namespace SkaiTopas
                                 if (entry.Name.EndsWith(".shp", StringComparison.OrdinalIgnoreCase) == true) //jei .shp failas
                                 {
                                     //ištraukiam zip failą į atskirą katalogą
-                                    string subpath = System.IO.Path.GetDirectoryName(file) + @"\" + System.IO.Path.GetFileNameWithoutExtension(file);
+                                    string subpath = System.IO.Path.GetDirectoryName(file) + @"\" + System.IO.Path.GetFileNameWithoutExtension(file) + "_" + Guid.NewGuid().ToString("N");
                                     mydirs.Add(subpath);
                                     if (System.IO.Directory.Exists(subpath) == true)
                                     {
@@ -68,10 +68,9 @@ namespace SkaiTopas
                                     }
                                     System.IO.Directory.CreateDirectory(subpath);
 
-                                    // ExtractToDirectory throws when a file it would write already
-                                    // exists, so any folder left by an earlier import is deleted
-                                    // and recreated first. The whole archive is extracted, so
-                                    // files stored beside each .shp come out with it.
+                                    // The folder name is made unique, so a folder of the user's
+                                    // beside the archive is never deleted. The whole archive is
+                                    // extracted, so files stored beside each .shp come out with it.
                                     System.IO.Compression.ZipFile.ExtractToDirectory(file, subpath);
 
                                     //tikrinam ar randam SHP failą
@@ -600,8 +599,7 @@ namespace SkaiTopas
                                 {
                                     //string label
                                     case 1000:
-                                        resApp = (resApp + "=" + rbData.Value);
-                                        result.Add(resApp);
+                                        result.Add(resApp + "=" + rbData.Value);
                                         break;
                                     //application name
                                     case 1001:
