@@ -84,10 +84,10 @@ namespace SkaiTopas
             PromptResult pr = ed.GetKeywords(pko);
             if (pr.Status == PromptStatus.OK)
             {
-                // Only the first character of the answer decides, case-sensitively. "V", "P" and
-                // "B" pick a type, and any other input, including arbitrary text, keeps the
+                // Only the first uppercase letter of the answer decides, case-sensitively. "V", "P"
+                // and "B" pick a type, and any other input, including arbitrary text, keeps the
                 // VisiObjektai default.
-                switch (pr.StringResult.Substring(0, 1))
+                switch (pr.StringResult.FirstOrDefault(char.IsUpper).ToString())
                 {
                     case "V":
                         checkDataType = CheckDataTypes.VisiObjektai;
