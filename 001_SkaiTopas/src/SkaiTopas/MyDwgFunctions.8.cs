@@ -97,6 +97,8 @@ namespace SkaiTopas
                     GeoMapGKTRobjects groups = new GeoMapGKTRobjects();
                     // Maps each new entity's handle to the data of the source object it came from.
                     Dictionary<Handle, GM_data> handles = new Dictionary<Handle, GM_data>();
+                    try
+                    {
                     using (Transaction acTrans1 = acDb.TransactionManager.StartTransaction())
                     {
                         BlockTable acBlkTbl1 = (BlockTable)acTrans1.GetObject(acDb.BlockTableId, OpenMode.ForRead);
@@ -737,8 +739,12 @@ namespace SkaiTopas
                         }
                         acTrans1.Commit();
                     }
+                    }
+                    finally
+                    {
                     // Restored before saving so the active drawing is the working database again.
                     HostApplicationServices.WorkingDatabase = acDb;
+                    }
                     // save output database to file 
                     database.SaveAs(sfd.FileName, DwgVersion.AC1027);
                     // open file in Autocad
