@@ -392,10 +392,10 @@ namespace SkaiTopas
                                             // are set.
                                             btr2.AppendEntity(polyline_texh);
                                             DstTrans.AddNewlyCreatedDBObject(polyline_texh, true);
-                                            polyline_texh.Layer = layer;
+                                            polyline_texh.Layer = is_XY ? "2801" : layer;
                                             polyline_texh.Linetype = hatch.Linetype;
                                             polyline_texh.ColorIndex = hatch.ColorIndex;
-                                            polyline_texh.SetHatchPattern(HatchPatternType.CustomDefined, hatch.PatternName);
+                                            polyline_texh.SetHatchPattern(hatch.PatternType, hatch.PatternName);
                                             polyline_texh.PatternScale = hatch.PatternScale;
                                             polyline_texh.PatternSpace = hatch.PatternSpace;
                                             polyline_texh.PatternDouble = hatch.PatternDouble;
