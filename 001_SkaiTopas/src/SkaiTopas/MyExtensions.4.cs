@@ -526,16 +526,16 @@ namespace SkaiTopas
       Point3d ScreenCenterPointWCS = Point3d.Origin;
       Matrix3d m = new Matrix3d();
 
-      // This is the inverse of the transform in Zoom: undo the twist, shift by the target, then go
-      // from the view plane to world. A plan view with target at the origin and centre (50,25)
+      // This is the inverse of the transform in Zoom: go from the view plane to world, shift by the
+      // target, then undo the twist. A plan view with target at the origin and centre (50,25)
       // gives (50,25,0).
       m = Matrix3d.Rotation(
         -acView.ViewTwist,
         acView.ViewDirection,
         acView.Target
         );
-      m = Matrix3d.Displacement(acView.Target - Point3d.Origin) * m;
-      m = Matrix3d.PlaneToWorld(acView.ViewDirection) * m;
+      m = m * Matrix3d.Displacement(acView.Target - Point3d.Origin);
+      m = m * Matrix3d.PlaneToWorld(acView.ViewDirection);
       ScreenCenterPointWCS = new Point3d(
         acView.CenterPoint.X,
         acView.CenterPoint.Y,
