@@ -91,7 +91,8 @@ namespace SkaiTopas
 
             // The scales are derived for a rotation about Z only: ma[0] and ma[5] hold s cos a,
             // ma[4] holds s sin a, and ma[10] is the Z scale. They are compared exactly.
-            double rotationZ = Math.Atan((ma[4] / ma[0]));
+            double signZ = ma[10] < 0 ? -1 : 1;
+            double rotationZ = Math.Atan2(ma[4] * signZ, ma[0] * signZ);
             double scaleX = ma[0] / Math.Cos(rotationZ);
             double scaleY = ma[5] / Math.Cos(rotationZ);
             double scaleZ = ma[10];
@@ -191,6 +192,10 @@ namespace SkaiTopas
                     {
                         break;
                     }
+                }
+                if (IsInPolyTree && !IsOnHole)
+                {
+                    break;
                 }
             }
             return (IsInPolyTree && !IsOnHole);
