@@ -282,7 +282,10 @@ namespace SkaiTopas
                 // Arcs left by curve fitting are split with a chord height of 0.02.
                 P1.RemoveBulges(0.02);
                 P1.SetIsFitNoBulges(acTrans);
-                pline.Erase();
+                if (!pline.IsErased)
+                {
+                    pline.Erase();
+                }
             }
         }
         /// <summary>
@@ -550,7 +553,10 @@ namespace SkaiTopas
 
         public static void SetIsFitNoBulges(this Polyline pline, Transaction acTrans)
         {
-            pline.UpgradeOpen();
+            if (!pline.IsWriteEnabled)
+            {
+                pline.UpgradeOpen();
+            }
 
             if (pline.ExtensionDictionary.IsNull)
             {
