@@ -75,6 +75,8 @@ namespace SkaiTopas
                     Hatch.AppendLoop(hl);
                 }
             }
+            if (Hatch.NumberOfLoops > 0)
+                Hatch.EvaluateHatch(true);
             oIDs.Add(Hatch.ObjectId);
             return oIDs;
         }
