@@ -76,11 +76,11 @@ namespace SkaiTopas
             }
             if (y > 0)
             {
-                return Math.PI;
+                return Math.PI / 2;
             }
             if (y < 0)
             {
-                return -Math.PI;
+                return -Math.PI / 2;
             }
             return 0;
         }
