@@ -1561,7 +1561,7 @@ namespace SkaiTopas
                 // šioji reikšmė reikalinga divide komandos metu. tačiau divide prastinojo skaitymo metu nėra reikalinga
                 double Scale = 0.5;
 
-                bool IdPointNeed = m_IdPoints2020.Count > 0;
+                bool IdPointNeed = m_IdPoints2020 != null && m_IdPoints2020.Count > 0;
 
                 if (IdPointNeed)
                 {
