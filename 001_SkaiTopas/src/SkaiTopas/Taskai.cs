@@ -236,9 +236,11 @@ namespace SkaiTopas
             {
                 foreach (TacheometroMatavimas tm in KryptiesMatavimai)
                 {
-                    // Readings in (359.5800, 359.5959] count as slightly negative, so readings
-                    // near 0 average sensibly. For example, 359.59 counts as -0.41.
-                    if (tm.HA <= 359.5959 && tm.HA > 359.5800)
+                    // Readings in (359.5800, 359.5959], bounds in minutes-seconds form, count as
+                    // slightly negative, so readings near 0 average sensibly. For example,
+                    // 359.59 (359 degrees 59 minutes) counts as minus 1 minute.
+                    if (tm.HA <= MyFunctions.KeistMinutesSekundes_Desimtainiu(359.5959)
+                        && tm.HA > MyFunctions.KeistMinutesSekundes_Desimtainiu(359.5800))
                     {
                         nm = nm + (tm.HA - 360);
                     }
