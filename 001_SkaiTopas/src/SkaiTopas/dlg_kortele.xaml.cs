@@ -318,9 +318,9 @@ namespace SkaiTopas
         {
             if (Nom_nr.Text.Length > 0)
             {
-                m_kortLayoutName = Nom_nr.Text + "_" + Kort_nr.Text;
                 if (m_kortLayoutId == ObjectId.Null)
                 {
+                    m_kortLayoutName = Nom_nr.Text + "_" + Kort_nr.Text;
                     if (Kort_nr.Text.Length == 0)
                     {
                         this.Resources["BtnImg_KorteleSukurt"] = this.BtnImg_KorteleSukurtNeaktyvus;
@@ -1864,7 +1864,7 @@ namespace SkaiTopas
             List<string> xdataValues = m_acCurDb.ReadDataFromNOD(m_acTrans, "SKAITOP2_ATASKAITA");
             bool ataskaitaNera = false;
             // Fields are read by position: 10 is the object text, 11 the address, 24 the date.
-            if (xdataValues.Count >= 24)
+            if (xdataValues.Count > 24)
             {
                 ataskaitaNera = true;
 
