@@ -377,7 +377,7 @@ namespace SkaiTopas
             pKeyOpt.Keywords.Add("Linijos");
             pKeyOpt.Keywords.Add("Apskritimo");
             pKeyOpt.Keywords.Add("Stačiakampė");
-            pKeyOpt.Keywords.Add("stačiakampė Nusklembtais kampais");
+            pKeyOpt.Keywords.Add("Nusklembtais", "Nusklembtais", "stačiakampė Nusklembtais kampais");
             pKeyOpt.AllowNone = true;
             pKeyOpt.AllowArbitraryInput = true;
             PromptResult pKeyRes = ed.GetKeywords(pKeyOpt);

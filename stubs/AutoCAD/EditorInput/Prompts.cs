@@ -105,6 +105,11 @@ namespace Autodesk.AutoCAD.EditorInput
             Add(globalName, globalName, globalName, true, true);
         }
 
+        public void Add(string globalName, string localName, string displayName)
+        {
+            Add(globalName, localName, displayName, true, true);
+        }
+
         public void Add(string globalName, string localName, string displayName, bool visible, bool enabled)
         {
             if (string.IsNullOrEmpty(globalName))
