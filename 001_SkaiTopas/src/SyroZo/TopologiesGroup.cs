@@ -105,7 +105,7 @@ namespace SkaiTopas
                             if (feature.polygonRingLayers.Contains(layer) && FloorTopologyObjType == "line")
                             {
                                 Polyline pline = ent as Polyline;
-                                if (pline.Closed)
+                                if (pline != null && pline.Closed)
                                 {
                                     feature.entitiesIDs.Add(oid);
                                 }
