@@ -111,7 +111,7 @@ namespace SkaiTopas
                     double bulge = 0.5;
                     if (_pline.NumberOfVertices == 2)
                     {
-                        _pline.SetBulgeAt(_pline.NumberOfVertices - 1, bulge);
+                        _pline.SetBulgeAt(_pline.NumberOfVertices - 2, bulge);
                     }
                     else
                     {
@@ -218,10 +218,15 @@ namespace SkaiTopas
                 {
                     PromptResult res = ed.Drag(jig);
                     PromptStatus stat = res.Status;
-                    // Arc and Line were already handled in Sampler, so only Undo needs work here
-                    // before prompting again.
+                    // Arc and Line were already handled in Sampler. Undo needs work here before
+                    // prompting again, and Close ends the drawing.
                     if (stat == PromptStatus.Keyword)
                     {
+                        if (res.StringResult.ToUpper() == "CLOSE")
+                        {
+                            jig.Close();
+                            break;
+                        }
                         if (IsUndoing)
                         {
                             jig.RemoveLastVertex();
@@ -230,7 +235,6 @@ namespace SkaiTopas
                     }
                     if (stat == PromptStatus.OK)
                     {
-                        tr.Commit();
                         // A fresh dummy keeps the accepted point fixed while the next one is
                         // dragged.
                         jig.AddDummyVertex();
