@@ -67,8 +67,8 @@ namespace SkaiTopas
                 return;
             else
             {
-                // nurodymo pradžia yra vienoda, todėl tikrinama tik pirma pradžios raidė
-                switch (pKeyRes.StringResult.Substring(0, 1))
+                // nurodymo pradžia yra vienoda, todėl tikrinama tik pirma didžioji raidė
+                switch (pKeyRes.StringResult.FirstOrDefault(char.IsUpper).ToString())
                 {
                     case "V":
                         checkDataType = CheckDataTypes.VisiObjektai;
