@@ -560,7 +560,7 @@ namespace SkaiTopas
                     TD.TypedValue[] TvSelect2 = new TD.TypedValue[4];
                     TvSelect2.SetValue(new TD.TypedValue((int)TD.DxfCode.Operator, "<AND"), 0);
                     TvSelect2.SetValue(new TD.TypedValue((int)TD.DxfCode.Start, "Insert"), 1);
-                    TvSelect2.SetValue(new TD.TypedValue((int)TD.DxfCode.BlockName, blkOriginName), 2);
+                    TvSelect2.SetValue(new TD.TypedValue((int)TD.DxfCode.BlockName, blkOriginName + ",`*U*"), 2);
                     TvSelect2.SetValue(new TD.TypedValue((int)TD.DxfCode.Operator, "AND>"), 3);
                     SelectionFilter selectFilter2 = new SelectionFilter(TvSelect2);
 
@@ -581,6 +581,7 @@ namespace SkaiTopas
                         {
                             TD.ObjectId ObjId = btr.ObjectId;
                             TD.BlockReference objA = tr.GetObject(ObjId, TD.OpenMode.ForRead) as TD.BlockReference;
+                            if (!string.Equals(objA.OriginName(), blkOriginName, StringComparison.OrdinalIgnoreCase)) continue;
                             var Attr = objA.GetAllAttribRefValues(tr);
 
                             // Lithuanian ("DATA"/"LAIKAS") and English ("DATE"/"TIME") pairs are
