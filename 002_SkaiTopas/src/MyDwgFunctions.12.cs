@@ -84,8 +84,8 @@ namespace SkaiTopas
                 templateDb.ReadDwgFile(templatePath, FileShare.Read, true, null);
                 templateDb.CloseInput(true);
                 // The template becomes the working database so new entities pick up its layers,
-                // linetypes and styles. It is set back to db before SaveAs. If an exception is
-                // thrown in between, it stays pointed at templateDb.
+                // linetypes and styles. It is set back to db before SaveAs, also when an exception
+                // is thrown in between.
                 HostApplicationServices.WorkingDatabase = templateDb;
                 templateDb.Ltscale = ltScale;
 
@@ -96,6 +96,8 @@ namespace SkaiTopas
                 int areaCount = 0;
                 int textCount = 0;
 
+                try
+                {
                 using (Transaction tr = db.TransactionManager.StartTransaction())
                 {
                     BlockTable blockTable = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead, false);
@@ -391,10 +393,9 @@ namespace SkaiTopas
                                         newHatch.Layer = code;
                                         newHatch.Linetype = sourceHatch.Linetype;
                                         newHatch.ColorIndex = sourceHatch.ColorIndex;
-                                        // CustomDefined looks the pattern name up in the
-                                        // application's custom pattern files rather than the
-                                        // predefined list.
-                                        newHatch.SetHatchPattern(HatchPatternType.CustomDefined, sourceHatch.PatternName);
+                                        // The pattern type is taken from the source hatch, so the
+                                        // name is looked up in the matching pattern list.
+                                        newHatch.SetHatchPattern(sourceHatch.PatternType, sourceHatch.PatternName);
                                         newHatch.PatternScale = sourceHatch.PatternScale;
                                         newHatch.PatternSpace = sourceHatch.PatternSpace;
                                         newHatch.PatternAngle = sourceHatch.PatternAngle;
@@ -454,8 +455,11 @@ namespace SkaiTopas
                     }
                     tr.Commit();
                 }
-
-                HostApplicationServices.WorkingDatabase = db;
+                }
+                finally
+                {
+                    HostApplicationServices.WorkingDatabase = db;
+                }
                 // The file is saved in AC1032 format under the chosen name, overwriting the file
                 // if it exists. The dialog has already confirmed the path.
                 templateDb.SaveAs(saveDialog.FileName, DwgVersion.AC1032);
