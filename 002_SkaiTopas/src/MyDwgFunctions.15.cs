@@ -205,9 +205,9 @@ namespace SkaiTopas
                 // The prompt repeats only while a keyword is typed. A number, cancel or other
                 // status ends the loop and is then checked below.
                 if (doubleRes_1.Status != PromptStatus.Keyword) { break; }
-                // Keywords are told apart by their first letter, which is the capital in "jungtis
+                // Keywords are told apart by their capital letter, as in "jungtis
                 // Lanku" and "jungtis Kampu".
-                if (doubleRes_1.StringResult.StartsWith("L"))
+                if (doubleRes_1.StringResult.Contains("L"))
                 {
                     doubleOpts_1.Keywords.Default = "jungtis Lanku";
                     jType = JoinType.jtRound;
