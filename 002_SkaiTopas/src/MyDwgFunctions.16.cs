@@ -222,13 +222,18 @@ namespace SkaiTopas
                                                     {
                                                         // A string value is kept only after an app name has
                                                         // been seen. When one app has several strings, only
-                                                        // the last one survives. Values are written
-                                                        // unquoted, so a comma inside a value shifts the CSV
-                                                        // columns.
+                                                        // the last one survives. A value holding a comma or
+                                                        // quote is written in quotes, with inner quotes
+                                                        // doubled.
                                                         case (short)DxfCode.ExtendedDataAsciiString:
                                                             if (myDictProps.ContainsKey(myDictKey))
                                                             {
-                                                                myDictProps[myDictKey] = tV.Value.ToString();
+                                                                var sVal = tV.Value.ToString();
+                                                                if (sVal.Contains(",") || sVal.Contains("\"") || sVal.Contains("\n") || sVal.Contains("\r"))
+                                                                {
+                                                                    sVal = "\"" + sVal.Replace("\"", "\"\"") + "\"";
+                                                                }
+                                                                myDictProps[myDictKey] = sVal;
                                                             }
                                                             break;
                                                         case (short)DxfCode.ExtendedDataRegAppName:
@@ -520,8 +525,11 @@ namespace SkaiTopas
 
                     var rez = ed.GetInteger(pIl);
                     // The number prompt disallows zero, negatives and empty input. The default is
-                    // the next free number. Its status is not checked, and a cancelled prompt
-                    // yields Value 0.
+                    // the next free number. A cancelled prompt ends the command without changes.
+                    if (rez.Status != PromptStatus.OK)
+                    {
+                        break;
+                    }
                     iFrom = rez.Value;
 
                     BlockTable myBlocktable = (BlockTable)myT.GetObject(db.BlockTableId, OpenMode.ForRead, false);
