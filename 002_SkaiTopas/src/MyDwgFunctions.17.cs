@@ -277,9 +277,10 @@ namespace SkaiTopas
 					{
 						hashSet.Add(item17);
 					}
-					// The collections are not renewed before this group, so the lines and symbols
-					// of the previous group are still present here and are tested again together
-					// with the new ones.
+					// The collections are renewed before this group, so the lines and symbols
+					// of the previous group are not tested again together with the new ones.
+					objectIdCollection = new Teigha.DatabaseServices.ObjectIdCollection();
+					objectIdCollection2 = new Teigha.DatabaseServices.ObjectIdCollection();
 					array = new Teigha.DatabaseServices.TypedValue[7]
 					{
 						new Teigha.DatabaseServices.TypedValue(-4, "<AND"),
