@@ -798,12 +798,9 @@ namespace SkaiTopas
 
             double Fixed = z1.Fix();
 
-            // The first label is the first multiple of step above z1, assuming Fix truncates z1
-            // down to a step boundary. Example: z1 = 12.30, Fixed = 12, step = 0.5 gives 12.5 ≤
-            // 12.30 false, so z starts at 12.5.
-            double z = Fixed + step <= z1
-                        ? Fixed + step * 2
-                        : Fixed + step;
+            // The first label is the first multiple of step above z1. Example: z1 = 12.30,
+            // Fixed = 12, step = 0.5 gives 12.5; with step 0.2 it gives 12.4.
+            double z = Fixed + (System.Math.Floor((z1 - Fixed) / step) + 1) * step;
 
             TextStyleTable acT =
                 acTrans.GetObject(acCurDb.TextStyleTableId,
