@@ -64,8 +64,9 @@ namespace SkaiTopas
                         if (segment != null)
                         {
                             double angle = segment.GetAnnotationRotation(out bool viewUp, out double ang90);
-                            double distance = segment.GetLength(0, 1, 0);
-                            Point3d myP1 = segment.EvaluatePoint(0.5);
+                            Interval segInterval = segment.GetInterval();
+                            double distance = segment.GetLength(segInterval.LowerBound, segInterval.UpperBound, 0);
+                            Point3d myP1 = segment.EvaluatePoint((segInterval.LowerBound + segInterval.UpperBound) / 2);
                             double extraOff = defOffset;
                             // When the text would read upside down, its baseline flips to the
                             // other side, so the offset grows by one text height to keep the gap
