@@ -470,7 +470,7 @@ namespace SkaiTopas
             PrKeyOpt.Keywords.Add("Linijos");
             PrKeyOpt.Keywords.Add("Apskritimo");
             PrKeyOpt.Keywords.Add("Stačiakampė");
-            PrKeyOpt.Keywords.Add("stačiakampė Nusklembtais kampais");
+            PrKeyOpt.Keywords.Add("Nusklembtais", "Nusklembtais", "stačiakampė Nusklembtais kampais");
             PrKeyOpt.AllowNone = true;
             PrKeyOpt.AllowArbitraryInput = true;
 
