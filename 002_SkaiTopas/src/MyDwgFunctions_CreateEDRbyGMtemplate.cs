@@ -113,6 +113,8 @@ namespace SkaiTopas
                     Dictionary<Handle, GM_data> GM_data_DictByHandle = new Dictionary<Handle, GM_data>();
                     // The source transaction is outer and the template transaction is inner. The
                     // inner one commits first, then the outer one.
+                    try
+                    {
                     using (Transaction msTrans = MSdb.TransactionManager.StartTransaction())
                     {
                         BlockTable msBlkTab = (BlockTable)msTrans.GetObject(MSdb.BlockTableId, OpenMode.ForRead);
@@ -843,9 +845,13 @@ namespace SkaiTopas
                         }
                         msTrans.Commit();
                     }
+                    }
+                    finally
+                    {
                     // The source database is restored as the working database before saving and
                     // before opening another document.
                     HostApplicationServices.WorkingDatabase = MSdb;
+                    }
 
                     // The save overwrites any existing file at the chosen path.
                     GKTRdb.SaveAs(saveFileDialog1.FileName, DwgVersion.Current);
