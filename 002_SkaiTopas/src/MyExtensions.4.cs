@@ -210,11 +210,11 @@ namespace SkaiTopas
 
             Matrix3d mtx;
 
-            // Builds DCS to WCS: undo the twist, shift by the target, then turn the view plane to
-            // world, which is the inverse of the transform in Zoom.
-            mtx = Matrix3d.Rotation(-acView.ViewTwist, acView.ViewDirection, acView.Target);
+            // Builds DCS to WCS: turn the view plane to world, shift by the target, then undo the
+            // twist, which is the inverse of the transform in Zoom.
+            mtx = Matrix3d.PlaneToWorld(acView.ViewDirection);
             mtx = Matrix3d.Displacement(acView.Target - Point3d.Origin) * mtx;
-            mtx = Matrix3d.PlaneToWorld(acView.ViewDirection) * mtx;
+            mtx = Matrix3d.Rotation(-acView.ViewTwist, acView.ViewDirection, acView.Target) * mtx;
             ans = new Point3d(acView.CenterPoint.X, acView.CenterPoint.Y, 0);
             ans = ans.TransformBy(mtx);
 
@@ -426,6 +426,10 @@ namespace SkaiTopas
                     {
                         break;
                     }
+                }
+                if (retInside && !retOutside)
+                {
+                    break;
                 }
             }
 
