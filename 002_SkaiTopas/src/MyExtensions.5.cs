@@ -36,11 +36,15 @@ namespace SkaiTopas
                 SegmEndParam = Temp;
             }
             // A start parameter below 0 is clamped to 0 so that a subtract segment overhanging the
-            // start falls into the "cut from start" branch. The end parameter is not clamped, so
-            // an overhang past 1 matches none of the branches and yields an empty list.
+            // start falls into the "cut from start" branch. An end parameter above 1 is clamped to
+            // 1 in the same way, so an overhang past the end falls into the "cut to end" branch.
             if (SegmStarParam < 0)
             {
                 SegmStarParam = 0;
+            }
+            if (SegmEndParam > 1)
+            {
+                SegmEndParam = 1;
             }
             LineSegment2d NewLine2d;
             // Here the subtracted part lies strictly inside, so the pieces on both sides are kept.
@@ -608,7 +612,10 @@ namespace SkaiTopas
                 // Arcs produced by the curve fit are flattened with a fixed chord height of 0.02.
                 FitPolyline.RemoveBulges(0.02);
                 FitPolyline.SetIsFitNoBulges(acTrans);
-                pline.Erase();
+                if (!pline.IsErased)
+                {
+                    pline.Erase();
+                }
             }
         }
         /// <summary>
