@@ -537,7 +537,7 @@ namespace SkaiTopas
             double bb = aa * (1 - ff);
             double e = (Math.Pow(aa, 2) - Math.Pow(bb, 2)) / Math.Pow(aa, 2);        //EKK-de (2.14)   
             double n = (aa - bb) / (aa + bb);                                       //EKK-de (2.17)
-            double mzb = aa * (1 - n) * (1 - n * n) * (1 + 2 * n * n + 3 * Math.Pow(n, 4)) * (Pi / 180); // pöördemeridiaani kaar f0-ni (2.5)
+            double mzb = aa * (1 - n) * (1 - n * n) * (1 + 9.0 / 4 * n * n + 225.0 / 64 * Math.Pow(n, 4)) * (Pi / 180); // pöördemeridiaani kaar f0-ni (2.5)
 
             // No false northing is subtracted, so the northing is used directly as the meridian
             // arc length from the equator, times the scale factor.
@@ -549,7 +549,7 @@ namespace SkaiTopas
             // sphere; the series on the next line corrects it for the ellipsoid.
             double fcc = ((Pi/180) / (mzb)) * Ncc;
             double NccC = fcc + ((3 * n / 2 - 27 * Math.Pow(n,3) / 32) * Math.Sin(2 * fcc) + ((21 * n * n / 16) - 55 * Math.Pow(n, 4) / 32) * Math.Sin(4 * fcc) + (151 * (Math.Pow(n, 3)) / 96) * Math.Sin(6 * fcc) + (1097 * Math.Pow(n, 4) / 512) * Math.Sin(8 * fcc));
-            double NU = aa * (1 - e) / (Math.Pow((1 - e * Math.Sin(NccC) * Math.Sin(NccC)), 1.0));
+            double NU = aa * (1 - e) / (Math.Pow((1 - e * Math.Sin(NccC) * Math.Sin(NccC)), 1.5));
             //(2.11)
             double RhoA = (aa / Math.Sqrt(1 - e * Math.Sin(NccC) * Math.Sin(NccC)));
             //(2.13)
