@@ -144,7 +144,7 @@ namespace SkaiTopas
                 {
                     var regAppTblRec = new RegAppTableRecord();
                     regAppTblRec.Name = AppName;
-                    acRegAppTbl.UpgradeOpen();
+                    if (!acRegAppTbl.IsWriteEnabled) acRegAppTbl.UpgradeOpen();
                     acRegAppTbl.Add(regAppTblRec);
                     acTrans.AddNewlyCreatedDBObject(regAppTblRec, true);
                 }
@@ -239,7 +239,7 @@ namespace SkaiTopas
                 bool EntIsWriteEnabled = ent.IsWriteEnabled;
                 if (ent.ExtensionDictionary.IsNull)
                 {
-                    ent.UpgradeOpen();
+                    if (!ent.IsWriteEnabled) ent.UpgradeOpen();
                     ent.CreateExtensionDictionary();
                 }
                 if (EntIsWriteEnabled) ent.DowngradeOpen();
@@ -286,7 +286,7 @@ namespace SkaiTopas
                 bool EntIsWriteEnabled = ent.IsWriteEnabled;
                 if (ent.ExtensionDictionary.IsNull)
                 {
-                    ent.UpgradeOpen();
+                    if (!ent.IsWriteEnabled) ent.UpgradeOpen();
                     ent.CreateExtensionDictionary();
                 }
                 if (EntIsWriteEnabled) ent.DowngradeOpen();
