@@ -1224,7 +1224,7 @@ namespace SkaiTopas
 			}
 
 			// New Id blocks copy each old block's transform and link; they are registered under
-			// the old m_Code. All old Id blocks are erased afterwards in either case.
+			// the new code. All old Id blocks are erased afterwards in either case.
 			if(NewTIOrow.Savybes.Count > 0 && m_IdPoints2020 != null && m_IdPoints2020.Count > 0)
 			{
 				if(new_ent != null)
@@ -1256,7 +1256,7 @@ namespace SkaiTopas
 					target.SetPropertiesByGKTR2020(m_acTrans, NewTIOrow, true);
 					target.SaveLinkGuidGKTR2020(m_acTrans, m_LinkGUID);
 
-					m_DwgIdPointsAnnotations.AddIdPoint2020(m_Code, NewIdPointId, m_LinkGUID);
+					m_DwgIdPointsAnnotations.AddIdPoint2020(newName, NewIdPointId, m_LinkGUID);
 
 					target.NewBlockRefAppendAttribFromBlockDef(m_acTrans, BtrNewName);
 					target.SetByParameters(m_acTrans, BRparam);
