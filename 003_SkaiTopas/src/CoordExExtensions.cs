@@ -483,8 +483,8 @@ namespace SkaiTopas
                 sSTATION = pt.Station.Replace('.', txtDecimal[0]);
                 sCODE = pt.Code;
                 sTYPE = pt.Type;
-                // Once c_offset passes the last column, the remaining points are skipped silently.
-                if (c_offset < tbl.Columns.Count)
+                // Once no full block of columns remains, the remaining points are skipped silently.
+                if (c_offset + itemsCount <= tbl.Columns.Count)
                 {
                     for (int i = 0; i < itemsCount; i++)   // Collumns
                     {
