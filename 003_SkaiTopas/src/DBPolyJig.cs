@@ -132,7 +132,7 @@ namespace SkaiTopas
                     //calculate the actual bulge value
                     if (_pline.NumberOfVertices == 2)
                     {
-                        _pline.SetBulgeAt(_pline.NumberOfVertices - 1, bulge);
+                        _pline.SetBulgeAt(_pline.NumberOfVertices - 2, bulge);
                     }
                     else
                     {
@@ -286,17 +286,23 @@ namespace SkaiTopas
                             transaction.Commit();
                             return;
                         case PromptStatus.OK:
-                            transaction.Commit();
                             // A new dummy is appended so the point just picked stays fixed and the
                             // next segment follows the cursor.
                             jig.AddDummyVertex();
                             break;
                         case PromptStatus.Keyword:
-                            // Arc and Line were already switched in Sampler, so only Undo needs
-                            // action here.
+                            // Arc and Line were already switched in Sampler, so only Undo and
+                            // Close need action here.
                             if (IsUndoing)
                             {
                                 jig.RemoveLastVertex();
+                            }
+                            else if (res.StringResult.ToUpper() == "CLOSE")
+                            {
+                                jig.RemoveLastVertex();
+                                jig.Close();
+                                transaction.Commit();
+                                return;
                             }
                             break;
                         default:
