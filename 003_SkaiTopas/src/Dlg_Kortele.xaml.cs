@@ -290,14 +290,13 @@ namespace SkaiTopas
 
       private void Kort_nr_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
       {
-         // The layout name changes only while a nomenclature number is present. Without one, a
-         // changed card number leaves the old name.
+         // The layout name changes only while a nomenclature number is present and no layout is
+         // linked. Without one, a changed card number leaves the old name.
          if (Nom_nr.Text.Length > 0)
          {
-            m_kortLayoutName = Nom_nr.Text + "_" + Kort_nr.Text;
-
             if (m_kortLayoutId == ObjectId.Null)
             {
+               m_kortLayoutName = Nom_nr.Text + "_" + Kort_nr.Text;
                if (Kort_nr.Text.Length == 0)
                {
                   Resources["BtnImg_KorteleSukurt"] = BtnImg_KorteleSukurtNeaktyvus;
@@ -840,6 +839,7 @@ namespace SkaiTopas
                // Writing the card GUID onto the cover links it, so the link survives reloading.
                covrblock.SaveLinkGuidGKTR2020(m_acTrans, m_CardGUID);
                m_TIOentity.WellCoverObjectId = covrblockId;
+               m_TIOentity.HasWellCover = true;
                m_kortData.DanB = MyConstants.Kortele_PipeLinkedColor;
             }
          }
