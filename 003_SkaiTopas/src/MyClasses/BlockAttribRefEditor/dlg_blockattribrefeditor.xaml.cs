@@ -225,8 +225,8 @@ public partial class Dlg_BlockAttribRefEditor : Window
                         if (vis == (bool)dataRow.Visible & attJig.Invisible)
                         {
                             // The value change above may already have upgraded the reference;
-                            // upgrading again is avoided by checking IsReadEnabled.
-                            if (attJig.IsReadEnabled) attJig.UpgradeOpen();
+                            // upgrading again is avoided by checking IsWriteEnabled.
+                            if (!attJig.IsWriteEnabled) attJig.UpgradeOpen();
                             attJig.Invisible = false;
                         }
                     }
@@ -234,7 +234,7 @@ public partial class Dlg_BlockAttribRefEditor : Window
                     {
                         if (!attJig.Invisible)
                         {
-                            if (attJig.IsReadEnabled) attJig.UpgradeOpen();
+                            if (!attJig.IsWriteEnabled) attJig.UpgradeOpen();
                             attJig.Invisible = true;
                         }
                     }
