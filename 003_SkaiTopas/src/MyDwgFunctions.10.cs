@@ -378,6 +378,7 @@ namespace SkaiTopas
                     // on it and not on the source drawing.
                     HostApplicationServices.WorkingDatabase = database1;
                     int coordinateCounter = 0;
+                    using (DocumentLock documentLock = document.LockDocument())
                     using (Transaction transaction = database1.TransactionManager.StartTransaction())
                     {
                         BlockTable blockTable = transaction.GetObject(database1.BlockTableId, OpenMode.ForRead, false) as BlockTable;
