@@ -108,7 +108,7 @@ namespace SkaiTopas
                                                 if (bRef.OriginName() == blockName && bRef.Layer == blockLayer && bRef.Visible)
                                                 {
                                                     attribRefs = bRef.GetAllAttribRefValues(docTrans);
-                                                    string anotherBlockNo = attribRefs[numberAttrName];
+                                                    string anotherBlockNo = attribRefs.ContainsKey(numberAttrName) ? attribRefs[numberAttrName] : "";
                                                     string anotherBlockCode = "";
                                                     if (attribRefs.ContainsKey(codeAttrName))
                                                         anotherBlockCode = attribRefs[codeAttrName];
@@ -228,7 +228,7 @@ namespace SkaiTopas
                     if (pdRes.Status != PromptStatus.Keyword) break;
                     else
                     {
-                        if (pdRes.StringResult.StartsWith("L"))
+                        if (pdRes.StringResult.EndsWith("Lanku"))
                         {
                             pdOpts.Keywords.Default = "jungtis Lanku";
                             joinType = JoinType.jtRound;
@@ -494,7 +494,7 @@ namespace SkaiTopas
                                                 pl.AddVertexAt(pl.NumberOfVertices, nextBlRef.Position.ToPoint2d(), 0, 0, 0);
                                                 foreach (Point3d item in colPts)
                                                 {
-                                                    double itemInPolylinePath = pl.GetDistAtPoint(item);
+                                                    double itemInPolylinePath = pl.GetDistAtPoint(new Point3d(item.X, item.Y, pl.Elevation));
                                                     // Each picked point gets a height in proportion to
                                                     // its distance along the path start → picks → end.
                                                     // For example, start 10.00, end 12.00, and a point
