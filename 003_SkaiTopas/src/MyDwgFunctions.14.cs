@@ -63,8 +63,9 @@ namespace SkaiTopas {
                         AllowNone = false
                     };
                     PromptIntegerResult vTinklLiniPromptoSpr = ed.GetInteger(vTinklLiniPromptasN);
-                    // The result status is not checked; the value is taken as entered or
-                    // defaulted.
+                    if (vTinklLiniPromptoSpr.Status != PromptStatus.OK)
+                        return;
+                    // The value is taken as entered or defaulted.
                     tinklPoligonoNumeris = vTinklLiniPromptoSpr.Value;
 
                     BlockTable tinklLiniBl = (BlockTable)vTinklLiniTransakcija.GetObject(db.BlockTableId, OpenMode.ForRead, false);
@@ -108,7 +109,7 @@ namespace SkaiTopas {
 
                         }
 
-                        ObjectId objObjectId = vTinklLiniBl[vTinklLiniBlEtalPav]; //{ }  Gaunam bloko id
+                        ObjectId objObjectId = tinklLiniBl[vTinklLiniBlEtalPav]; //{ }  Gaunam bloko id
 
                         BlockTableRecord ex_block = (BlockTableRecord)vTinklLiniTransakcija.GetObject(objObjectId, OpenMode.ForRead); //{ }  Išrenkam bloko objektą
 
