@@ -302,6 +302,8 @@ namespace SkaiTopas
                     }
 
                     //6
+                    collectionIdsPLsIeskomasTasksPilnas1 = new ObjectIdCollection();
+                    collectionIdsKrastaiIeskomaTasksPilnas1 = new ObjectIdCollection();
                     acTypValAr = new TypedValue[7];
                     acTypValAr.SetValue(new TypedValue((int)DxfCode.Operator, "<AND"), 0);
                     acTypValAr.SetValue(new TypedValue((int)DxfCode.Operator, "<OR"), 1);
