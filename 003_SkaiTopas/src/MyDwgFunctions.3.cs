@@ -52,11 +52,11 @@ namespace SkaiTopas
                 IPz = BPz1;
             }
 
-            // The first label is a multiple of step above the lower point. From the truncated
-            // height this adds two steps when one step would not rise above BPz. For example, BPz
-            // 10.30 with step 0.25 truncates to 10, and 10.25 <= 10.30, so the first label is
-            // 10.50. This assumes the truncated value is a whole multiple of step.
-            z = BPz.Fix();
+            // The first label is a multiple of step above the lower point. From the height rounded
+            // down to a multiple of step this adds two steps when one step would not rise above
+            // BPz. For example, BPz 10.30 with step 0.25 rounds down to 10.25, and 10.50 > 10.30,
+            // so the first label is 10.50.
+            z = Math.Floor(BPz / step) * step;
             if (z + step <= BPz)
             {
                 z = z + step * 2;
