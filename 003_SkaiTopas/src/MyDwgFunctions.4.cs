@@ -92,18 +92,21 @@ namespace SkaiTopas
                                 {
                                     Point2d LineStartPoint = LineExploded.StartPoint.ToPoint2d();
                                     Point2d LineEndPoint = LineExploded.EndPoint.ToPoint2d();
-                                    // Each segment shares endpoints with its neighbours, so points
-                                    // already present are skipped to avoid doubled vertices. Any
-                                    // vertex that repeats an earlier position is also dropped, so
-                                    // a shape that crosses itself loses that vertex.
-                                    if (!PolylineExploded2dPointCollection.Contains(LineStartPoint))
+                                    // Each segment shares endpoints with its neighbours, so a point
+                                    // equal to the previous vertex is skipped to avoid doubled
+                                    // vertices.
+                                    if (PolylineExploded2dPointCollection.Count == 0 || PolylineExploded2dPointCollection[PolylineExploded2dPointCollection.Count - 1] != LineStartPoint)
                                     {
                                         PolylineExploded2dPointCollection.Add(LineStartPoint);
                                     }
-                                    if (!PolylineExploded2dPointCollection.Contains(LineEndPoint))
+                                    if (PolylineExploded2dPointCollection[PolylineExploded2dPointCollection.Count - 1] != LineEndPoint)
                                     {
                                         PolylineExploded2dPointCollection.Add(LineEndPoint);
                                     }
+                                }
+                                if (Pol2D.Closed && PolylineExploded2dPointCollection.Count > 1 && PolylineExploded2dPointCollection[PolylineExploded2dPointCollection.Count - 1] == PolylineExploded2dPointCollection[0])
+                                {
+                                    PolylineExploded2dPointCollection.RemoveAt(PolylineExploded2dPointCollection.Count - 1);
                                 }
                                 Polyline NewPolyline = new Polyline();
                                 for (int i = 0; i < PolylineExploded2dPointCollection.Count; i++)
@@ -285,8 +288,11 @@ namespace SkaiTopas
                         UseDefaultValue = true
                     };
                     PromptDoubleResult MaxDistanceResult = Ed.GetDouble(MaxDistanceOptions);
-                    // If the distance prompt is cancelled, Value is not a user entry, yet the loop
-                    // still runs with it.
+                    // If the distance prompt is cancelled, nothing is changed.
+                    if (MaxDistanceResult.Status != PromptStatus.OK)
+                    {
+                        return;
+                    }
                     double maxDistance = MaxDistanceResult.Value;
                     SelectionSet set = selection.Value;
                     foreach (SelectedObject acSSObj in set)
