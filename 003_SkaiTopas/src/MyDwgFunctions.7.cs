@@ -56,8 +56,9 @@ namespace SkaiTopas
 				{
 				return;
 				}
-			// Only the first letter of the answer is matched. Any other first letter leaves the
-			// default VisiObjektai, so arbitrary input still runs the full check.
+			// The first letter of the answer is matched, and a "t" answer is told apart by its
+			// topographic keyword. Any other answer leaves the default VisiObjektai, so arbitrary
+			// input still runs the full check.
 			switch ( resKeywords.StringResult.Substring ( 0 , 1 ) )
 				{
 				case "V":
@@ -68,6 +69,12 @@ namespace SkaiTopas
 					break;
 				case "B":
 					eCheckDataType = CheckDataTypes.TopoBazinisTurinys;
+					break;
+				case "t":
+					if ( resKeywords.StringResult.Contains ( "Pilnas" ) )
+						eCheckDataType = CheckDataTypes.TopoPilnasTurinys;
+					else if ( resKeywords.StringResult.Contains ( "Bazinis" ) )
+						eCheckDataType = CheckDataTypes.TopoBazinisTurinys;
 					break;
 				}
 
