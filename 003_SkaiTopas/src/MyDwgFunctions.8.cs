@@ -95,7 +95,7 @@ namespace SkaiTopas
                                 // copy below read that returned definition, not the one opened
                                 // just above.
                                 btrDef = btrDef.RenewByTemplate(ITOrow, Tr, bt);
-                                BlockReference brNew = new BlockReference(Point3d.Origin, IdOfBlockDef);
+                                BlockReference brNew = new BlockReference(Point3d.Origin, btrDef.ObjectId);
                                 // A definition with uniform scaling cannot take a non-uniform
                                 // transform, so in that case the new marker gets the old rotation
                                 // and position and the smaller of the X and Y scales. For example,
@@ -482,7 +482,7 @@ namespace SkaiTopas
                     TypedValue[] filterlist1 = new TypedValue[4];
                     filterlist1.SetValue(new TypedValue((int)DxfCode.Operator, "<AND"), 0);
                     filterlist1.SetValue(new TypedValue((int)DxfCode.Start, "Insert"), 1);
-                    filterlist1.SetValue(new TypedValue((int)DxfCode.BlockName, origname), 2);
+                    filterlist1.SetValue(new TypedValue((int)DxfCode.BlockName, origname + ",`*U*"), 2);
                     filterlist1.SetValue(new TypedValue((int)DxfCode.Operator, "AND>"), 3);
                     SelectionFilter filter1 = new SelectionFilter(filterlist1);
                     PromptSelectionOptions pso1 = new PromptSelectionOptions();
@@ -498,6 +498,7 @@ namespace SkaiTopas
                         {
                             ObjectId objectId = so.ObjectId;
                             BlockReference brr = (BlockReference)Tr.GetObject(objectId, OpenMode.ForRead);
+                            if (brr.OriginName() != origname) { continue; }
                             Dictionary<string, string> attribs = brr.GetAllAttribRefValues(Tr);
 
                             // The attribute name pairs are tried in matching order: DATA with
