@@ -97,6 +97,8 @@ namespace SkaiTopas
                     // all content comes from the template file read below.
                     ZwSoft.ZwCAD.DatabaseServices.Database xrefdb =
                               new ZwSoft.ZwCAD.DatabaseServices.Database(false, true);
+                    try
+                    {
 
                     string fileName = System.IO.Path.Combine(
                         MyCommands.MyAssemblyPath, "SkaiTopas2_GKTR_3.01.2023_export_TIIIS.dwt");
@@ -500,10 +502,10 @@ namespace SkaiTopas
                                                 newHatch.Linetype = blkHatch.Linetype;
                                             newHatch.ColorIndex = blkHatch.ColorIndex;
 
-                                            // Every pattern is treated as custom defined by name,
+                                            // The pattern keeps the source pattern type and name,
                                             // so the template or support path must be able to
                                             // resolve that pattern.
-                                            newHatch.SetHatchPattern(HatchPatternType.CustomDefined, blkHatch.PatternName);
+                                            newHatch.SetHatchPattern(blkHatch.PatternType, blkHatch.PatternName);
                                             newHatch.PatternScale = blkHatch.PatternScale;
                                             newHatch.PatternSpace = blkHatch.PatternSpace;
                                             newHatch.PatternAngle = blkHatch.PatternAngle;
@@ -606,6 +608,13 @@ namespace SkaiTopas
                     // The command is queued to run after this command finishes. It zooms to the
                     // extents of the new drawing.
                     doc1.SendStringToExecute("._zoom\ne\n", true, false, false);
+                    }
+                    finally
+                    {
+                        if (ZwSoft.ZwCAD.DatabaseServices.HostApplicationServices.WorkingDatabase == xrefdb)
+                            ZwSoft.ZwCAD.DatabaseServices.HostApplicationServices.WorkingDatabase = db;
+                        xrefdb.Dispose();
+                    }
 
                 }
             }
