@@ -166,6 +166,7 @@ namespace SkaiTopas
                 using (Transaction acTrans = acCarDb.TransactionManager.StartTransaction())
                 {
                     BlockTable acBlkTbl = (BlockTable)acTrans.GetObject(acCarDb.BlockTableId, OpenMode.ForRead);
+                    if (!acBlkTbl.Has(BlockName)) cancelled = true;
                     if (acBlkTbl.Has(BlockName))
                     {
                         ObjectId blkId = acBlkTbl[BlockName];
@@ -226,6 +227,7 @@ namespace SkaiTopas
                 using (Transaction acTrans = acCarDb.TransactionManager.StartTransaction())
                 {
                     BlockTable acBlkTbl = (BlockTable)acTrans.GetObject(acCarDb.BlockTableId, OpenMode.ForRead);
+                    if (!acBlkTbl.Has(BlockName)) cancelled = true;
                     if (acBlkTbl.Has(BlockName))
                     {
                         ObjectId blkId = acBlkTbl[BlockName];
@@ -267,6 +269,7 @@ namespace SkaiTopas
                 using (Transaction acTrans = acCarDb.TransactionManager.StartTransaction())
                 {
                     BlockTable acBlkTbl = (BlockTable)acTrans.GetObject(acCarDb.BlockTableId, OpenMode.ForRead);
+                    if (!acBlkTbl.Has(BlockName)) cancelled = true;
                     if (acBlkTbl.Has(BlockName))
                     {
                         ObjectId blkId = acBlkTbl[BlockName];
@@ -439,7 +442,7 @@ namespace SkaiTopas
             opts.Keywords.Add("Linijos");
             opts.Keywords.Add("Apskritimo");
             opts.Keywords.Add("Stačiakampė");
-            opts.Keywords.Add("stačiakampė Nusklembtais kampais");
+            opts.Keywords.Add("Nusklembtais", "Nusklembtais", "stačiakampė Nusklembtais kampais");
             opts.AllowNone = true;
             // With arbitrary input allowed, any typed text comes back as OK. Only its first
             // character is checked below.
