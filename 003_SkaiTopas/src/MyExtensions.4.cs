@@ -462,12 +462,12 @@ namespace SkaiTopas
         {
             Point3d cen = Point3d.Origin;
             Matrix3d mtx;
-            // This is the inverse of the chain in Zoom: the twist is applied back, the origin is
-            // moved to the target, and the plane is mapped to world, so a display-coordinate
+            // This is the inverse of the chain in Zoom: the plane is mapped to world, the origin
+            // is moved to the target, and the twist is applied back, so a display-coordinate
             // centre becomes a WCS point on the view plane.
             mtx = Matrix3d.Rotation(-acView.ViewTwist, acView.ViewDirection, acView.Target);
-            mtx = Matrix3d.Displacement(acView.Target - Point3d.Origin) * mtx;
-            mtx = Matrix3d.PlaneToWorld(acView.ViewDirection) * mtx;
+            mtx = mtx * Matrix3d.Displacement(acView.Target - Point3d.Origin);
+            mtx = mtx * Matrix3d.PlaneToWorld(acView.ViewDirection);
             cen = new Point3d(acView.CenterPoint.X, acView.CenterPoint.Y, 0);
             cen = cen.TransformBy(mtx);
             return cen;
