@@ -124,8 +124,8 @@ namespace SkaiTopas {
             bool blnuniformlyscaled = false;
             double[] arrMat3d = mat.ToArray();
             double dblrotation = Math.Atan(arrMat3d[4 ] / arrMat3d[0 ]);
-            double dblscalex = arrMat3d[0 ] / Math.Cos(dblrotation);
-            double dblscaley = arrMat3d[5 ] / Math.Cos(dblrotation);
+            double dblscalex = arrMat3d[0 ] * Math.Cos(dblrotation) + arrMat3d[4 ] * Math.Sin(dblrotation);
+            double dblscaley = arrMat3d[5 ] * Math.Cos(dblrotation) - arrMat3d[1 ] * Math.Sin(dblrotation);
             double dblscalez = arrMat3d[10 ];
             if ( ( dblscalex == dblscaley ) && ( dblscalex == dblscalez ) )
                 blnuniformlyscaled = true;
@@ -221,16 +221,16 @@ namespace SkaiTopas {
             foreach ( PolyNode polynode in PolyTree.Childs ) {
                 var p_clipp = polynode.Contour;
                 if ( polynode.IsHole ) {
-                    holefound = p2d_clipp.IsInClipperPolygon(p_clipp);
+                    holefound |= p2d_clipp.IsInClipperPolygon(p_clipp);
                 } else {
-                    isinpolytree = p2d_clipp.IsInClipperPolygon(p_clipp);
+                    isinpolytree |= p2d_clipp.IsInClipperPolygon(p_clipp);
                 }
                 foreach ( PolyNode childpoly in polynode.Childs ) {
                     var child_p_clipp = childpoly.Contour;
                     if ( childpoly.IsHole ) {
-                        holefound = p2d_clipp.IsInClipperPolygon(child_p_clipp);
+                        holefound |= p2d_clipp.IsInClipperPolygon(child_p_clipp);
                     } else {
-                        isinpolytree = p2d_clipp.IsInClipperPolygon(child_p_clipp);
+                        isinpolytree |= p2d_clipp.IsInClipperPolygon(child_p_clipp);
                     }
                     if ( holefound )
                         break;
@@ -654,6 +654,8 @@ namespace SkaiTopas {
             // A subtraction that starts before MainSegm is clamped to its start.
             if ( p1Par < 0 )
                 p1Par = 0;
+            if ( p2Par > 1 )
+                p2Par = 1;
 
             // A subtraction strictly inside leaves two pieces. One that touches the start or the
             // end leaves one piece. Full coverage gives an empty list.
