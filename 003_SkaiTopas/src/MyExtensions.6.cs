@@ -284,7 +284,7 @@ namespace SkaiTopas
                 Polyline outPline = pline.ToFitPolyline(acTrans, CurSpace);
                 outPline.RemoveBulges(0.02);
                 outPline.SetIsFitNoBulges(acTrans);
-                pline.Erase();
+                if (!pline.IsErased) pline.Erase();
             }
         }
 
