@@ -255,8 +255,8 @@ namespace SkaiTopas
             var cliped = new ClipperLib.PolyTree();
             clipp.Execute(ClipperLib.ClipType.ctDifference, cliped, ClipperLib.PolyFillType.pftNonZero);
 
-            // Total counts every node in the tree, holes included.
-            if (cliped.Total > 1) // more than one segment
+            // Only outer paths are counted, holes are not.
+            if (CountOuterNodes(cliped) > 1) // more than one segment
             {
                 foreach (var acpoly in cliped.Childs)
                 {
@@ -290,6 +290,20 @@ namespace SkaiTopas
             }
 
             return ResultHatches;
+        }
+
+        private static int CountOuterNodes(ClipperLib.PolyNode node)
+        {
+            int count = 0;
+            foreach (var child in node.Childs)
+            {
+                if (!child.IsHole)
+                {
+                    count++;
+                }
+                count += CountOuterNodes(child);
+            }
+            return count;
         }
 
         /// <summary>
@@ -448,7 +462,7 @@ namespace SkaiTopas
             double SemiMinorAxis = SemiMajorAxis * (1 - Flattening);
             double EccentricitySq = (SemiMajorAxis * SemiMajorAxis - SemiMinorAxis * SemiMinorAxis) / (SemiMajorAxis * SemiMajorAxis);
             double N = (SemiMajorAxis - SemiMinorAxis) / (SemiMajorAxis + SemiMinorAxis);
-            double MeridianDegree = SemiMajorAxis * (1 - N) * (1 - N * N) * (1 + 2 * N * N + 3 * Math.Pow(N, 4)) * (Math.PI / 180);
+            double MeridianDegree = SemiMajorAxis * (1 - N) * (1 - N * N) * (1 + 9.0 / 4.0 * N * N + 225.0 / 64.0 * Math.Pow(N, 4)) * (Math.PI / 180);
 
             double NorthingM = Northing * Units;
             // Removes the false easting, so the easting becomes a signed distance from the central
@@ -466,7 +480,7 @@ namespace SkaiTopas
                 + 151 * Math.Pow(N, 3) / 96 * Math.Sin(6 * Mu)
                 + 1097 * Math.Pow(N, 4) / 512 * Math.Sin(8 * Mu);
 
-            double Rho = SemiMajorAxis * (1 - EccentricitySq) / (1 - EccentricitySq * Math.Sin(FootLat) * Math.Sin(FootLat));
+            double Rho = SemiMajorAxis * (1 - EccentricitySq) / Math.Pow(1 - EccentricitySq * Math.Sin(FootLat) * Math.Sin(FootLat), 1.5);
             double Nu = SemiMajorAxis / Math.Sqrt(1 - EccentricitySq * Math.Sin(FootLat) * Math.Sin(FootLat));
             double Psi = Nu / Rho;
             double T = Math.Tan(FootLat);
