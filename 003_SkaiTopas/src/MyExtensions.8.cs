@@ -146,6 +146,8 @@ namespace SkaiTopas
                 }
             }
 
+            if (acHatch.NumberOfLoops > 0) { acHatch.EvaluateHatch(true); }
+
             MarkerIds.Add(acHatch.ObjectId);
 
             return MarkerIds;
@@ -175,6 +177,7 @@ namespace SkaiTopas
             acHatch.HatchStyle = HatchStyle.Normal;
 
             acHatch.AppendLoop(HatchLoop);
+            acHatch.EvaluateHatch(true);
 
             MarkerIds.Add(acHatch.ObjectId);
 
