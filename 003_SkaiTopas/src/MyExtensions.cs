@@ -298,7 +298,7 @@ namespace SkaiTopas
                 // open state is remembered so the caller gets the entity back in the same mode.
                 if (ent.ExtensionDictionary.IsNull)
                 {
-                    ent.UpgradeOpen();
+                    if (!ent.IsWriteEnabled) { ent.UpgradeOpen(); }
                     ent.CreateExtensionDictionary();
                 }
 
@@ -354,7 +354,7 @@ namespace SkaiTopas
 
                 if (ent.ExtensionDictionary.IsNull)
                 {
-                    ent.UpgradeOpen();
+                    if (!ent.IsWriteEnabled) { ent.UpgradeOpen(); }
                     ent.CreateExtensionDictionary();
                 }
 
