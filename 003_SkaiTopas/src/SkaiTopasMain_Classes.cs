@@ -141,7 +141,7 @@ namespace SkaiTopas
 			{
 				foreach (TacheometroMatavimas item in KryptiesMatavimai)
 				{
-					if (item.HA <= 359.5959 & item.HA > 359.58) { VidurkininiaiMatavimai = VidurkininiaiMatavimai + item.HA - 360; }
+					if (item.HA <= MyFunctions.KeistMinutesSekundes_Desimtainiu(359.5959) & item.HA > MyFunctions.KeistMinutesSekundes_Desimtainiu(359.58)) { VidurkininiaiMatavimai = VidurkininiaiMatavimai + item.HA - 360; }
 					else { VidurkininiaiMatavimai = VidurkininiaiMatavimai + item.HA; }
 				}
 				VidurkininiaiMatavimai = VidurkininiaiMatavimai / KryptiesMatavimai.Count;
