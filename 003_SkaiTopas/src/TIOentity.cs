@@ -1225,9 +1225,8 @@ namespace SkaiTopas
 
 					MyExtensions.SetPropertiesByGKTR2020(BlockRefNew, m_acTrans, NewTIOrow);
 					MyExtensions.SaveLinkGuidGKTR2020(BlockRefNew, m_acTrans, m_LinkGUID);
-					// The block is registered under the old code from the constructor, not the new
-					// one.
-					m_DwgIdPointsAnnotations.AddIdPoint2020(Code, BlockRefNewId, m_LinkGUID);
+					// The block is registered under the new code.
+					m_DwgIdPointsAnnotations.AddIdPoint2020(itemKodas, BlockRefNewId, m_LinkGUID);
 
 					#region "Bloko atributų kūrimas ir redagavimas"
 					// pridedamas esamas bloko atributas be reikšmių - tik su tuo, kurie bus reikalingi.
