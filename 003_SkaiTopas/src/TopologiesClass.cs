@@ -44,7 +44,7 @@ namespace SkaiTopas
 
         /// <summary>
         /// IsValid is true only when the file exists. If it is missing, m_Topologies stays null and
-        /// building Header throws NullReferenceException.
+        /// Header shows zero errors.
         /// </summary>
         public TopologiesGroup(string TopologiesSettingsFileName)
         {
@@ -59,7 +59,7 @@ namespace SkaiTopas
 #pragma warning restore
                 IsValid = true;
             }
-            Header = "Topologijų klaidos (" + m_Topologies.ErrorCount + ")";
+            Header = "Topologijų klaidos (" + (m_Topologies != null ? m_Topologies.ErrorCount : 0) + ")";
         }
 
         public void CheckTopologies()
@@ -114,9 +114,9 @@ namespace SkaiTopas
                             }
 
                             // Only closed outlines of a ring layer count as polygon boundaries.
-                            // The cast assumes any "line" on such a layer is a Polyline, so an
-                            // MLINE there throws InvalidCastException.
-                            if (layer.polygonRingLayers.Contains(entLayer) && (ObjectType == "line")) // Jei linija to sluoksnio kurio poligonas, patikrinamas jo CLOSED savybe (uzdaru aprobezuoju poligonu kontūrai)
+                            // Only Polyline entities on such a layer are considered; an MLINE
+                            // there is skipped.
+                            if (layer.polygonRingLayers.Contains(entLayer) && (ObjectType == "line") && ent is Polyline) // Jei linija to sluoksnio kurio poligonas, patikrinamas jo CLOSED savybe (uzdaru aprobezuoju poligonu kontūrai)
                             {
                                 Polyline pline = (Polyline)ent;
                                 if (pline.Closed)
@@ -596,6 +596,10 @@ namespace SkaiTopas
                         Description = Description + MyConstants.TopolgiesLayers[TopologyRules.LineMustOverlapOnStartAndEnd].Name.Substring(8);
                         ErrorList = ManagedOG_IDs.Topology_PolylineMustSplitSameLayerHatch(GoverningOG_IDs, tol, acTrans, CurSpace);
                         break;
+                }
+                if (ErrorList == null)
+                {
+                    ErrorList = new HashSet<TopologyRuleError>();
                 }
                 ErrorCount = ErrorList.Count;
                 // A repeated CheckRule appends a second name and count to the same Description.
