@@ -476,12 +476,12 @@ namespace SkaiTopas
 					BlockReference br = transaction_SelectObject.GetObject(selRes.Value[0].ObjectId, OpenMode.ForRead) as BlockReference;
 					br.Highlight();
 					// The name of the sample block filters the next selection, so only references
-					// of the same block can be picked.
+					// of the same block, its changed dynamic copies included, can be picked.
 					string origin = br.OriginName();
 					TypedValue[] acTypValArOrigin = new TypedValue[4];
 					acTypValArOrigin.SetValue(new TypedValue((int)DxfCode.Operator, "<AND"), 0);
 					acTypValArOrigin.SetValue(new TypedValue((int)DxfCode.Start, "Insert"), 1);
-					acTypValArOrigin.SetValue(new TypedValue((int)DxfCode.BlockName, origin), 2);
+					acTypValArOrigin.SetValue(new TypedValue((int)DxfCode.BlockName, origin + ",`*U*"), 2);
 					acTypValArOrigin.SetValue(new TypedValue((int)DxfCode.Operator, "AND>"), 3);
 					SelectionFilter fil = new SelectionFilter(acTypValArOrigin);
 					PromptSelectionOptions selOpt = new PromptSelectionOptions();
@@ -499,6 +499,7 @@ namespace SkaiTopas
 						{
 							ObjectId mblId = sObj.ObjectId;
 							BlockReference mbl = transaction_SelectObject.GetObject(mblId, OpenMode.ForRead) as BlockReference;
+							if (mbl.OriginName() != origin) { continue; }
 							Dictionary<string, string> pairs = mbl.GetAllAttribRefValues(transaction_SelectObject);
 							for (int i = 0; i < dAttribKeys.Count; i++)
 							{

@@ -680,7 +680,7 @@ namespace SkaiTopas.MyClasses.Ataskaita
                     tvs1.SetValue(new TypedValue((int)DxfCode.Start, "Insert"), 1);
                     // Filtering on the origin name of the first pick limits the second selection
                     // to the same kind of point block.
-                    tvs1.SetValue(new TypedValue((int)DxfCode.BlockName, originName), 2);
+                    tvs1.SetValue(new TypedValue((int)DxfCode.BlockName, originName + ",`*U*"), 2);
                     tvs1.SetValue(new TypedValue((int)DxfCode.Operator, "AND>"), 3);
                     SelectionFilter filter1 = new SelectionFilter(tvs1);
 
@@ -698,6 +698,7 @@ namespace SkaiTopas.MyClasses.Ataskaita
                         {
                             ObjectId insertId = selectedObject.ObjectId;
                             BlockReference insertRef = (BlockReference)m_acTrans.GetObject(insertId, OpenMode.ForRead);
+                            if (MyExtensions.OriginName(insertRef) != originName) { continue; }
                             Dictionary<string, string> attribValues = insertRef.GetAllAttribRefValues(m_acTrans);
 
                             // The DATA/LAIKAS and DATE/TIME pairs are tried independently, so a

@@ -658,7 +658,7 @@ namespace SkaiTopas.MyClasses.Ataskaita
           TypedValue[] acTypValAr = new TypedValue[4];
           acTypValAr.SetValue(new TypedValue((int)Dbt.DxfCode.Operator, "<AND"), 0);
           acTypValAr.SetValue(new TypedValue((int)Dbt.DxfCode.Start, "Insert"), 1);
-          acTypValAr.SetValue(new TypedValue((int)Dbt.DxfCode.BlockName, humanObjSysNm), 2);
+          acTypValAr.SetValue(new TypedValue((int)Dbt.DxfCode.BlockName, humanObjSysNm + ",`*U*"), 2);
           acTypValAr.SetValue(new TypedValue((int)Dbt.DxfCode.Operator, "AND>"), 3);
           SelectionFilter sf = new SelectionFilter(acTypValAr);
 
@@ -676,6 +676,7 @@ namespace SkaiTopas.MyClasses.Ataskaita
             {
               ObjectId objBlkRefId = selObj.ObjectId;
               var blkRef = (BlockReference)m_acTrans.GetObject(objBlkRefId, OpenMode.ForRead);
+              if (MyExtensions.OriginName(blkRef) != humanObjSysNm) { continue; }
               var attrDict = MyExtensions.GetAllAttribRefValues(blkRef, m_acTrans);
               // The DATA/LAIKAS and DATE/TIME pairs are matched by index. A block carrying both
               // pairs contributes two timestamps. Unparsable values are skipped quietly.

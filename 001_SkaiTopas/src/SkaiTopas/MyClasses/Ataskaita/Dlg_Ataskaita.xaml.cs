@@ -678,7 +678,7 @@ namespace SkaiTopas.MyClasses.Ataskaita
                     {
                         new TypedValue((int) DxfCode.Operator, "<AND"),
                         new TypedValue((int) DxfCode.Start, "Insert"),
-                        new TypedValue((int) DxfCode.BlockName, blokoPavadinimas),
+                        new TypedValue((int) DxfCode.BlockName, blokoPavadinimas + ",`*U*"),
                         new TypedValue((int) DxfCode.Operator,"AND>")
                     };
 
@@ -701,6 +701,7 @@ namespace SkaiTopas.MyClasses.Ataskaita
                         {
                             ObjectId objId = so.ObjectId;
                             BlockReference blockToRead = (BlockReference)m_acTrans.GetObject(objId, OpenMode.ForRead);
+                            if (MyExtensions.OriginName(blockToRead) != blokoPavadinimas) { continue; }
                             Dictionary<string, string> atributuReiksmes = MyExtensions.GetAllAttribRefValues(blockToRead, m_acTrans);
 
                             for (int i = 0; i < dataAttribTags.Count; i++)
