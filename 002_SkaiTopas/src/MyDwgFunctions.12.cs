@@ -463,6 +463,7 @@ namespace SkaiTopas
                 // The file is saved in AC1032 format under the chosen name, overwriting the file
                 // if it exists. The dialog has already confirmed the path.
                 templateDb.SaveAs(saveDialog.FileName, DwgVersion.AC1032);
+                templateDb.Dispose();
                 Document newDoc = docManager.Open(saveDialog.FileName, false);
                 docManager.MdiActiveDocument = newDoc;
 

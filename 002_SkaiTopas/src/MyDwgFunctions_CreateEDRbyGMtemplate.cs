@@ -855,6 +855,7 @@ namespace SkaiTopas
 
                     // The save overwrites any existing file at the chosen path.
                     GKTRdb.SaveAs(saveFileDialog1.FileName, DwgVersion.Current);
+                    GKTRdb.Dispose();
 
                     ///Open new document and make it active
                     Document myNewDoc = dm.Open(saveFileDialog1.FileName, false);

@@ -747,6 +747,7 @@ namespace SkaiTopas
                     }
                     // save output database to file 
                     database.SaveAs(sfd.FileName, DwgVersion.AC1027);
+                    database.Dispose();
                     // open file in Autocad
                     Document gmDoc = acDocManager.Open(sfd.FileName, false);
                     bool attributes = false;

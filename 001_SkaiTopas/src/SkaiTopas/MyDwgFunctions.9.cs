@@ -82,7 +82,7 @@ namespace SkaiTopas
 
                     // New entities take their defaults from the working database, so it must point
                     // at destDb while objects are created below; it is set back to db before
-                    // saving.
+                    // saving, also when an exception is thrown in between.
                     HostApplicationServices.WorkingDatabase = destDb;
                     // The source LTSCALE is carried over so that linetype patterns keep their
                     // spacing.
@@ -95,6 +95,8 @@ namespace SkaiTopas
                     int polygonCount = 0;
                     int textCount = 0;
 
+                    try
+                    {
                     using (Transaction SrcTrans = db.TransactionManager.StartTransaction())
                     {
 
@@ -469,11 +471,15 @@ namespace SkaiTopas
 
                         SrcTrans.Commit();
                     }
-
+                    }
+                    finally
+                    {
                     // Switch back to the original database
                     HostApplicationServices.WorkingDatabase = db;
+                    }
                     // Save the new DWG
                     destDb.SaveAs(saveFileDialog1.FileName, DwgVersion.AC1027);
+                    destDb.Dispose();
 
                     // Opened for writing (forReadOnly false) and made the active document.
                     Document doc2 = docs.Open(saveFileDialog1.FileName, false);
