@@ -345,10 +345,16 @@ namespace SkaiTopas
 														// A string value is stored only once an application
 														// name has opened its entry; strings before the
 														// first name are skipped, and a later string under
-														// the same name replaces an earlier one.
+														// the same name replaces an earlier one. A value
+														// holding a comma, quote or line break is written in
+														// quotes, with inner quotes doubled.
 														if (xDataStringValuePairs.ContainsKey(xDataName))
 														{
 															string value = aXDataVal.Value.ToString();
+															if (value.Contains(",") || value.Contains("\"") || value.Contains("\n") || value.Contains("\r"))
+															{
+																value = "\"" + value.Replace("\"", "\"\"") + "\"";
+															}
 															xDataStringValuePairs[xDataName] = value;
 														}
 													}

@@ -268,7 +268,8 @@ namespace SkaiTopas
                                         // each ASCII string after it overwrites that section's
                                         // value, so only the last string is kept. Strings before
                                         // any application name, and non-string values, are
-                                        // ignored.
+                                        // ignored. A value holding a comma, quote or line break
+                                        // is written in quotes, with inner quotes doubled.
                                         while (rBufferEnum.MoveNext())
                                         {
                                             TypedValue value = rBufferEnum.Current;
@@ -276,7 +277,15 @@ namespace SkaiTopas
                                             {
                                                 case (short)DxfCode.ExtendedDataAsciiString:
 
-                                                    if (pagrindDuomenys.ContainsKey(appName)) { pagrindDuomenys[appName] = value.Value.ToString(); }
+                                                    if (pagrindDuomenys.ContainsKey(appName))
+                                                    {
+                                                        string sVal = value.Value.ToString();
+                                                        if (sVal.Contains(",") || sVal.Contains("\"") || sVal.Contains("\n") || sVal.Contains("\r"))
+                                                        {
+                                                            sVal = "\"" + sVal.Replace("\"", "\"\"") + "\"";
+                                                        }
+                                                        pagrindDuomenys[appName] = sVal;
+                                                    }
                                                     break;
                                                 case (short)DxfCode.ExtendedDataRegAppName:
                                                     appName = value.Value.ToString();
