@@ -181,7 +181,7 @@ namespace SkaiTopas
                     RegAppTableRecord acRegAppTblRec = new RegAppTableRecord();
                     acRegAppTblRec.Name = FieldName;
 
-                    acRegAppTbl.UpgradeOpen();
+                    if (!acRegAppTbl.IsWriteEnabled) { acRegAppTbl.UpgradeOpen(); }
                     acRegAppTbl.Add(acRegAppTblRec);
                     acTrans.AddNewlyCreatedDBObject(acRegAppTblRec, true);
                 }

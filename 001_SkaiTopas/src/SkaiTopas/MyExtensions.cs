@@ -159,7 +159,7 @@ namespace SkaiTopas
                     RegAppTableRecord ratr = new RegAppTableRecord();
                     ratr.Name = regAppName;
 
-                    rat.UpgradeOpen();
+                    if (!rat.IsWriteEnabled) rat.UpgradeOpen();
                     rat.Add(ratr);
                     acTrans.AddNewlyCreatedDBObject(ratr, true);
                 }
@@ -267,7 +267,7 @@ namespace SkaiTopas
                 // Creating the extension dictionary needs the entity open for write.
                 if (ent.ExtensionDictionary.IsNull)
                 {
-                    ent.UpgradeOpen();
+                    if (!ent.IsWriteEnabled) ent.UpgradeOpen();
                     ent.CreateExtensionDictionary();
                 }
 
@@ -323,7 +323,7 @@ namespace SkaiTopas
                 // entry.
                 if (ent.ExtensionDictionary.IsNull)
                 {
-                    ent.UpgradeOpen();
+                    if (!ent.IsWriteEnabled) ent.UpgradeOpen();
                     ent.CreateExtensionDictionary();
                 }
 
