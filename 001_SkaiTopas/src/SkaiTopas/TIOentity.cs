@@ -1484,7 +1484,7 @@ namespace SkaiTopas
                     BlkRef.SetPropertiesByGKTR2020(m_acTrans, NewTIOrow, true);
 
                     BlkRef.SaveLinkGuidGKTR2020(m_acTrans, m_LinkGUID);
-                    m_DwgIdPointsAnnotations.AddIdPoint2020(m_Code, id, m_LinkGUID);
+                    m_DwgIdPointsAnnotations.AddIdPoint2020(InsertName, id, m_LinkGUID);
 
                     BlkRef.NewBlockRefAppendAttribFromBlockDef(m_acTrans, btr);
 
