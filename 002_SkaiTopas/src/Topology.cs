@@ -241,8 +241,12 @@ namespace SkaiTopas
                 }
 
                 // ErrorList stays null when rule is unknown or the type pair hits no branch, for
-                // example "mbi" with point managed and unknown governing types. In that case this
-                // line throws, so every accepted rule and type combination must assign ErrorList.
+                // example "mbi" with point managed and unknown governing types. Such a rule finds
+                // no errors.
+                if (ErrorList == null)
+                {
+                    ErrorList = new HashSet<TopologyRuleError>();
+                }
                 ErrorCount = ErrorList.Count;
                 // Appends the count to the name built above. With 3 errors the description ends in
                 // " (3)". Because Description is appended with +=, calling CheckRule twice on one

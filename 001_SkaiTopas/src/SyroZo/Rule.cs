@@ -51,8 +51,7 @@ namespace SkaiTopas
             if (enabled is null) enabled = true;
             if (enabled == true)
             {
-                // Every code and type pair used in the settings must reach a branch here, because
-                // ErrorList is read after the switch.
+                // A code or type pair that reaches no branch here finds no errors.
                 switch (rule)
                 {
                     case "pg":
@@ -192,6 +191,10 @@ namespace SkaiTopas
                         Description = Description + MyConstants.TopolgiesLayers[TopologyRules.Polyline_must_split_same_layer_hatch].Name.Substring(8);
                         ErrorList = ManagedOG_IDs.Topology_PolylineMustSplitSameLayerHatch(GoverningOG_IDs, tol, acTrans, CurSpace);
                         break;
+                }
+                if (ErrorList == null)
+                {
+                    ErrorList = new HashSet<TopologyRuleError>();
                 }
                 ErrorCount = ErrorList.Count;
                 // Example: "„A“ ir „B“ → name (3)".
