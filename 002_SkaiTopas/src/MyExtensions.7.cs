@@ -255,6 +255,8 @@ namespace SkaiTopas
                     hatch.AppendLoop(loop);
                 }
             }
+            if (hatch.NumberOfLoops > 0)
+                hatch.EvaluateHatch(true);
             // An empty ClosedClippPaths still yields a hatch id, one with no loops.
             markerIds.Add(hatch.ObjectId);
             return markerIds;
@@ -292,6 +294,7 @@ namespace SkaiTopas
             hatch.HatchStyle = HatchStyle.Normal;
             // The given loop is used as it is; its geometry must already be in drawing units.
             hatch.AppendLoop(HatchLoop);
+            hatch.EvaluateHatch(true);
             markerIds.Add(hatch.ObjectId);
             return markerIds;
         }

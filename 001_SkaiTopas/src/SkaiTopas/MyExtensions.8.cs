@@ -106,6 +106,7 @@ namespace SkaiTopas
             Hatch.Associative = false;
             Hatch.HatchStyle = HatchStyle.Normal;
             Hatch.AppendLoop(HatchLoop);
+            Hatch.EvaluateHatch(true);
             oIDs.Add(Hatch.ObjectId);
             return oIDs;
         }
