@@ -369,9 +369,9 @@ namespace SkaiTopas
             PolyTree solutionx = new PolyTree();
             clp.Execute(ClipType.ctDifference, solutionx, PolyFillType.pftNonZero);
 
-            // Only a cut that produces more than one node yields new hatches. Otherwise the result
-            // list is empty.
-            if (solutionx.Total > 1)
+            // Only a cut that produces more than one outer path yields new hatches; holes are not
+            // counted. Otherwise the result list is empty.
+            if (CountOuterNodes(solutionx) > 1)
             {
                 foreach (PolyNode n in solutionx.Childs)
                 {
@@ -402,6 +402,20 @@ namespace SkaiTopas
                 }
             }
             return Hs;
+        }
+
+        private static int CountOuterNodes(PolyNode node)
+        {
+            int count = 0;
+            foreach (var child in node.Childs)
+            {
+                if (!child.IsHole)
+                {
+                    count++;
+                }
+                count += CountOuterNodes(child);
+            }
+            return count;
         }
 
         public static string GetString(this List<string> ListString)

@@ -161,9 +161,9 @@ namespace SkaiTopas
             acclipper.Execute(ClipType.ctDifference, Iskarpa, PolyFillType.pftNonZero);
 
 
-            // Total counts every node, holes included, so a single piece with a hole also passes.
-            // When this is false, an empty list is returned.
-            if (Iskarpa.Total > 1)
+            // Only outer paths are counted, holes are not, so a single piece with a hole does not
+            // pass. When this is false, an empty list is returned.
+            if (CountOuterNodes(Iskarpa) > 1)
             {
                 foreach (PolyNode pItm in Iskarpa.Childs)
                 {
@@ -199,6 +199,20 @@ namespace SkaiTopas
             }
 
             return Result;
+        }
+
+        private static int CountOuterNodes(PolyNode node)
+        {
+            int count = 0;
+            foreach (var child in node.Childs)
+            {
+                if (!child.IsHole)
+                {
+                    count++;
+                }
+                count += CountOuterNodes(child);
+            }
+            return count;
         }
 
 
