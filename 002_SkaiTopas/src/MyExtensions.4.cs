@@ -325,12 +325,13 @@ namespace SkaiTopas
         {
             bool retVal = false;
             double[] numArray = mat.ToArray();
-            // Takes the rotation about Z from the first row, then divides out its cosine to
-            // recover the X and Y scale. Exact == comparison means float rounding can make a
-            // uniform scale report false.
-            double num = Math.Atan(numArray[4] / numArray[0]);
-            double num2 = numArray[0] / Math.Cos(num);
-            double num3 = numArray[5] / Math.Cos(num);
+            // Takes the rotation about Z from the first column, then turns it back to recover
+            // the X and Y scale. Exact == comparison means float rounding can make a uniform
+            // scale report false.
+            double signZ = numArray[10] < 0 ? -1 : 1;
+            double num = Math.Atan2(numArray[4] * signZ, numArray[0] * signZ);
+            double num2 = numArray[0] * Math.Cos(num) + numArray[4] * Math.Sin(num);
+            double num3 = numArray[5] * Math.Cos(num) - numArray[1] * Math.Sin(num);
             double num4 = numArray[10];
             if ((num2 == num3) && (num2 == num4))
             {

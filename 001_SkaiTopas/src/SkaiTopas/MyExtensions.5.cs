@@ -90,11 +90,12 @@ namespace SkaiTopas
             var ma = mat.ToArray();
 
             // The scales are derived for a rotation about Z only: ma[0] and ma[5] hold s cos a,
-            // ma[4] holds s sin a, and ma[10] is the Z scale. They are compared exactly.
+            // ma[4] holds s sin a, ma[1] holds -s sin a, and ma[10] is the Z scale. They are
+            // compared exactly.
             double signZ = ma[10] < 0 ? -1 : 1;
             double rotationZ = Math.Atan2(ma[4] * signZ, ma[0] * signZ);
-            double scaleX = ma[0] / Math.Cos(rotationZ);
-            double scaleY = ma[5] / Math.Cos(rotationZ);
+            double scaleX = ma[0] * Math.Cos(rotationZ) + ma[4] * Math.Sin(rotationZ);
+            double scaleY = ma[5] * Math.Cos(rotationZ) - ma[1] * Math.Sin(rotationZ);
             double scaleZ = ma[10];
             if (scaleX == scaleY && scaleX == scaleZ)
             {
