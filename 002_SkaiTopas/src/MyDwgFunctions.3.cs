@@ -647,20 +647,21 @@ namespace SkaiTopas
                                 Point2dCollection pt2Coll = new Point2dCollection();
                                 // Explode yields only Line segments here; each shared endpoint is
                                 // added once, so the vertices keep the order the segments come in.
-                                // Example: the segments A-B and B-C give the vertices A, B, C. A
-                                // point that occurs again later, as when a closed shape returns to
-                                // its start, is dropped, and Closed below supplies the closing
-                                // segment.
+                                // Example: the segments A-B and B-C give the vertices A, B, C. When
+                                // a closed shape returns to its start, that last point is dropped,
+                                // and Closed below supplies the closing segment.
                                 foreach (Line ln in acDbObjColl)
                                 {
                                     Point2d stPoint2d = ln.StartPoint.ToPoint2d();
                                     Point2d endPoint2d = ln.EndPoint.ToPoint2d();
 
-                                    if (!pt2Coll.Contains(stPoint2d))
+                                    if (pt2Coll.Count == 0 || pt2Coll[pt2Coll.Count - 1] != stPoint2d)
                                         pt2Coll.Add(stPoint2d);
-                                    if (!pt2Coll.Contains(endPoint2d))
+                                    if (pt2Coll[pt2Coll.Count - 1] != endPoint2d)
                                         pt2Coll.Add(endPoint2d);
                                 }
+                                if (polyg.Closed && pt2Coll.Count > 1 && pt2Coll[pt2Coll.Count - 1] == pt2Coll[0])
+                                    pt2Coll.RemoveAt(pt2Coll.Count - 1);
                                 Polyline acPolyline = new Polyline();
                                 // uzrasomi taskai i polilinija
                                 for (int pti = 0; pti < pt2Coll.Count; pti++)

@@ -196,8 +196,12 @@ namespace SkaiTopas
                     pDblOpts.UseDefaultValue = true;
 
                     PromptDoubleResult pDblRes = ed.GetDouble(pDblOpts);
-                    // The value is read without checking the prompt status. Zero and negative
-                    // values are not allowed, and 0.02 is used when the user presses Enter.
+                    // A cancelled prompt changes nothing. Zero and negative values are not allowed,
+                    // and 0.02 is used when the user presses Enter.
+                    if (pDblRes.Status != PromptStatus.OK)
+                    {
+                        return;
+                    }
                     double fuzz = pDblRes.Value;
 
                     SelectionSet acSSet = selRes.Value;

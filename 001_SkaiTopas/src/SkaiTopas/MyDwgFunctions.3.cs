@@ -109,13 +109,17 @@ namespace SkaiTopas
                                     Point2d p1 = curve.StartPoint.ToPoint2d();
                                     // The exploded pieces are cast to Line, so a piece of any
                                     // other type throws and the whole transaction is abandoned. A
-                                    // point already collected is skipped, so a point reached twice
-                                    // becomes a single vertex, and for a closed spline the closing
-                                    // segment comes back from the Closed flag rather than from a
-                                    // repeated start point.
+                                    // point equal to the previous vertex is skipped, so pieces
+                                    // sharing an end give one vertex, and for a closed spline the
+                                    // closing segment comes back from the Closed flag rather than
+                                    // from a repeated start point.
                                     Point2d p2 = curve.EndPoint.ToPoint2d();
-                                    if (!collP2d.Contains(p1)) collP2d.Add(p1);
-                                    if (!collP2d.Contains(p2)) collP2d.Add(p2);
+                                    if (collP2d.Count == 0 || collP2d[collP2d.Count - 1] != p1) collP2d.Add(p1);
+                                    if (collP2d[collP2d.Count - 1] != p2) collP2d.Add(p2);
+                                }
+                                if (polyline2d.Closed && collP2d.Count > 1 && collP2d[collP2d.Count - 1] == collP2d[0])
+                                {
+                                    collP2d.RemoveAt(collP2d.Count - 1);
                                 }
                                 Polyline newPline = new Polyline();
                                 for (int i = 0; i < collP2d.Count; i++)
@@ -311,6 +315,11 @@ namespace SkaiTopas
                     pdo.DefaultValue = 0.02;
                     pdo.UseDefaultValue = true;
                     PromptDoubleResult pdoRes = ed.GetDouble(pdo);
+                    // If the prompt is cancelled, nothing is changed.
+                    if (pdoRes.Status != PromptStatus.OK)
+                    {
+                        return;
+                    }
                     // The maximum deviation entered at the prompt is passed on to RemoveBulges for
                     // every polyline.
                     double area = pdoRes.Value;

@@ -26,6 +26,7 @@ namespace Autodesk.AutoCAD.Geometry
         /// <summary>True when a point equal to p (within Tolerance.Global) is present.</summary>
         public bool Contains(Point2d p) => items.Contains(p);
 
+        public void RemoveAt(int index) => items.RemoveAt(index);
 
         public IEnumerator<Point2d> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
