@@ -610,6 +610,7 @@ namespace SkaiTopas
 
                     int acIntQty = 0;
 
+                    using (DocumentLock documentLock = acDoc.LockDocument())
                     using (Transaction Tx = acCurDb.TransactionManager.StartTransaction())
                     {
 
