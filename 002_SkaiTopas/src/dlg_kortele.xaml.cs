@@ -279,12 +279,12 @@ namespace SkaiTopas
         private void Kort_nr_TextChanged(object sender, TextChangedEventArgs e)
         {
             // The layout name is rebuilt on every change, but only while a nomenclature is
-            // entered. Once a layout is linked, no lookup is done.
+            // entered and no layout is linked. Once a layout is linked, no lookup is done.
             if (Nom_nr.Text.Length > 0)
             {
-                m_kortLayoutName = Nom_nr.Text + "_" + Kort_nr.Text;
                 if (m_kortLayoutId == ObjectId.Null)
                 {
+                    m_kortLayoutName = Nom_nr.Text + "_" + Kort_nr.Text;
                     if (Kort_nr.Text.Length == 0)
                     {
                         Resources["BtnImg_KorteleSukurt"] = this.BtnImg_KorteleSukurtNeaktyvus;
@@ -876,6 +876,7 @@ namespace SkaiTopas
                     // background to the linked colour.
                     br.SaveLinkGuidGKTR2020(m_acTrans, m_CardGUID);
                     m_TIOentity.WellCoverObjectId = brObjId;
+                    m_TIOentity.HasWellCover = true;
                     m_kortData.DanB = MyConstants.Kortele_PipeLinkedColor;
                 }
             }

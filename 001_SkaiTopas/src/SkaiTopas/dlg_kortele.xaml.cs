@@ -908,6 +908,7 @@ namespace SkaiTopas
                         }
                     br.SaveLinkGuidGKTR2020(m_acTrans, m_CardGUID);
                     m_TIOentity.WellCoverObjectId = id;
+                    m_TIOentity.HasWellCover = true;
                     m_kortData.DanB = MyConstants.Kortele_PipeLinkedColor;
                 }
             }
