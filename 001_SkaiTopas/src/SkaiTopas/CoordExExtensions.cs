@@ -448,7 +448,7 @@ namespace SkaiTopas
 
         /// <summary>
         /// Writes points in reading order down a column group, then on to the next group to the
-        /// right. Points that do not fit after the last group are dropped without notice.
+        /// right. Points that do not fit after the last full group are dropped without notice.
         /// </summary>
         public static void CoordEx_FillTable(this Table tbl, List<CoordExPoint_StringNumber> CoordExPointColl, string[] DataColumnsType, int DigitsAfterDecimal)
         {
@@ -469,7 +469,7 @@ namespace SkaiTopas
                 string YCrd = item.Position.Y.AsString(DigitsAfterDecimal).Replace('.', dec[0]);
                 string ZCrd = item.Position.Z.AsString(DigitsAfterDecimal).Replace('.', dec[0]);
                 string StaOnAx = item.Station.Replace('.', dec[0]); 
-                if (Col < tbl.Columns.Count)
+                if (Col + ColumnsPerGroup <= tbl.Columns.Count)
                 {
                     for (int c = 0; c < ColumnsPerGroup; c++)
                     {
