@@ -535,9 +535,10 @@ namespace SkaiTopas
                         }
                         if (segmentas != null)
                         {
-                            double ilgis = segmentas.GetLength(0, 1, 0);
+                            Interval range = segmentas.GetInterval();
+                            double ilgis = segmentas.GetLength(range.LowerBound, range.UpperBound, 0);
                             double kampas2 = segmentas.GetAnnotationRotation(out bool isTextUpsideDown, out double kampas1);
-                            Point3d CheckPoint = segmentas.EvaluatePoint(0.5);
+                            Point3d CheckPoint = segmentas.EvaluatePoint((range.LowerBound + range.UpperBound) / 2);
                             double tekstoPosliknisCentruatarkas = tekstoPoslinkis;
                             // Upside-down text is flipped, so its baseline falls on the far side.
                             // Adding the text height keeps the visible gap equal to the chosen
