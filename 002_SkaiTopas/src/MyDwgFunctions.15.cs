@@ -96,9 +96,9 @@ namespace SkaiTopas
                                     if (myBlockReference_N.Layer != layerName) { continue; }
                                     if (!myBlockReference_N.Visible) { continue; }
                                     attribValues_1 = myBlockReference_N.GetAllAttribRefValues(tr);
-                                    // This indexer throws if a block with the same name and layer
-                                    // lacks the number tag that was found on the start block.
-                                    string numAttribValue_N = attribValues_1[numAttribName];
+                                    // A block with the same name and layer that lacks the number tag
+                                    // found on the start block gets an empty number.
+                                    string numAttribValue_N = attribValues_1.ContainsKey(numAttribName) ? attribValues_1[numAttribName] : "";
                                     string codeAttribValue_N = "";
                                     // If the start block had no code tag, codeAttribName is empty,
                                     // and both codes stay empty and match.
@@ -437,7 +437,7 @@ namespace SkaiTopas
                                             // path. For example, with alt1 = 10.00, alt2 = 12.00
                                             // and a point 25 m along a 100 m path, the ratio is
                                             // 0.25 and the height is 10 - (-2 × 0.25) = 10.50.
-                                            double distFromRef = ogPL.GetDistAtPoint(pt1);
+                                            double distFromRef = ogPL.GetDistAtPoint(new Point3d(pt1.X, pt1.Y, ogPL.Elevation));
                                             // A zero path length, when all points coincide, gives
                                             // a ratio of NaN or infinity.
                                             double distRatio = distFromRef / ogPL.Length;
