@@ -156,6 +156,23 @@ namespace SkaiTopas.Tests
         }
 
         [Fact]
+        public void TopologyCheckPassesOverAnMlineOnARingLayerAndARuleThatReachesNoCheck()
+        {
+            Document doc = NetworkDrawing();
+            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                var ml = new Mline();
+                ml.AppendSegment(new Point3d(0, 0, 0));
+                ml.AppendSegment(new Point3d(9, 9, 0));
+                Add(tr, doc.Database, ml, "Riba");
+                tr.Commit();
+            }
+            // "mni" has no check for areas; the rule after it still runs.
+            TopologiesGroup group = RunRules("{\"layers\":[\"Plotai\"],\"rule\":\"mni\"},{\"layers\":[\"Sulinys\",\"Darbo teritorija\"],\"rule\":\"mbi\"}");
+            Assert.Equal(new[] { 0, 1 }, group.Topologies.topologies[0].rules.Select(r => r.ErrorCount));
+        }
+
+        [Fact]
         public void MissingRulesFileLeavesTheCheckUndone()
         {
             // CheckTopology2 checks nothing and opens no window when the group is not valid.

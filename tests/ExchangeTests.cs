@@ -98,6 +98,18 @@ namespace SkaiTopas.Tests
             }, References(doc, "NuotSalinTinkl_NuotLinAtkarpa"));
         }
 
+        [Fact]
+        public void SkadaPipeData_EndsWithoutLabelsWhenTheNumberPromptIsCancelled()
+        {
+            var doc = PluginFixture.NewDrawing();
+            var water = Pipe(doc, "3501", new double[] { 20, 0, 20, 4, 23, 4 }, "Medziaga=PE");
+            PluginFixture.Answer(H(water), "*Cancel*");
+
+            MyCommands.AppFunctions.SKADA_NuotekuTinklo_Duomenys();
+
+            Assert.Empty(References(doc, "NuotSalinTinkl_NuotLinAtkarpa"));
+        }
+
         // ---- SKADA_VAMZDYNO_GYLIS ----
 
         [Fact]

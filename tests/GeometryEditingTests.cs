@@ -241,6 +241,16 @@ namespace SkaiTopas.Tests
             Assert.Contains("EO " + message, Said.Replace("Linijinis EO", "EO"));
         }
 
+        [Fact]
+        public void DivideLinearObjectSplitsAPolylineOffTheCatalogueToo()
+        {
+            Document doc = PluginFixture.NewDrawing();
+            string h = Add(doc, Pl("0,0 10,0 20,0"))[0];
+            PluginFixture.Answer(h, "V");
+            F.DivideLinearObject();
+            Assert.Equal("0,0 10,0|10,0 20,0", string.Join("|", All<Polyline>(doc).Select(p => string.Join(" ", Vertices(p).Select(v => v.X + "," + v.Y)))));
+        }
+
         // ---- STK2_LAUZTE_BLOKAIS ----
 
         /// <summary>A reference of block B (or the block named first) at (x,y) with attributes "TAG=value".</summary>
@@ -282,6 +292,7 @@ namespace SkaiTopas.Tests
             Ref(doc, 10, 0, "NR=2", "KODAS=A");
             Ref(doc, 10, 10, "NR=3", "KODAS=A");
             Ref(doc, 5, 5, "NR=5", "KODAS=A");
+            Ref(doc, 5, -5, "KODAS=A"); // no number: passed over
             Ref(doc, 20, 20, "NR=2", "KODAS=A").Visible = false;
             BlockReference start = Ref(doc, 0, 10, "NR=4", "KODAS=A");
             PluginFixture.Answer(line, start.Handle.ToString(), "0,0");
@@ -436,11 +447,13 @@ namespace SkaiTopas.Tests
             Assert.Equal(areas, string.Join(" ", All<Hatch>(doc).Select(p => Math.Round(p.Area, 6))));
         }
 
-        [Fact]
-        public void SplitHatchByAPolylineMissingItLeavesIt()
+        [Theory]
+        [InlineData("0,0,20")]
+        [InlineData("0,0,20 -5,5,10")] // with a hole
+        public void SplitHatchByAPolylineMissingItLeavesIt(string loops)
         {
             Document doc = PluginFixture.NewDrawing();
-            string[] h = Add(doc, Squares("0,0,20"), Pl("30,-5 30,25"));
+            string[] h = Add(doc, Squares(loops.Split(' ')), Pl("30,-5 30,25"));
             PluginFixture.Answer(h);
             F.SplitHatch();
             Assert.Equal(h[0], All<Hatch>(doc).Single().Handle.ToString());

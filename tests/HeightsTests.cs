@@ -155,15 +155,17 @@ namespace SkaiTopas.Tests
 
         // ---- STK2_AUKSCIU_TASKAI_INTERPOLIUOJANT ----
 
-        [Fact]
-        public void InterpolateByPath_InsertsHeightPointsAtThePicksByDistanceAlongThePath()
+        [Theory]
+        [InlineData("30,40")]
+        [InlineData("30,40,3")] // a pick snapped to an elevated object is measured on the path
+        public void InterpolateByPath_InsertsHeightPointsAtThePicksByDistanceAlongThePath(string secondPick)
         {
             var doc = PluginFixture.NewDrawing();
             var a = Insert(doc, "2131", 0, 0, "Altitude=10.00", "Atskaita=vv");
             var b = Insert(doc, "2131", 0, 40, "Altitude=12.00", "Atskaita=vv");
             string line = Add(doc, new Line(new Point3d(0, 5, 0), new Point3d(1, 5, 0)))[0];
             // the line is rejected as the second point; the picks end with the end of the input
-            PluginFixture.Answer(H(a), line, H(b), "30,0", "30,40");
+            PluginFixture.Answer(H(a), line, H(b), "30,0", secondPick);
 
             MyCommands.AppFunctions.InterpolateByPath();
 

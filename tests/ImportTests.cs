@@ -111,6 +111,8 @@ namespace SkaiTopas.Tests
             string zip = Path.Combine(dir, "wells.zip");
             ZipFile.CreateFromDirectory(zipped, zip);
             File.WriteAllText(Path.Combine(dir, "notes.txt"), "not a shapefile");
+            Directory.CreateDirectory(Path.Combine(dir, "wells"));
+            File.WriteAllText(Path.Combine(dir, "wells", "mine.txt"), "the user's own folder named like the zip");
 
             var doc = PluginFixture.NewDrawing();
             AddPointBlock(doc);
@@ -122,7 +124,9 @@ namespace SkaiTopas.Tests
                 "Hatch areas SOLID 3+18 9600", // an outer loop and a hole
                 "BlockReference 3122 300,400 98.76", "DBPoint wells 310,410",
             }, Entities(doc.Database, "Altitude"));
-            Assert.False(Directory.Exists(Path.Combine(dir, "wells")), "the folder the zip was extracted to is deleted");
+            // the folder the zip was extracted to is deleted; the user's folder of its name is kept
+            Assert.Equal(new[] { Path.Combine(dir, "wells") }, Directory.GetDirectories(dir));
+            Assert.True(File.Exists(Path.Combine(dir, "wells", "mine.txt")));
         }
 
         [Fact]
