@@ -293,8 +293,7 @@ namespace SkaiTopas
 
 		        pso_Entety.MessageForAdding = "\nParink vamzdžio gale esantį jungties, akligalio arba aukščio tašką:";
 		        PromptSelectionResult psr_Entety2 = ed.GetSelection(pso_Entety, filter_Entety);
-		        // Cancelling the second pick leaves errMsg empty, so the slope cell is overwritten
-		        // with 0.
+		        // Cancelling the second pick is reported, and the slope cell keeps its value.
 		        if(psr_Entety2.Status == PromptStatus.OK)
 		  		// (4.4) Vamzdžio pabaigos taško apdorojimas
 		        {
@@ -328,6 +327,10 @@ namespace SkaiTopas
 		              errMsg = "Vamzdžio gale nurodytas blokas neturi atributo „Altitude“ arba „Atskaita“!";
 		            }
 		        }
+		        else
+		        {
+		          errMsg = "Nurodyto bloko linijos tipas neatitinka vamzdžio kodą!";
+		        }
 		      }
 		      else
 		      {
@@ -345,7 +348,7 @@ namespace SkaiTopas
 		}
 	 }
 
-     // An empty errMsg means either both points were processed or the second pick was cancelled.
+     // An empty errMsg means both points were processed.
      if(errMsg.Length == 0)
      {
        m_data[TIO_slope_index].Reiksme = TIO_slope.AsString(TIO_SlopeToPromile);

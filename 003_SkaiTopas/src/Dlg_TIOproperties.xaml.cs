@@ -243,8 +243,8 @@ namespace SkaiTopas
                         {
                             acPselOpt.MessageForAdding = "\nParink vamzdžio gale esantį jungties, akligalio arba aukščio tašką:";
                             PromptSelectionResult acPselRes1 = ed.GetSelection(acPselOpt, acSelFtr);
-                            // If the second pick is cancelled, no message is set and the slope
-                            // cell gets r, which is still 0.
+                            // If the second pick is cancelled, that is reported and the slope
+                            // cell keeps its value.
                             if (acPselRes1.Status == PromptStatus.OK)
                             {
                                 BlockReference acBRef1 = (BlockReference)m_acTrans.GetObject(acPselRes1.Value[0].ObjectId, OpenMode.ForRead);
@@ -274,6 +274,10 @@ namespace SkaiTopas
                                     komentaras = "Vamzdžio gale nurodytas blokas neturi atributo „Altitude“ arba „Atskaita“!";
                                 }
                             }
+                            else
+                            {
+                                komentaras = "Nurodyto bloko linijos tipas neatitinka vamzdžio kodą!";
+                            }
                         }
                         else
                         {
@@ -290,8 +294,7 @@ namespace SkaiTopas
                     komentaras = "Nurodyto bloko linijos tipas neatitinka vamzdžio kodą!";
                 }
             }
-            // An empty message means either success or a cancelled second pick; only a non-empty
-            // message reaches the error box.
+            // An empty message means success; only a non-empty message reaches the error box.
             if (komentaras.Length == 0)
             {
                 this.m_data[TIO_slope_index].Reiksme = r.AsString(iks);
