@@ -298,11 +298,12 @@ namespace SkaiTopas
                             // joined path does not repeat that vertex.
                             groupList[x].RemoveAt(groupList[x].Count - 1);
                             groupList[x].AddRange(groupList[y]);
-                            // Path y is now contained in x. Any further candidates are still
-                            // compared against the new ends of x, so chains of more than two paths
-                            // can be joined in one pass.
+                            // Path y is now contained in x. The candidates are compared again
+                            // against the new ends of x, so chains of more than two paths can be
+                            // joined in one pass.
                             groupList.RemoveAt(y);
                             x--;
+                            y = x;
                         }
                     }
                 }

@@ -346,9 +346,10 @@ namespace SkaiTopas
                                             polyList.RemoveAt(j);
                                             // Path j sits before i in the list, so removing it
                                             // moves path i down one index. The inner loop then
-                                            // keeps trying to join further paths to the grown path
-                                            // i.
+                                            // starts again, trying to join every earlier path to the
+                                            // grown path i.
                                             i -= 1;
+                                            j = i;
                                         }
 
                                     }
