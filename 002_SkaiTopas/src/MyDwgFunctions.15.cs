@@ -421,7 +421,8 @@ namespace SkaiTopas
                                         // The temporary path runs from the first block through the
                                         // picked points in pick order to the second block. It is
                                         // never added to the drawing.
-                                        Polyline ogPL = new Polyline();
+                                        using (Polyline ogPL = new Polyline())
+                                        {
                                         int i = 0;
                                         ogPL.AddVertexAt(i, myBlockReference1.Position.ToPoint2d(), 0.0, 0.0, 0.0);
 
@@ -475,6 +476,7 @@ namespace SkaiTopas
                                             // The layer and display properties are copied from the
                                             // first picked block, so the new points match it.
                                             myBlockReference1.CopyProperties(ref target, false);
+                                        }
                                         }
                                     }
                                 }

@@ -480,7 +480,8 @@ namespace SkaiTopas
                                                 BlockTableRecord trgBlockDefRecord = (BlockTableRecord)docTrans.GetObject(trgBlockDef, OpenMode.ForRead);
                                                 BlockTableRecord btr = doc.Database.GetCurrentSpace(docTrans, OpenMode.ForWrite);
                                                 double startEndDifference = startAlt - nextAlt;
-                                                Polyline pl = new Polyline();
+                                                using (Polyline pl = new Polyline())
+                                                {
                                                 int k = 0;
                                                 pl.AddVertexAt(k, blRef.Position.ToPoint2d(), 0, 0, 0);
                                                 foreach (Point3d item in colPts)
@@ -530,6 +531,7 @@ namespace SkaiTopas
                                                     }
                                                     Entity self = curBlRef;
                                                     blRef.CopyProperties(ref self, false);
+                                                }
                                                 }
 
 
