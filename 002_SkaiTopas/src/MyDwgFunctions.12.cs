@@ -390,7 +390,7 @@ namespace SkaiTopas
                                         templateTr.AddNewlyCreatedDBObject(newHatch, true);
                                         // Hatches always use the code as the layer name, with no
                                         // _XY remapping, unlike the other cases.
-                                        newHatch.Layer = code;
+                                        newHatch.Layer = isXY ? "2801" : code;
                                         newHatch.Linetype = sourceHatch.Linetype;
                                         newHatch.ColorIndex = sourceHatch.ColorIndex;
                                         // The pattern type is taken from the source hatch, so the

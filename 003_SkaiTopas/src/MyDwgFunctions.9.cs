@@ -496,7 +496,7 @@ namespace SkaiTopas
 
                                             // Hatches always use the raw code as their layer.
                                             // "_XY" is not remapped here as it is for other types.
-                                            newHatch.Layer = tio_Kodas;
+                                            newHatch.Layer = tio_kodas_XY ? "2801" : tio_Kodas;
 
                                             if (blkHatch.Linetype != null)
                                                 newHatch.Linetype = blkHatch.Linetype;
