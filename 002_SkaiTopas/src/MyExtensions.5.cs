@@ -741,7 +741,7 @@ namespace SkaiTopas
         {
             // Opening for write is required before an extension dictionary can be created or
             // changed.
-            pline.UpgradeOpen();
+            if (!pline.IsWriteEnabled) pline.UpgradeOpen();
             if (pline.ExtensionDictionary.IsNull)
             {
                 pline.CreateExtensionDictionary();

@@ -514,7 +514,7 @@ namespace SkaiTopas
         /// </summary>
         public static void SetIsFitNoBulges(this Polyline pline, Transaction acTrans)
         {
-            pline.UpgradeOpen();
+            if (!pline.IsWriteEnabled) pline.UpgradeOpen();
             if (pline.ExtensionDictionary.IsNull)
             {
                 pline.CreateExtensionDictionary();
