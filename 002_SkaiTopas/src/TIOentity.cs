@@ -1316,7 +1316,7 @@ namespace SkaiTopas
                 // 0.5 is used only when there are no Id blocks; otherwise the scale of the last
                 // erased block is used.
                 double IdBlkScale = 0.5;
-				bool idpoint2020present = m_IdPoints2020.Count > 0;
+				bool idpoint2020present = m_IdPoints2020 != null && m_IdPoints2020.Count > 0;
 
 				#region Delete IdPoints2020
                 if(idpoint2020present)

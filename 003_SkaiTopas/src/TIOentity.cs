@@ -1293,7 +1293,7 @@ namespace SkaiTopas
 				// read is used.
 				double IdpScale = 0.5;
 
-				bool HasID = (m_IdPoints2020.Count > 0);
+				bool HasID = (m_IdPoints2020 != null && m_IdPoints2020.Count > 0);
 				if (HasID)
 				{
 					foreach (IdPointsAnnotations.IdPoint2020 Idpoint in m_IdPoints2020)
