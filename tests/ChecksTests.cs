@@ -7,7 +7,7 @@ using static SkaiTopas.Tests.Drawings;
 
 namespace SkaiTopas.Tests
 {
-    /// <summary>The data check, the topology check and the reports (issue 14).</summary>
+    /// <summary>The data check, the topology check and the reports.</summary>
     public class ChecksTests
     {
         // ---- drawing helpers ----
@@ -85,7 +85,7 @@ namespace SkaiTopas.Tests
 
         private static TopologiesGroup RunRules(string rules)
         {
-            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "job14-topology-" + System.Guid.NewGuid().ToString("N") + ".json");
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "skaitopas-tests-topology-" + System.Guid.NewGuid().ToString("N") + ".json");
             System.IO.File.WriteAllText(file, "{" + Features + ",\"topologies\":[{\"name\":\"T\",\"tolerance\":0.01,\"rules\":[" + rules + "]}]}");
             var group = new TopologiesGroup(file);
             Assert.True(group.IsValid);
@@ -176,7 +176,7 @@ namespace SkaiTopas.Tests
         public void MissingRulesFileLeavesTheCheckUndone()
         {
             // CheckTopology2 checks nothing and opens no window when the group is not valid.
-            Assert.False(new TopologiesGroup(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "job14-no-rules.json")).IsValid);
+            Assert.False(new TopologiesGroup(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "skaitopas-tests-no-rules.json")).IsValid);
         }
 
         [Theory]

@@ -168,7 +168,7 @@ namespace SkaiTopas.Tests
         [Fact]
         public void SettingsSavedAreReadBackInFull()
         {
-            string file = Path.Combine(Path.GetTempPath(), "job13-coordex.json");
+            string file = Path.Combine(Path.GetTempPath(), "skaitopas-tests-coordex.json");
             File.WriteAllText(file, "{}");
             var saved = new CoordExSettingsData();
             saved.Open(file);

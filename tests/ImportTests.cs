@@ -28,7 +28,7 @@ namespace SkaiTopas.Tests
 
         private static string NewFolder(string name)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "job13-" + name);
+            string dir = Path.Combine(Path.GetTempPath(), "skaitopas-tests-" + name);
             if (Directory.Exists(dir)) Directory.Delete(dir, true);
             Directory.CreateDirectory(dir);
             return dir;
@@ -202,7 +202,7 @@ namespace SkaiTopas.Tests
             using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
             {
                 var images = (DBDictionary)tr.GetObject(RasterImageDef.GetImageDictionary(doc.Database), OpenMode.ForRead);
-                Assert.Equal(new[] { "43_37.tif (job13-ort-dwg)", "4437.sid (job13-ort-set)" }, images.Cast<DBDictionaryEntry>().Select(e => e.Key).OrderBy(k => k));
+                Assert.Equal(new[] { "43_37.tif (skaitopas-tests-ort-dwg)", "4437.sid (skaitopas-tests-ort-set)" }, images.Cast<DBDictionaryEntry>().Select(e => e.Key).OrderBy(k => k));
             }
         }
 
