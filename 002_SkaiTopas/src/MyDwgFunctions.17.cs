@@ -392,7 +392,7 @@ namespace SkaiTopas
 			Document mdiActiveDocument = Bricscad.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
 			Teigha.DatabaseServices.Database database = mdiActiveDocument.Database;
 			Editor editor = mdiActiveDocument.Editor;
-			string text = "_ST_Poli3D";
+			string layer3Dpoli = "_ST_Poli3D";
 			Teigha.DatabaseServices.TypedValue[] array = new Teigha.DatabaseServices.TypedValue[1]
 			{
 				new Teigha.DatabaseServices.TypedValue(0, "LWPOLYLINE")
@@ -418,12 +418,12 @@ namespace SkaiTopas
 					// actually converted; a polyline with no matched vertex is skipped and not
 					// counted.
 					int count = selection.Value.Count;
-					int num = 0;
+					int my3polilinijos = 0;
 					using (Teigha.DatabaseServices.Transaction transaction = database.TransactionManager.StartTransaction())
 					{
 						// The target layer is set up inside the same transaction before any 3D
 						// polyline is placed on it.
-						database.SetLayer(transaction, text, 7, "Continuous", -3, "", false, false);
+						database.SetLayer(transaction, layer3Dpoli, 7, "Continuous", -3, "", false, false);
 						Point3dCollection point3dCollection = new Point3dCollection();
 						// Every POINT in the drawing is a height source. Each is cast to DBPoint,
 						// so the filter must keep only POINT entities.
@@ -488,25 +488,25 @@ namespace SkaiTopas
 										{
 											break;
 										}
-										double z = point3dCollection2[i].Z;
+										double z1 = point3dCollection2[i].Z;
 										double z2 = point3dCollection2[j].Z;
-										double num2 = z - z2;
+										double zSk = z1 - z2;
 										// The span is measured in plan (X and Y only), and the
 										// running length below is measured the same way, so the
 										// ratio runs from 0 at i to 1 at j.
 										double distance2d = point3dCollection2.GetDistance2d(i, j);
-										double num3 = 0.0;
+										double iLldavimoIlgis = 0.0;
 										for (int k = i + 1; k < j; k++)
 										{
 											// Heights follow length along the line, not the
 											// straight gap between vertices. Example: z at i is
 											// 10.0, z at j is 12.0, and the plan length is 40. A
 											// vertex 10 along gets 10.0 - (-2.0 × 10/40) = 10.5.
-											num3 += point3dCollection2[k].ToPoint2d().GetDistanceTo(point3dCollection2[k - 1].ToPoint2d());
-											double num4 = num3 / distance2d;
-											double num5 = num2 * num4;
-											double num6 = z - num5;
-											point3dCollection2[k] = new Point3d(point3dCollection2[k].X, point3dCollection2[k].Y, num6);
+											iLldavimoIlgis += point3dCollection2[k].ToPoint2d().GetDistanceTo(point3dCollection2[k - 1].ToPoint2d());
+											double saitSkaiciavimui = iLldavimoIlgis / distance2d;
+											double delta = zSk * saitSkaiciavimui;
+											double naujasZ = z1 - delta;
+											point3dCollection2[k] = new Point3d(point3dCollection2[k].X, point3dCollection2[k].Y, naujasZ);
 										}
 										// Only the first later match is used. The outer loop then
 										// reaches j, which is itself a match, and fills the next
@@ -521,7 +521,7 @@ namespace SkaiTopas
 									// segment instead.
 									point3dCollection2.RemoveAt(point3dCollection2.Count - 1);
 								}
-								num++;
+								my3polilinijos++;
 								Teigha.DatabaseServices.Polyline3d polyline3d = new Teigha.DatabaseServices.Polyline3d();
 								foreach (Point3d item2 in point3dCollection2)
 								{
@@ -535,7 +535,7 @@ namespace SkaiTopas
 								// SetDatabaseDefaults runs before the explicit layer and ByLayer
 								// properties, so those settings are the ones that stay.
 								polyline3d.SetDatabaseDefaults();
-								polyline3d.Layer = text;
+								polyline3d.Layer = layer3Dpoli;
 								polyline3d.ColorIndex = 256;
 								polyline3d.LineWeight = Teigha.DatabaseServices.LineWeight.ByLayer;
 								polyline3d.Linetype = "ByLayer";
@@ -547,7 +547,7 @@ namespace SkaiTopas
 						}
 						transaction.Commit();
 					}
-					editor.WriteMessage("\nParinkta polilinijų – " + count + " vnt. Sukurta 3D polilinijų – " + num + " vnt. ");
+					editor.WriteMessage("\nParinkta polilinijų – " + count + " vnt. Sukurta 3D polilinijų – " + my3polilinijos + " vnt. ");
 				}
 				else
 				{

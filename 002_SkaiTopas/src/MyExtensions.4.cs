@@ -324,16 +324,16 @@ namespace SkaiTopas
         public static bool IsUniformlyScaled(this Matrix3d mat)
         {
             bool retVal = false;
-            double[] numArray = mat.ToArray();
+            double[] ma = mat.ToArray();
             // Takes the rotation about Z from the first column, then turns it back to recover
             // the X and Y scale. Exact == comparison means float rounding can make a uniform
             // scale report false.
-            double signZ = numArray[10] < 0 ? -1 : 1;
-            double num = Math.Atan2(numArray[4] * signZ, numArray[0] * signZ);
-            double num2 = numArray[0] * Math.Cos(num) + numArray[4] * Math.Sin(num);
-            double num3 = numArray[5] * Math.Cos(num) - numArray[1] * Math.Sin(num);
-            double num4 = numArray[10];
-            if ((num2 == num3) && (num2 == num4))
+            double signZ = ma[10] < 0 ? -1 : 1;
+            double rotationZ = Math.Atan2(ma[4] * signZ, ma[0] * signZ);
+            double scaleX = ma[0] * Math.Cos(rotationZ) + ma[4] * Math.Sin(rotationZ);
+            double scaleY = ma[5] * Math.Cos(rotationZ) - ma[1] * Math.Sin(rotationZ);
+            double scaleZ = ma[10];
+            if ((scaleX == scaleY) && (scaleX == scaleZ))
             {
                 retVal = true;
             }
