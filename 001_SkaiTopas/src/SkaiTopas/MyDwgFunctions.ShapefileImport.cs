@@ -62,10 +62,6 @@ namespace SkaiTopas
                                     //ištraukiam zip failą į atskirą katalogą
                                     string subpath = System.IO.Path.GetDirectoryName(file) + @"\" + System.IO.Path.GetFileNameWithoutExtension(file) + "_" + Guid.NewGuid().ToString("N");
                                     mydirs.Add(subpath);
-                                    if (System.IO.Directory.Exists(subpath) == true)
-                                    {
-                                        System.IO.Directory.Delete(subpath, recursive: true);
-                                    }
                                     System.IO.Directory.CreateDirectory(subpath);
 
                                     // The folder name is made unique, so a folder of the user's
