@@ -536,7 +536,7 @@ namespace SkaiTopas
                         {
                             // A purely numeric saved value is read as an ACI index. A value that
                             // does not fit in a short would throw here.
-                            previousColorFill = Color.FromColorIndex(ColorMethod.None, short.Parse(rcColor));
+                            previousColorFill = Color.FromColorIndex(ColorMethod.ByAci, short.Parse(rcColor));
                         }
                         else if (rcColor.Contains(","))
                         {

@@ -646,7 +646,7 @@ namespace SkaiTopas
                         {
                             // A purely numeric saved value is read as an ACI index. A value that
                             // does not fit in a short would throw here.
-                            previousColorFill = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.None, short.Parse(rcColor));
+                            previousColorFill = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, short.Parse(rcColor));
                         }
                         else if (rcColor.Contains(","))
                         {
