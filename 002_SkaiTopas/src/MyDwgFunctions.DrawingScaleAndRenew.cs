@@ -398,9 +398,8 @@ namespace SkaiTopas
 
             PromptResult pKeyRes = docEd.GetKeywords(kwOpts2);
 
-            // Any confirmed keyword, including the default "Ne", runs the cleanup. Only a
-            // cancelled prompt skips it.
-            if (pKeyRes.Status == PromptStatus.OK)
+            // Only "Taip" runs the cleanup; the default "Ne" and a cancelled prompt skip it.
+            if (pKeyRes.Status == PromptStatus.OK && pKeyRes.StringResult == "Taip")
             {
                 // A new collector is created here, so the orphan search reflects the renewed
                 // drawing and not the collector passed to the TIOentity objects.
