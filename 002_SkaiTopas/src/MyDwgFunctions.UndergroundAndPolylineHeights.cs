@@ -526,10 +526,10 @@ namespace SkaiTopas
 								foreach (Point3d item2 in point3dCollection2)
 								{
 									Teigha.DatabaseServices.PolylineVertex3d polylineVertex3d = new Teigha.DatabaseServices.PolylineVertex3d(item2);
-									polyline3d.AppendVertex(polylineVertex3d);
-									// The vertex is disposed once it is appended, and only the 3D
+									// The polyline is not in the database yet, so it owns the
+									// appended vertex, which is not disposed here; only the 3D
 									// polyline is added to the transaction.
-									polylineVertex3d.Dispose();
+									polyline3d.AppendVertex(polylineVertex3d);
 								}
 								polyline3d.Closed = polyline.Closed;
 								// SetDatabaseDefaults runs before the explicit layer and ByLayer

@@ -560,12 +560,10 @@ namespace SkaiTopas
 
                                     foreach (Point3d pt in pointCollection1)
                                     {
-                                        // Each vertex object is disposed right after it is
-                                        // appended to the polyline.
-                                        using (PolylineVertex3d v3d = new PolylineVertex3d(pt))
-                                        {
-                                            polyline3d.AppendVertex(v3d);
-                                        }
+                                        // The polyline is not in the database yet, so it
+                                        // owns each appended vertex; the vertex is not
+                                        // disposed here.
+                                        polyline3d.AppendVertex(new PolylineVertex3d(pt));
                                     }
 
                                     // Open and closed source polylines stay open and closed in 3D.

@@ -580,8 +580,9 @@ namespace SkaiTopas
                                     foreach (Point3d pt3d in poly3D)
                                     {
                                         PolylineVertex3d v3d = new PolylineVertex3d(pt3d);
+                                        // The polyline is not in the database yet, so it owns
+                                        // the appended vertex, which is not disposed here.
                                         poly3Dd.AppendVertex(v3d);
-                                        v3d.Dispose();
                                     }
 
                                     // The 3D polyline is closed exactly when the source polyline
