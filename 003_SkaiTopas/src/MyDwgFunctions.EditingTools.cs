@@ -65,6 +65,8 @@ namespace SkaiTopas
                     // segment mode, besides the listed keywords.
                     kwdOpt.AllowArbitraryInput = true;
                     PromptResult prRes = ed.GetKeywords(kwdOpt);
+                    // A cancelled prompt changes nothing.
+                    if (prRes.Status == PromptStatus.Cancel) return;
                     if ((prRes.Status == PromptStatus.OK))
                     {
                         // Only an answer starting with "A" switches to segment mode. Enter, "180°"
@@ -75,12 +77,13 @@ namespace SkaiTopas
                             prEntOpt.SetRejectMessage("\nKlaida! Parink poliliniją! ");
                             prEntOpt.AddAllowedClass(typeof(Polyline), false);
                             PromptEntityResult prEntRes = ed.GetEntity(prEntOpt);
+                            if (prEntRes.Status == PromptStatus.Cancel) return;
                             if (prEntRes.Status == PromptStatus.OK)
                             {
                                 Polyline referencePolyline = (Polyline)trans.GetObject(prEntRes.ObjectId, OpenMode.ForRead);
                                 kampasPagalLinija = referencePolyline.GetIdBlockRefRotation(prEntRes.PickedPoint, out Point3d blockPosition);
                                 // Set only when a reference polyline was actually picked. If that
-                                // pick is cancelled, the command falls back to rotating by 180°.
+                                // pick is cancelled, nothing is rotated.
                                 patikslintas = true;
                             }
                         }

@@ -575,6 +575,8 @@ namespace SkaiTopas
 
                     // Prompt user for keyword
                     PromptResult kwRes = docActive.Editor.GetKeywords(kwOpts);
+                    // A cancelled prompt changes nothing.
+                    if (kwRes.Status == PromptStatus.Cancel) return;
 
                     // Arbitrary input is allowed, but only a result starting with "A" picks a
                     // segment. Anything else falls back to a 180-degree rotation.
@@ -586,6 +588,7 @@ namespace SkaiTopas
                         pEOpts.AddAllowedClass(typeof(Polyline), false);
                         // Ask user to select the reference polyline
                         PromptEntityResult pEres = ed.GetEntity(pEOpts);
+                        if (pEres.Status == PromptStatus.Cancel) return;
                         if (pEres.Status == PromptStatus.OK)
                         {
                             Polyline pl = (Polyline)acTrans.GetObject(pEres.ObjectId, OpenMode.ForRead);
