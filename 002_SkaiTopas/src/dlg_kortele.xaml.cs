@@ -182,7 +182,7 @@ namespace SkaiTopas
                 m_TIOentity.XDATAValueCollection = m_kortData.Data;
                 m_TIOentity.KorteleLayoutId = m_kortLayoutId;
                 m_TIOentity.KorteleLayoutName = m_kortLayoutName;
-                m_TIOentity.Renew();
+                m_TIOentity.Renew(true);
                 m_irenginioObjektoDuomenys.Save();
                 Properties.Settings.Default.PazymetiKortele = (bool)Chb_pazymeti.IsChecked;
                 if (Chb_pazymeti.IsChecked == true)
