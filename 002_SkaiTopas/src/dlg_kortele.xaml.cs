@@ -163,6 +163,7 @@ namespace SkaiTopas
                     this.Btn_KorteleSukurk.IsEnabled = true;
                 }
                 Resources["BtnImg_KorteleSukurtPjuvi"] = this.BtnImg_KorteleSukurtPjuviNeaktyvus;
+                Btn_KorteleSukurtPjuvi.IsEnabled = false;
             }
         }
 
@@ -313,6 +314,7 @@ namespace SkaiTopas
                                 this.Btn_KorteleSukurk.IsEnabled = false;
                                 Resources["BtnImg_KorteleRodyk"] = this.BtnImg_KorteleRodyk;
                                 this.Btn_KorteleRodyk.IsEnabled = true;
+                                Btn_KorteleSukurtPjuvi.IsEnabled = true;
                                 
                                 MessageBoxResult result1 = MessageBox.Show("Perkelti kortelės maketo duomenis į kortelę?", "Klausimas", MessageBoxButton.YesNo, MessageBoxImage.Question);
                                 if (result1 == MessageBoxResult.Yes)

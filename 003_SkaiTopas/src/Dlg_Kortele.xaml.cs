@@ -189,6 +189,7 @@ namespace SkaiTopas
             }
 
             Resources["BtnImg_KorteleSukurtPjuvi"] = BtnImg_KorteleSukurtPjuviNeaktyvus;
+            Btn_KorteleSukurtPjuvi.IsEnabled = false;
          }
       }
 
@@ -321,6 +322,7 @@ namespace SkaiTopas
                         Btn_KorteleSukurk.IsEnabled = false;
                         Resources["BtnImg_KorteleRodyk"] = BtnImg_KorteleRodyk;
                         Btn_KorteleRodyk.IsEnabled = true;
+                        Btn_KorteleSukurtPjuvi.IsEnabled = true;
                         var klausimoRes2 = MessageBox.Show("Perkelti kortelės maketo duomenis į kortelę?", "Klausimas", MessageBoxButton.YesNo, MessageBoxImage.Question);
                         // Attribute tags that match card properties are copied from every block on
                         // the layout. A matching tag without a property of that name throws.

@@ -193,6 +193,7 @@ namespace SkaiTopas
                     Btn_KorteleSukurk.IsEnabled = true;
                 }
                 Resources["BtnImg_KorteleSukurtPjuvi"] = this.BtnImg_KorteleSukurtPjuviNeaktyvus;
+                Btn_KorteleSukurtPjuvi.IsEnabled = false;
             }
         }
 
@@ -341,6 +342,7 @@ namespace SkaiTopas
 
                                 this.Resources["BtnImg_KorteleRodyk"] = this.BtnImg_KorteleRodyk;
                                 Btn_KorteleRodyk.IsEnabled = true;
+                                Btn_KorteleSukurtPjuvi.IsEnabled = true;
 
                                 MessageBoxResult n = MessageBox.Show("Perkelti kortelės maketo duomenis į kortelę?", "Klausimas", MessageBoxButton.YesNo, MessageBoxImage.Question);
                                 if (n == MessageBoxResult.Yes)  // perkeliame duomenis
