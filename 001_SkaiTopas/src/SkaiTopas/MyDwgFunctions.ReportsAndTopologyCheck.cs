@@ -203,6 +203,9 @@ namespace SkaiTopas
 			IdPointsAnnotations idcs = new IdPointsAnnotations();
 			IITLO_ataskaita ataskaita = new IITLO_ataskaita();
 
+			// STK2_ITLEO_ATASKAITA is a Session command, so the drawing is locked before it is
+			// changed.
+			using (DocumentLock documentLock = acDoc.LockDocument())
 			using (Transaction tr = db.TransactionManager.StartTransaction())
 			{
 				BlockTableRecord space = db.GetCurrentSpace(tr, OpenMode.ForWrite);

@@ -449,6 +449,9 @@ namespace SkaiTopas
                     int visosPolilinijos = psr.Value.Count;
                     int my3polilinijos = 0;
 
+                    // STK2_POLI_POLI3D is a Session command, so the drawing is locked before it is
+                    // changed.
+                    using (DocumentLock documentLock = doc.LockDocument())
                     using (Transaction t = db.TransactionManager.StartTransaction())
                     {
                         // The target layer is set up before any 3D polyline is placed on it,
