@@ -136,6 +136,9 @@ namespace SkaiTopas
                     if (pDist2Res.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                     {
                         double DistTolerance = pDist2Res.Value;
+                        // STK2_SUKURT_TERITORIJA is a Session command, so the drawing is locked
+                        // before it is changed.
+                        using (acDoc.LockDocument())
                         using (Autodesk.AutoCAD.DatabaseServices.Transaction acTrans = acCurDb.TransactionManager.StartTransaction())
                         {
                             // Sukuriame clipperio objektą Union union metodui
